@@ -40,7 +40,7 @@ public struct DialogueData {
 
 }
 
-public struct EntityData {
+public class EntityData {
 	public string identifier;
 	public List<EntityState> states;
 	public int currentState;

@@ -403,7 +403,7 @@ public class Level : MonoBehaviour
 		return tex;
 	}
 
-	public bool TransitionToScene(string _scene, Transition.TransitionType _transitionType, Vector2 _position, bool _cinematic = false)
+	public bool TransitionToScene(string _scene, Transition.TransitionType _transitionType = Transition.TransitionType.TRANSITION_ZOOM, Vector2 _position = default(Vector2), bool _cinematic = false)
 	{
 		Utils.Log("Level - TransitionToScene - " + _scene + " - " + _transitionType.ToString() + " - " + _position.ToString() + " - " + _cinematic.ToString());
 		if (m_state == State.PLAYING)

@@ -779,7 +779,7 @@ public class Model : MonoBehaviour
 		}
 	}
 
-	public string GetSaveString(string _item, string _default)
+	public string GetSaveString(string _item, string _default = "")
 	{
 		if (m_save [_item] == null) 
 		{
@@ -788,7 +788,7 @@ public class Model : MonoBehaviour
 		return (string)m_save [_item];
 	}
 
-	public int GetSaveInt(string _item, int _default)
+	public int GetSaveInt(string _item, int _default = 0)
 	{
 		if (m_save [_item] == null) 
 		{

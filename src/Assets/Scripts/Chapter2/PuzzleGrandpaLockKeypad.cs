@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class PuzzleGrandpaLockKeypad : MonoBehaviour
 {
-	public List<PuzzleBasementLockButtonAct1>	buttons;
-	public PuzzleBasementLockButtonAct1			returnButton;
+	public List<PuzzleGrandpaLockButton>	buttons;
+	public PuzzleGrandpaLockButton			returnButton;
 	public Animator								lockLight;
 
 	private OnCallback			m_callback;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SliderTicker : MonoBehaviour
+{
+	public int GetPosition() { return 0; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// A character that speaks: ThoughtSpeech shows it talking through its Animator
+public class Actor : MonoBehaviour
+{
+}

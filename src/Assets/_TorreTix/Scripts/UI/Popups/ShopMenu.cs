@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ShopMenu : MonoBehaviour
+{
+	public void RegisterCompleteCallback(OnCallback _callback) {}
+}
