@@ -60,14 +60,14 @@ public static class Build
 		return text;
 	}
 
-	public static Button Button(string _name, Transform _parent, float _x, float _y, Action _onClick, float _w = 100, float _h = 60)
+	public static Button Button(string _name, Transform _parent, float _x, float _y, UnityEngine.Events.UnityAction _onClick, float _w = 100, float _h = 60)
 	{
 		Image image = Image(_name, _parent, _x, _y, _w, _h);
 		Button button = image.gameObject.AddComponent<Button>();
 		button.targetGraphic = image;
 		if (_onClick != null)
 		{
-			button.onClick.AddListener(new UnityEngine.Events.UnityAction(_onClick));
+			button.onClick.AddListener(_onClick);
 		}
 		return button;
 	}

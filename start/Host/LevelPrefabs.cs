@@ -67,6 +67,7 @@ public static class LevelPrefabs
 
 		// Inventory: a column of item buttons at the right edge
 		Inventory inventory = Build.Ui("inventory", limited, 590, 0, 100, 720).gameObject.AddComponent<Inventory>();
+		level.m_inventory = inventory;
 		Build.Animator(inventory.gameObject);
 		inventory.m_inventoryButtons = new List<InventoryItemButton>();
 		for (int i = 0; i < 5; i++)

@@ -135,8 +135,8 @@ namespace UnityEngine
 		// the host's: the clips of this Animator, each started by a trigger, a bool turned true, or Play, by name
 		public List<Clip> clips = new List<Clip>();
 		public float speed = 1;
-		Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-		HashSet<string> m_triggers = new HashSet<string>();
+		[NonSerialized] Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
+		[NonSerialized] HashSet<string> m_triggers = new HashSet<string>();
 		[NonSerialized] List<(float, Clip)> m_pending = new List<(float, Clip)>();
 		[NonSerialized] string m_state = "";
 		[NonSerialized] float m_stateTime;

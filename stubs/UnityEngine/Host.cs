@@ -134,7 +134,7 @@ namespace UnityEngine
 			if (_c is AudioSource au) s_audio.Add(au);
 			if (_c is Collider2D co) s_colliders.Add(co);
 			MonoBehaviour b = _c as MonoBehaviour;
-			if (b == null) { if (_c is Behaviour bh && _c.gameObject.activeInHierarchy && !_c.gameObject.m_asset && !s_loading) EnableBuiltIn(bh, true); return; }
+			if (b == null) return;
 			s_behaviours.Add(b);
 			if (_c.gameObject.activeInHierarchy && !_c.gameObject.m_asset && !s_loading) WakeBehaviour(b);
 		}
@@ -153,13 +153,12 @@ namespace UnityEngine
 				Send(_b, "OnEnable", null);
 			}
 		}
-		static void EnableBuiltIn(Behaviour _b, bool _on) { if (_b is EventSystem es) es.Enabled(_on && _b.m_enabled); }
 
 		internal static void EnabledChanged(Behaviour _b)
 		{
 			if (_b.gameObject.m_asset || s_loading || !_b.gameObject.activeInHierarchy) return;
 			MonoBehaviour b = _b as MonoBehaviour;
-			if (b == null) { EnableBuiltIn(_b, true); return; }
+			if (b == null) return;
 			if (b.m_enabled) WakeBehaviour(b);
 			else if (b.m_enabledSent) { b.m_enabledSent = false; Send(b, "OnDisable", null); }
 		}
@@ -183,7 +182,6 @@ namespace UnityEngine
 							StopCoroutines(b);
 						}
 					}
-					else if (c is Behaviour bh) EnableBuiltIn(bh, now);
 				}
 			}
 		}
@@ -383,7 +381,6 @@ namespace UnityEngine
 					foreach (Component c in g.m_components.ToArray())
 					{
 						if (c is MonoBehaviour b && b.m_awoken) Send(b, "OnDestroy", null);
-						if (c is EventSystem es) es.Enabled(false);
 						c.m_destroyed = true;
 					}
 					g.m_destroyed = true;
@@ -536,7 +533,7 @@ namespace UnityEngine
 				foreach (object e in list) nl.Add(CopyValue(e, _map, _engine));
 				return nl;
 			}
-			if (!_engine && !t.IsSerializable) return null;
+			if (!t.IsSerializable && !(_engine && t.Assembly == s_engine)) return null;
 			object copy = Activator.CreateInstance(t, true);
 			for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
 			{

@@ -47,6 +47,8 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.m_keep = true;
 		}
 
+		public static T FindAnyObjectByType<T>() where T : Object { foreach (T t in Host.Live<T>()) return t; return null; }
+		public static T FindObjectOfType<T>() where T : Object { return FindAnyObjectByType<T>(); }
 		public static T Instantiate<T>(T _original) where T : Object { return (T)Host.Copy(_original, null, false); }
 		public static T Instantiate<T>(T _original, Transform _parent) where T : Object { return (T)Host.Copy(_original, _parent, false); }
 		public static T Instantiate<T>(T _original, Transform _parent, bool _worldPositionStays) where T : Object { return (T)Host.Copy(_original, _parent, _worldPositionStays); }

@@ -112,11 +112,8 @@ namespace UnityEngine.EventSystems
 		GameObject m_press, m_enter;
 		PointerEventData m_data;
 
-		internal void Enabled(bool _on)
-		{
-			if (_on) current = this;
-			else if (current == (object)this) current = null;
-		}
+		void OnEnable() { current = this; }
+		void OnDisable() { if (ReferenceEquals(current, this)) current = null; }
 
 		public void RaycastAll(PointerEventData _data, List<RaycastResult> _results)
 		{

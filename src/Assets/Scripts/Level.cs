@@ -103,7 +103,7 @@ public class Level : MonoBehaviour
 	{
 		Utils.Log("Level - SceneLoaded");
 		Utils.Log("rootcount: " + _scene.rootCount);
-		if (m_gameScene != null)
+		if (!ReferenceEquals(m_gameScene, null))
 		{
 			if (m_gameScene.saveOnExit)
 			{

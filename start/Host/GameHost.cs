@@ -1,0 +1,11 @@
+// The host's part: registers the prefabs and scenes that the editor's assets hold.
+using UnityEngine;
+
+public static class GameHost
+{
+	public static void Register()
+	{
+		LevelPrefabs.Register();
+		Scenes.RegisterActs();
+	}
+}
