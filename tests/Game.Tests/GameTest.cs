@@ -45,6 +45,13 @@ public abstract class GameTest : IDisposable
 		return Level.Instance;
 	}
 
+	/// <summary>Registers a scene built by _fill (the objects its scene file holds) and plays it in a running act.</summary>
+	protected static Level PlayScene(int _chapter, int _act, string _scene, System.Action<GameScene> _fill, float _width = 17.8f)
+	{
+		Scenes.Level(_scene, _width, _fill);
+		return StartAct(_chapter, _act, _scene);
+	}
+
 	protected static Vector3 ScreenOf(Vector3 _world) { return Camera.main.WorldToScreenPoint(_world); }
 
 	/// <summary>Presses and releases the mouse at a screen point, a frame each.</summary>
@@ -58,6 +65,21 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static void Click(GameObject _world) { ClickScreen(ScreenOf(_world.transform.position)); }
+
+	/// <summary>Presses the mouse on a world point, drags it to another over _frames frames, and releases it.</summary>
+	protected static void Drag(Vector3 _fromWorld, Vector3 _toWorld, int _frames = 10)
+	{
+		Host.mousePosition = ScreenOf(_fromWorld);
+		Host.mouseHeld = true;
+		Host.Frame();
+		for (int i = 1; i <= _frames; i++)
+		{
+			Host.mousePosition = ScreenOf(Vector3.Lerp(_fromWorld, _toWorld, (float)i / _frames));
+			Host.Frame();
+		}
+		Host.mouseHeld = false;
+		Host.Frame();
+	}
 
 	/// <summary>Clicks a UI element at its centre.</summary>
 	protected static void ClickUi(Component _ui) { ClickScreen(_ui.transform.position); }
