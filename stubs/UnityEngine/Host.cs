@@ -306,6 +306,7 @@ namespace UnityEngine
 					if (cur is IEnumerator nested) { _co.m_stack.Push(nested); continue; }
 					if (cur is WaitForSeconds w) cur = Time.time + w.m_seconds;
 					_co.m_wait = cur;
+					_co.m_frame = Time.frameCount;
 					return;
 				}
 				_co.m_stack.Pop();
@@ -318,6 +319,7 @@ namespace UnityEngine
 			{
 				if (co.m_done || co.m_owner.m_destroyed || !co.m_owner.gameObject.activeInHierarchy) { co.m_done = true; s_coroutines.Remove(co); continue; }
 				object w = co.m_wait;
+				if (w == null && co.m_frame == Time.frameCount) continue;
 				bool ready = _endOfFrame ? w is WaitForEndOfFrame
 					: w == null || (w is float until && Time.time >= until - 1e-5f) || (w is Coroutine c && c.m_done) || (!(w is WaitForEndOfFrame) && !(w is float) && !(w is Coroutine));
 				if (!ready) continue;

@@ -221,6 +221,7 @@ namespace UnityEngine
 		internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal MonoBehaviour m_owner;
 		internal object m_wait;
+		internal int m_frame;
 		internal bool m_done;
 	}
 
