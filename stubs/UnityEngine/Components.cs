@@ -135,6 +135,9 @@ namespace UnityEngine
 		// the host's: the clips of this Animator, each started by a trigger, a bool turned true, or Play, by name
 		public List<Clip> clips = new List<Clip>();
 		public float speed = 1;
+		// the host's: the clip of the default state, entered when the Animator first runs (as a spawned effect plays)
+		public string defaultState;
+		[NonSerialized] bool m_entered;
 		[NonSerialized] Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
 		[NonSerialized] HashSet<string> m_triggers = new HashSet<string>();
 		[NonSerialized] List<(float, Clip)> m_pending = new List<(float, Clip)>();
@@ -177,6 +180,7 @@ namespace UnityEngine
 		}
 		internal void Tick(float _dt)
 		{
+			if (!m_entered && defaultState != null) { m_entered = true; Begin(defaultState); }
 			m_stateTime += _dt * speed;
 			for (int i = 0; i < m_pending.Count; i++)
 			{
