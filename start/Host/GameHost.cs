@@ -7,5 +7,6 @@ public static class GameHost
 	{
 		LevelPrefabs.Register();
 		Scenes.RegisterActs();
+		Menu.Register();
 	}
 }
