@@ -7,6 +7,7 @@ public static class GameHost
 	{
 		LevelPrefabs.Register();
 		Scenes.RegisterActs();
+		Menu.Register();
 		Cinematics.Register();
 	}
 }
