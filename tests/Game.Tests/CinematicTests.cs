@@ -14,12 +14,16 @@ public class CinematicTests : GameTest
 
 	static bool SfxPlayed(string _name) { return SoundManager.Instance.GetComponent<AudioSource>().oneShots.Any(c => c.name == _name); }
 
-	/// <summary>Chapter 1's Act 1 as its menu button starts it: the intro cinematic first.</summary>
+	/// <summary>Chapter 1's Act 1 from the main menu's Act 1 button (its first-launch popups seen before): the intro cinematic first.</summary>
 	static Cinematic PlayIntro()
 	{
+		PlayerPrefs.SetInt("knows_minigame", 1);
 		Model.Instance.Load();
-		Model.Instance.LoadAct(1, 1, true, true);
+		Model.Instance.ShownStartCrossPromo();
+		SceneManager.LoadScene("mainmenu");
+		Until(() => Object.FindAnyObjectByType<Mainmenu>() != null);
 		Frames(1);
+		ClickUi(Object.FindAnyObjectByType<Mainmenu>().m_btnAct1);
 		Assert.NotNull(Object.FindAnyObjectByType<TransitionStandard>());
 		Until(() => SceneManager.GetActiveScene().name == "cinematic_intro");
 		return Object.FindAnyObjectByType<Cinematic>();
@@ -88,6 +92,18 @@ public class CinematicTests : GameTest
 		Assert.Equal("cinematic_test", Level.m_currentScene);
 		Tap();
 		Until(() => Level.m_currentScene == "c1a2_lounge");
+	}
+
+	[Fact]
+	public void J19_GameCompleteCinematicCompletesTheChapterAndTheMenuShowsTheCredits()
+	{
+		Model.Instance.Load();
+		Model.Instance.ShownEndCrossPromo();
+		PlayScene(3, 3, "cinematic_end", scene => { InLevel(scene).m_isGameComplete = true; });
+		Tap();
+		Until(() => Object.FindAnyObjectByType<CreditsMenu>() != null);
+		Assert.Equal("mainmenu", SceneManager.GetActiveScene().name);
+		Assert.Equal(9, Model.Instance.GetProgress());
 	}
 
 	[Fact]
