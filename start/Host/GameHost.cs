@@ -7,5 +7,6 @@ public static class GameHost
 	{
 		LevelPrefabs.Register();
 		Scenes.RegisterActs();
+		Act1Scenes.Register();
 	}
 }
