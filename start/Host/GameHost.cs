@@ -9,5 +9,6 @@ public static class GameHost
 		Scenes.RegisterActs();
 		Menu.Register();
 		Cinematics.Register();
+		Act1Scenes.Register();
 	}
 }
