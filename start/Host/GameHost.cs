@@ -6,6 +6,7 @@ public static class GameHost
 	public static void Register()
 	{
 		LevelPrefabs.Register();
+		ShopPrefabs.Register();
 		Scenes.RegisterActs();
 	}
 }
