@@ -227,6 +227,14 @@ namespace UnityEngine.Purchasing
 		/// so that its own purchases pay (ProcessPurchase).</summary>
 		public static bool paymentsAllowed = false;
 
+		/// <summary>A fresh player (Host.Reset): no prices set, purchases unpaid.</summary>
+		internal static void Reset()
+		{
+			prices.Clear();
+			defaultPrice = 0.99m;
+			paymentsAllowed = false;
+		}
+
 		// ---- What the game calls ----
 
 		public static void Initialize(IStoreListener _listener, ConfigurationBuilder _builder)

@@ -85,6 +85,7 @@ namespace UnityEngine
 			EventSystem.current = null;
 			Camera.ResetAll();
 			Application.Reset();
+			UnityEngine.Purchasing.UnityPurchasing.Reset();
 		}
 
 		// ---- internals: the engine's side ----

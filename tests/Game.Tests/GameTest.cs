@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 		GameHost.Register();
 		Level.m_currentScene = "c1a1_housefront";
 		Level.m_sceneLoadedCallback = null;
+		typeof(IAP).GetField("m_StoreController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// <summary>Runs frames until the condition holds, failing after _seconds.</summary>
