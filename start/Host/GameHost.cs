@@ -8,5 +8,6 @@ public static class GameHost
 		LevelPrefabs.Register();
 		ShopPrefabs.Register();
 		Scenes.RegisterActs();
+		Menu.Register();
 	}
 }
