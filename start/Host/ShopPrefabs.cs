@@ -1,4 +1,4 @@
-// The host's part: the prefabs of the shop, the hint menu and the cross-promotion (what the editor's prefab assets hold), built in code.
+// The host's part: the prefabs of the shop, the hint menu and the more-games list (what the editor's prefab assets hold), built in code.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,19 +8,17 @@ public static class ShopPrefabs
 	{
 		Host.RegisterPrefab("prefabs/shop_menu", BuildShopMenu);
 		Host.RegisterPrefab("prefabs/hint_menu", BuildHintMenu);
-		Host.RegisterPrefab("prefabs/cross_promo_start", BuildCrossPromoStart);
 		Host.RegisterPrefab("prefabs/more_games", BuildMoreGames);
 	}
 
 	/// <summary>A popup's root: stretched over its parent, a cover that holds the clicks beneath it, its hide clip.</summary>
-	static T Popup<T>(string _name, params (string clip, float length, string method, string argument)[] _clips) where T : Component
+	static T Popup<T>(string _name) where T : Component
 	{
 		RectTransform root = Build.Ui(_name, null, 0, 0, 0, 0);
 		root.anchorMin = Vector2.zero;
 		root.anchorMax = Vector2.one;
 		LevelPrefabs.Cover("background", root, new Color(0, 0, 0, 0.8f));
 		Build.Animator(root.gameObject, ("hide", 0.3f, "OnAnimationHideComplete", null));
-		Build.Animator(root.gameObject, _clips);
 		return root.gameObject.AddComponent<T>();
 	}
 
@@ -57,17 +55,6 @@ public static class ShopPrefabs
 		hint.txtWalkthrough = Build.Text("walkthrough_description", root, 0, -120, 600, 40).gameObject;
 		Build.Button("btn_back", root, -560, 300, hint.OnBackPressed, 80, 80);
 		return hint.gameObject;
-	}
-
-	static GameObject BuildCrossPromoStart()
-	{
-		CrossPromoScreen promo = Popup<CrossPromoScreen>("cross_promo_start", ("back", 0.3f, null, null));
-		Transform root = promo.transform;
-		promo.thumbnail = Build.Image("thumbnail", root, 0, 0, 800, 450);
-		promo.thumbnail.gameObject.AddComponent<Button>().onClick.AddListener(promo.OnImageClick);
-		promo.btnBack = Build.Button("btn_back", root, -560, 300, promo.OnBackPressed, 80, 80);
-		promo.loadingAnimation = Build.Image("loading", root, 0, 0, 80, 80).gameObject;
-		return promo.gameObject;
 	}
 
 	static GameObject BuildMoreGames()
