@@ -1,5 +1,6 @@
 // The host's part: the prefabs of the shop, the hint menu and the more-games list (what the editor's prefab assets hold), built in code.
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class ShopPrefabs
@@ -9,6 +10,26 @@ public static class ShopPrefabs
 		Host.RegisterPrefab("prefabs/shop_menu", BuildShopMenu);
 		Host.RegisterPrefab("prefabs/hint_menu", BuildHintMenu);
 		Host.RegisterPrefab("prefabs/more_games", BuildMoreGames);
+		// the main menu scene's slider button (Menu.cs) holds the slider's parts as well
+		SceneManager.sceneLoaded += (_scene, _mode) =>
+		{
+			Mainmenu menu = _scene.name == "mainmenu" ? Object.FindAnyObjectByType<Mainmenu>() : null;
+			if (menu != null)
+			{
+				CrossPromoSlider(menu.m_mainmenuAnimator.transform.Find("cross_promo_slider").gameObject);
+			}
+		};
+	}
+
+	/// <summary>The cross-promotion slider on a button: two game images (the second slides in), a loading sign, the swap clip.</summary>
+	public static CrossPromoSlider CrossPromoSlider(GameObject _button)
+	{
+		CrossPromoSlider slider = _button.AddComponent<CrossPromoSlider>();
+		slider.sliderImages = new[] { Build.Image("game_0", _button.transform), Build.Image("game_1", _button.transform, 100) };
+		slider.sliderImages[0].raycastTarget = slider.sliderImages[1].raycastTarget = false;
+		slider.loadingAnimation = Build.Obj("loading", _button.transform);
+		Build.Animator(_button, ("start_swapping", 3.0f, "OnSwap", null));
+		return slider;
 	}
 
 	/// <summary>A popup's root: stretched over its parent, a cover that holds the clicks beneath it, its hide clip.</summary>

@@ -7,6 +7,8 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindAnyObjectByType<T>(); }
+
 	/// <summary>The hints' 60 s run on the wall clock (DateTime.Now): moves their start back as if _seconds had passed.</summary>
 	static void ClockPasses(double _seconds)
 	{
@@ -18,7 +20,7 @@ public class ShopTests : GameTest
 	{
 		ClickUi(_level.m_limitedCanvas.Find("hint_button"));
 		Frames(1);
-		return UnityEngine.Object.FindAnyObjectByType<HintMenu>();
+		return Find<HintMenu>();
 	}
 
 	/// <summary>Launches the main menu and closes the first launch's minigame popup.</summary>
@@ -26,16 +28,16 @@ public class ShopTests : GameTest
 	{
 		SceneManager.LoadScene("mainmenu");
 		Frames(3);
-		ClickUi(UnityEngine.Object.FindAnyObjectByType<GenericPopup>().txtButton);
-		Until(() => UnityEngine.Object.FindAnyObjectByType<GenericPopup>() == null);
-		return UnityEngine.Object.FindAnyObjectByType<Mainmenu>();
+		ClickUi(Find<GenericPopup>().txtButton);
+		Until(() => Find<GenericPopup>() == null);
+		return Find<Mainmenu>();
 	}
 
 	static ShopMenu OpenShop(Component _button)
 	{
 		ClickUi(_button);
 		Frames(1);
-		return UnityEngine.Object.FindAnyObjectByType<ShopMenu>();
+		return Find<ShopMenu>();
 	}
 
 	static void Close(ShopMenu _shop)
@@ -83,6 +85,84 @@ public class ShopTests : GameTest
 		Assert.False(menu.m_btnChapterShop.gameObject.activeSelf);
 	}
 
+	/// <summary>A sign-in platform that refuses everyone and counts what the game asks of it.</summary>
+	class Refusing : UnityEngine.SocialPlatforms.ISocialPlatform, UnityEngine.SocialPlatforms.ILocalUser
+	{
+		public int signIns, reports, achievementsShown;
+		public UnityEngine.SocialPlatforms.ILocalUser localUser { get { return this; } }
+		public bool authenticated { get { return false; } }
+		public void Authenticate(Action<bool> _callback) { signIns++; _callback(false); }
+		public void ReportProgress(string _id, double _progress, Action<bool> _callback) { reports++; _callback(false); }
+		public void ShowAchievementsUI() { achievementsShown++; }
+	}
+
+	[Fact]
+	public void J8_AchievementsSignInIsRefusedAndNothingIsReported()
+	{
+		Mainmenu menu = Launch();
+		Assert.IsType<GooglePlayGames.PlayGamesPlatform>(Social.Active);
+		Assert.Equal(1, PlayerPrefs.GetInt("GPIgnoreSignin"));
+
+		Refusing platform = new Refusing();
+		Social.Active = platform;
+		ClickUi(menu.m_btnAchievements.transform);
+		Assert.Equal(1, platform.signIns);
+		Assert.Equal(0, platform.achievementsShown);
+
+		Model.Instance.ChapterComplete();
+		Assert.Equal(1, Model.Instance.GetSavedChapter());
+		Assert.Equal(0, platform.reports);
+	}
+
+	/// <summary>Quits and launches again: a new player on the same save.</summary>
+	static void Relaunch()
+	{
+		Host.Reset();
+		GameHost.Register();
+		SceneManager.LoadScene("mainmenu");
+		Frames(3);
+	}
+
+	static void CloseMoreGames(CrossPromoMoreGames _moreGames)
+	{
+		ClickUi(_moreGames.btnBack);
+		Until(() => _moreGames == null);
+	}
+
+	[Fact]
+	public void J10_CrossPromotionStartScreenSliderMoreGamesAndAfterTheCredits()
+	{
+		Mainmenu menu = Launch();
+		Assert.Null(Find<CrossPromoScreen>());
+		Assert.Equal("placeholder_game", Find<CrossPromoSlider>().sliderImages[0].sprite.name);
+
+		ClickUi(menu.m_mainmenuAnimator.transform.Find("cross_promo_slider"));
+		Frames(2);
+		CrossPromoMoreGamesItem game = Find<CrossPromoMoreGamesItem>();
+		Assert.Equal("Placeholder Game", game.title.text);
+		ClickUi(game);
+		Assert.Equal(new[] { "https://example.com/placeholder-game" }, Application.openedURLs);
+		CloseMoreGames(Find<CrossPromoMoreGames>());
+
+		Relaunch();
+		CrossPromoScreen promo = Find<CrossPromoScreen>();
+		Assert.Equal("placeholder_game", promo.thumbnail.sprite.name);
+		Assert.False(Model.Instance.HasShownStartCrossPromo());
+		ClickUi(promo.btnBack);
+		Until(() => promo == null);
+		Assert.True(Model.Instance.HasShownStartCrossPromo());
+
+		// the game's end: the credits, then more games once
+		Mainmenu.TO_CREDITS = true;
+		Relaunch();
+		Assert.NotNull(Find<CreditsMenu>());
+		CloseMoreGames(Find<CrossPromoMoreGames>());
+		Mainmenu.TO_CREDITS = true;
+		Relaunch();
+		Assert.NotNull(Find<CreditsMenu>());
+		Assert.Null(Find<CrossPromoMoreGames>());
+	}
+
 	[Fact]
 	public void J17_PointsOfInterestShowHintsForSixtySecondsAndWalkthroughOpensTheActVideo()
 	{
@@ -110,5 +190,26 @@ public class ShopTests : GameTest
 		Assert.Equal(new[] { "https://www.youtube.com/embed/20fpqyMZkg8" }, Application.openedURLs);
 		Assert.True(Model.Instance.IsMusicEnabled());
 		Assert.False(Model.Instance.IsSFXEnabled());
+	}
+
+	[Fact]
+	public void ShopRules_InALevelRestoreUnlocksNothingAndEscapeClosesOnlyTheShop()
+	{
+		Level level = StartAct(1, 2);
+		ClickUi(level.m_settingsButton);
+		Frames(1);
+		SettingsMenu settings = Find<SettingsMenu>();
+		ShopMenu shop = OpenShop(settings.btnShop.transform);
+		Assert.Equal("$0.99", shop.txtChapter3Price.text);
+
+		ClickUi(shop.transform.Find("btn_restore"));
+		Assert.False(Model.Instance.IsChapterEnabled(2));
+		Assert.True(shop.btnVIP.activeSelf);
+
+		Host.PressKey(KeyCode.Escape);
+		Until(() => shop == null);
+		Assert.True(settings != null);
+		Host.PressKey(KeyCode.Escape);
+		Until(() => settings == null);
 	}
 }
