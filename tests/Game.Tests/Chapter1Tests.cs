@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Chapter 1's puzzles, each played in a running level with its scene's objects
+public class Chapter1Tests : GameTest
+{
+	static Model M { get { return Model.Instance; } }
+
+	/// <summary>A clickable world object (sprite and box collider) with component T.</summary>
+	static T Obj<T>(string _name, Transform _parent, float _x, float _y, float _size = 0.8f) where T : Component
+	{
+		return Build.Clickable<T>(_name, _parent, _x, _y, _size, _size);
+	}
+
+	static ColliderClick Btn(string _name, Transform _parent, float _x, float _y, int _index = -1)
+	{
+		ColliderClick click = Obj<ColliderClick>(_name, _parent, _x, _y);
+		click.index = _index;
+		return click;
+	}
+
+	/// <summary>A 5x5 grid of indexed buttons, row by row from the top left.</summary>
+	static List<T> Grid<T>(Transform _parent) where T : Component
+	{
+		List<T> list = new List<T>();
+		for (int i = 0; i < 25; i++)
+		{
+			GameObject button = Btn("button_" + i, _parent, -2.4f + (i % 5) * 1.2f, 2.4f - (i / 5) * 1.2f, i).gameObject;
+			list.Add(button.GetComponent<T>() ?? button.AddComponent<T>());
+		}
+		return list;
+	}
+
+	static List<TextMesh> Texts(IEnumerable<Component> _on) { return _on.Select(c => c.gameObject.AddComponent<TextMesh>()).ToList(); }
+
+	static void Select(string _item)
+	{
+		M.AddInventoryItem(_item);
+		M.SetInventoryItemSelected(_item);
+	}
+
+	static void Clicks(Component _target, int _times) { for (int i = 0; i < _times; i++) Click(_target.gameObject); }
+	static void Clicks<T>(IList<T> _targets, params int[] _indices) where T : Component { foreach (int i in _indices) Click(_targets[i].gameObject); }
+
+	[Fact]
+	public void J23_LukesSuitcaseOpensOn394()
+	{
+		Scenes.Level("c1a1_zoom_luke_suitcase", 17.8f, null);
+		PuzzleLukeSuitcase lock3 = null;
+		PlayScene(1, 1, "c1a1_zoom_suitcase_lock", s =>
+		{
+			lock3 = Build.Add<PuzzleLukeSuitcase>("suitcase_lock", s.transform);
+			lock3.combinationClick = new List<ColliderClick> { Btn("d0", s.transform, -1.5f, 0, 0), Btn("d1", s.transform, 0, 0, 1), Btn("d2", s.transform, 1.5f, 0, 2) };
+			lock3.combinationText = Texts(lock3.combinationClick);
+		});
+		Clicks(lock3.combinationClick[0], 2);
+		Clicks(lock3.combinationClick[1], 8);
+		Clicks(lock3.combinationClick[2], 2);
+		Assert.Equal("393", string.Concat(lock3.combinationText.Select(t => t.text)));
+		Assert.False(M.IsEventComplete("event_luke_suitcase_unlocked"));
+		Assert.Equal("c1a1_zoom_suitcase_lock", Level.m_currentScene);
+		Clicks(lock3.combinationClick[2], 1);
+		Assert.True(M.IsEventComplete("event_luke_suitcase_unlocked"));
+		Frames(2);
+		Assert.Equal("c1a1_zoom_luke_suitcase", Level.m_currentScene);
+	}
+
+	// The basement keypad: 25 lit buttons, four lights, a reset button
+	static PuzzleBasementLockAct2 Keypad(GameScene _scene)
+	{
+		PuzzleBasementLockAct2 keypad = Build.Add<PuzzleBasementLockAct2>("keypad", _scene.transform);
+		keypad.buttons = Grid<SpriteRenderer>(keypad.transform);
+		keypad.buttons.ForEach(b => b.enabled = false);
+		keypad.lights = Enumerable.Range(0, 4).Select(i => Build.Add<SpriteRenderer>("light_" + i, keypad.transform, -1.5f + i, 3.6f).gameObject.AddComponent<PuzzleC1A2LockLight>()).ToList();
+		keypad.lights.ForEach(l => l.spriteOn = Build.Blank(1, 1, "on"));
+		keypad.resetButton = Btn("reset", keypad.transform, 3.6f, -2.4f);
+		return keypad;
+	}
+
+	static readonly int[][] s_patterns =
+	{
+		new[] { 0, 5, 10, 15, 20, 21, 22, 23, 24, 19, 14, 13, 12 },
+		new[] { 1, 6, 11, 16, 21, 22, 23, 3, 8, 13, 18 },
+		new[] { 0, 4, 6, 7, 8, 11, 13, 16, 17, 18, 20, 24 },
+		new[] { 0, 1, 2, 7, 12, 13, 14, 19, 22, 23, 24 },
+	};
+
+	static int Lit(PuzzleBasementLockAct2 _keypad) { return _keypad.buttons.Count(b => b.enabled); }
+	static int LightsOn(PuzzleBasementLockAct2 _keypad) { return _keypad.lights.Count(l => l.GetComponent<SpriteRenderer>().sprite?.name == "on"); }
+
+	[Fact]
+	public void J26_BasementKeypadFourPatternsUnlockKeepingPressesOverAReload()
+	{
+		Scenes.Level("c1a2_lounge", 30.0f, s => Build.Obj("basement_door", s.transform, 3, 0));
+		PuzzleBasementLockAct2 keypad = null;
+		PlayScene(1, 2, "c1a2_zoom_basement_lock", s => { keypad = Keypad(s); s.zoomOutObject = "basement_door"; });
+		Clicks(keypad.buttons, s_patterns[0]);
+		Assert.True(M.IsEventComplete("c1a2_basement_lock_sequence_0"));
+		Assert.Equal(1, LightsOn(keypad));
+		Assert.Equal(0, Lit(keypad));
+
+		// presses stay lit in the save when the scene loads again
+		Clicks(keypad.buttons, 1, 6, 11);
+		Assert.Equal(1, M.GetSaveInt("c1a2_keypad_6"));
+		Level.Instance.TransitionToScene("c1a2_zoom_basement_lock");
+		Frames(2);
+		Assert.Equal(new[] { 1, 6, 11 }, Enumerable.Range(0, 25).Where(i => keypad.buttons[i].enabled));
+		Assert.Equal(1, LightsOn(keypad));
+		Clicks(keypad.buttons, s_patterns[1].Skip(3).ToArray());
+		Clicks(keypad.buttons, s_patterns[3]);
+		Clicks(keypad.buttons, s_patterns[2]);
+		Assert.Equal(4, LightsOn(keypad));
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A2_BASEMENT_UNLOCKED));
+		Click(keypad.buttons[0].gameObject);
+		Assert.Equal(0, Lit(keypad));
+		Seconds(0.8f);
+		Assert.Equal("c1a2_zoom_basement_lock", Level.m_currentScene);
+		Until(() => Level.m_currentScene == "c1a2_lounge");
+		Frames(1);
+		Assert.Equal(3.0f, Level.Instance.GetCameraTransform().position.x, 1);
+	}
+
+	[Fact]
+	public void J26_KeypadRulesWrongPatternResetAndTimeout()
+	{
+		PuzzleBasementLockAct2 keypad = null;
+		PlayScene(1, 2, "c1a2_zoom_basement_lock", s => keypad = Keypad(s));
+		// eleven presses that make no pattern stay lit and record nothing
+		int[] wrong = { 1, 6, 11, 16, 21, 22, 23, 3, 8, 13, 19 };
+		Clicks(keypad.buttons, wrong);
+		Assert.Equal(11, Lit(keypad));
+		Assert.Equal(0, LightsOn(keypad));
+		Assert.False(M.IsEventComplete("c1a2_basement_lock_sequence_1"));
+		// a second press of a lit button changes nothing; reset clears them all
+		Click(keypad.buttons[1].gameObject);
+		Assert.Equal(11, Lit(keypad));
+		Click(keypad.resetButton.gameObject);
+		Assert.Equal(0, Lit(keypad));
+		Assert.Equal(0, M.GetSaveInt("c1a2_keypad_1"));
+		// all 25 lit: after two seconds they clear
+		Clicks(keypad.buttons, Enumerable.Range(0, 25).ToArray());
+		Assert.Equal(25, Lit(keypad));
+		Seconds(1.5f);
+		Assert.Equal(25, Lit(keypad));
+		Seconds(0.6f);
+		Assert.Equal(0, Lit(keypad));
+		Assert.Equal(0, LightsOn(keypad));
+	}
+
+	[Fact]
+	public void J27_LockboxOpensOn24AndLeadsToTheStuckCinematic()
+	{
+		Scenes.Level("cinematic_stuck", 17.8f, null);
+		PuzzleBasementLockbox box = null;
+		Level level = PlayScene(1, 2, "c1a2_zoom_lockbox", s =>
+		{
+			s.leftScene = "c1a2_basement";
+			box = Build.Add<PuzzleBasementLockbox>("lockbox", s.transform);
+			box.gameScene = s;
+			box.codeColliderCallbacks = new List<ColliderClick> { Btn("code_0", box.transform, -1, 1, 0), Btn("code_1", box.transform, 1, 1, 1) };
+			box.codeText = Texts(box.codeColliderCallbacks);
+			box.lockboxLid = Btn("lid", box.transform, 0, -1.5f).gameObject;
+			box.lockboxContents = Build.Obj("contents", box.transform, 0, -1.5f);
+		});
+		Click(box.lockboxLid);
+		Clicks(box.codeColliderCallbacks[0], 2);
+		Clicks(box.codeColliderCallbacks[1], 3);
+		Assert.Equal(3, M.GetSaveInt("puzzle_basement_lockbox_1"));
+		Assert.False(M.IsEventComplete(Events.EVENT_ID_C1A2_LOCKBOX_UNLOCKED));
+		Clicks(box.codeColliderCallbacks[1], 1);
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A2_LOCKBOX_UNLOCKED));
+		Clicks(box.codeColliderCallbacks[0], 1);
+		Assert.Equal("24", box.codeText[0].text + box.codeText[1].text);
+		Assert.False(M.IsEventComplete(Events.EVENT_ID_C1A2_LOCKBOX_OPEN));
+		Assert.False(box.lockboxContents.activeSelf);
+		Click(box.lockboxLid);
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A2_LOCKBOX_OPEN));
+		Assert.True(box.lockboxContents.activeSelf && !box.lockboxLid.activeSelf);
+		ClickUi(level.m_leftButton);
+		Until(() => Level.m_currentScene == "cinematic_stuck");
+	}
+
+	[Fact]
+	public void J28_MapMarkersDragWithinTheMapAndTheProjectorShowsTheSlides()
+	{
+		PuzzleBasementMapMarker marker = null, slide = null;
+		PuzzleBasementProjector projector = null;
+		PlayScene(1, 2, "c1a2_zoom_map", s =>
+		{
+			BoxCollider2D map = Build.Add<BoxCollider2D>("map", s.transform, -1, 0);
+			map.size = new Vector2(4, 3);
+			marker = Obj<ColliderClick>("marker", s.transform, -1, 0).gameObject.AddComponent<PuzzleBasementMapMarker>();
+			marker.identifier = "c1a2_map_marker";
+			slide = Obj<ColliderClick>("slide", s.transform, 0, 0).gameObject.AddComponent<PuzzleBasementMapMarker>();
+			slide.identifier = "c1a2_map_slide";
+			slide.isMapSlide = true;
+			marker.bounds = slide.bounds = map;
+			projector = Obj<ColliderClick>("projector", s.transform, 4, -3).gameObject.AddComponent<PuzzleBasementProjector>();
+			projector.requiredItem = slide.requiredItem = "item_c1a2_slides";
+			projector.slides = new List<GameObject> { slide.gameObject };
+		});
+		float right = marker.bounds.transform.position.x + 2, top = marker.bounds.transform.position.y + 1.5f;
+		Drag(marker.transform.position, marker.transform.position + new Vector3(1, 0.5f, 0));
+		Assert.InRange(marker.transform.localPosition.x, -0.5f, right - 0.01f);
+		Drag(marker.transform.position, marker.transform.position + new Vector3(6, 4, 0));
+		Assert.Equal(new Vector2(right, top), (Vector2)marker.transform.localPosition);
+		Assert.Equal(right, M.GetSaveFloat("c1a2_map_marker_x", 0));
+		Assert.Equal(top, M.GetSaveFloat("c1a2_map_marker_y", 0));
+		Assert.False(slide.gameObject.activeSelf);
+
+		// the wrong item does nothing; the slides light up the map
+		Select("item_c1a2_key");
+		Click(projector.gameObject);
+		Assert.False(slide.gameObject.activeSelf);
+		Select("item_c1a2_slides");
+		Click(projector.gameObject);
+		Assert.True(slide.gameObject.activeSelf);
+		Assert.True(M.IsItemUsed("item_c1a2_slides") && !M.IsItemUsed("item_c1a2_key"));
+
+		// the marker keeps its place when the scene loads again, and the slide is fixed on the map
+		Level.Instance.TransitionToScene("c1a2_zoom_map");
+		Frames(2);
+		Assert.Equal(new Vector2(right, top), (Vector2)marker.transform.localPosition);
+		Assert.Equal(new Vector2(-0.5f, -0.25f), (Vector2)slide.transform.localPosition);
+		Drag(slide.transform.position, slide.transform.position + Vector3.left);
+		Assert.Equal(new Vector2(-0.5f, -0.25f), (Vector2)slide.transform.localPosition);
+	}
+}
