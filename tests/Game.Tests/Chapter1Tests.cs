@@ -43,6 +43,23 @@ public class Chapter1Tests : GameTest
 	}
 
 	static void Clicks(Component _target, int _times) { for (int i = 0; i < _times; i++) Click(_target.gameObject); }
+
+	static void Reload()
+	{
+		Level.Instance.TransitionToScene(Level.m_currentScene);
+		Frames(2);
+	}
+
+	static string LastSfx() { return SoundManager.Instance.GetComponent<AudioSource>().oneShots.LastOrDefault()?.name; }
+
+	/// <summary>A looping sound source of the scene.</summary>
+	static AudioSource Loop(string _name, Transform _parent)
+	{
+		AudioSource source = Build.Add<AudioSource>(_name, _parent);
+		source.clip = AudioClip.Create(_name, 44100, 1, 44100, false);
+		source.loop = true;
+		return source;
+	}
 	static void Clicks<T>(IList<T> _targets, params int[] _indices) where T : Component { foreach (int i in _indices) Click(_targets[i].gameObject); }
 
 	[Fact]
@@ -227,5 +244,211 @@ public class Chapter1Tests : GameTest
 		Assert.Equal(new Vector2(-0.5f, -0.25f), (Vector2)slide.transform.localPosition);
 		Drag(slide.transform.position, slide.transform.position + Vector3.left);
 		Assert.Equal(new Vector2(-0.5f, -0.25f), (Vector2)slide.transform.localPosition);
+	}
+
+	[Fact]
+	public void J29_BackyardLogOnTheTrunkCutWithTheAxeGivesFirewood()
+	{
+		PuzzleBackyardLogsAct2 logs = null;
+		PuzzleBackyardTrunkAct2 trunk = null;
+		GameObject logShown = null, cutShown = null;
+		PlayScene(1, 2, "c1a2_backyard", s =>
+		{
+			logs = Obj<ColliderClick>("logs", s.transform, -4, -2).gameObject.AddComponent<PuzzleBackyardLogsAct2>();
+			logs.spriteLogsMissing = Build.Blank(1, 1, "missing");
+			trunk = Obj<PuzzleBackyardTrunkAct2>("trunk", s.transform, 2, -2);
+			trunk.log = Build.Obj("trunk_log", trunk.transform, 0, 1);
+			trunk.firewood = Btn("firewood", s.transform, 3.5f, -2).gameObject.AddComponent<Animator>();
+			logShown = Build.Add<PuzzleC1A2Log>("log_far", s.transform, 0, 3).gameObject;
+			cutShown = Build.Add<PuzzleC1A2LogCut>("log_cut_far", s.transform, 1, 3).gameObject;
+		});
+		Assert.False(trunk.log.activeSelf || trunk.firewood.gameObject.activeSelf || logShown.activeSelf || cutShown.activeSelf);
+		Click(logs.gameObject);
+		Assert.True(M.IsItemInInventory("item_c1a2_wood"));
+		Assert.Equal("missing", logs.GetComponent<SpriteRenderer>().sprite.name);
+		Click(logs.gameObject);
+		Assert.Single(M.GetInventory(), i => i == "item_c1a2_wood");
+
+		// the axe before the log does nothing; the log goes on the trunk
+		Select("item_c1a2_axe");
+		Click(trunk.gameObject);
+		Assert.False(M.IsItemUsed("item_c1a2_axe") || trunk.log.activeSelf);
+		M.SetInventoryItemSelected("item_c1a2_wood");
+		Click(trunk.gameObject);
+		Assert.True(M.IsItemUsed("item_c1a2_wood") && trunk.log.activeSelf);
+		Reload();
+		Assert.True(logShown.activeSelf && !cutShown.activeSelf && trunk.log.activeSelf);
+
+		M.SetInventoryItemSelected("item_c1a2_axe");
+		Click(trunk.gameObject);
+		Assert.True(M.IsItemUsed("item_c1a2_axe"));
+		Assert.True(M.IsEventComplete(PuzzleBackyardTrunkAct2.EVENT_PUZZLE_BACKYARD_LOGS_CUT));
+		Assert.True(trunk.firewood.gameObject.activeSelf && !trunk.log.activeSelf);
+		Reload();
+		Assert.True(!logShown.activeSelf && cutShown.activeSelf && trunk.firewood.gameObject.activeSelf);
+
+		Click(trunk.firewood.gameObject);
+		Assert.True(M.IsItemInInventory("item_c1a2_firewood"));
+		Reload();
+		Assert.False(trunk.firewood.gameObject.activeSelf || cutShown.activeSelf || logShown.activeSelf);
+	}
+
+	[Fact]
+	public void J30_FireplaceLitWithFirewoodThenMatchesShowsTheClue()
+	{
+		PuzzleFireplaceAct2 fireplace = null;
+		PuzzleC1A2LoungeFireplace lounge = null;
+		Scenes.Level("c1a2_lounge", 30.0f, s =>
+		{
+			lounge = Build.Add<PuzzleC1A2LoungeFireplace>("fireplace", s.transform, 5, 0);
+			lounge.firewood = Build.Obj("firewood", lounge.transform);
+			lounge.firewoodBurnt = Build.Obj("firewood_burnt", lounge.transform);
+		});
+		PlayScene(1, 2, "c1a2_zoom_fireplace", s =>
+		{
+			s.leftScene = "c1a2_lounge";
+			fireplace = Obj<PuzzleFireplaceAct2>("fireplace", s.transform, 0, -1, 3);
+			fireplace.items = new List<GameObject> { Build.Obj("firewood", fireplace.transform), Build.Obj("fire", fireplace.transform) };
+			fireplace.items.ForEach(i => i.SetActive(false));
+			fireplace.clue = Build.Obj("clue", s.transform, 0, 2);
+			fireplace.sfxFire = Loop("sfx_fire", s.transform);
+		});
+		List<string> heard = new List<string>();
+		EventManager.Instance.AddListener(e => heard.Add(e.entity));
+		Assert.False(fireplace.clue.activeSelf);
+		Select("item_c1a2_firewood");
+		Select("item_c1a2_matches");
+		Click(fireplace.gameObject);
+		Assert.False(M.IsItemUsed("item_c1a2_matches") || fireplace.items[1].activeSelf);
+		M.SetInventoryItemSelected("item_c1a2_firewood");
+		Click(fireplace.gameObject);
+		Assert.True(M.IsItemUsed("item_c1a2_firewood") && fireplace.items[0].activeSelf);
+		Level.Instance.TransitionToScene("c1a2_lounge", Transition.TransitionType.TRANSITION_ZOOM_OUT);
+		Frames(2);
+		Assert.True(lounge.firewood.activeSelf && !lounge.firewoodBurnt.activeSelf);
+		Level.Instance.TransitionToScene("c1a2_zoom_fireplace");
+		Frames(2);
+
+		M.SetInventoryItemSelected("item_c1a2_matches");
+		Click(fireplace.gameObject);
+		Assert.True(M.IsItemUsed("item_c1a2_matches"));
+		Assert.True(fireplace.items[1].activeSelf && fireplace.clue.activeSelf && fireplace.sfxFire.isPlaying);
+		Assert.Contains(Events.EVENT_ID_C1A2_FIREPLACE, heard);
+		Reload();
+		Assert.True(fireplace.clue.activeSelf && fireplace.items.All(i => i.activeSelf) && fireplace.sfxFire.isPlaying);
+		Level.Instance.TransitionToScene("c1a2_lounge", Transition.TransitionType.TRANSITION_ZOOM_OUT);
+		Frames(2);
+		Assert.True(!lounge.firewood.activeSelf && lounge.firewoodBurnt.activeSelf);
+	}
+
+	[Fact]
+	public void J31_KitchenStoveKettleFilledAtTheTapAndBoiledShowsTheSteamClue()
+	{
+		PuzzleKitchenStove stove = null;
+		PuzzleC1A2Kettle shown = null;
+		PlayScene(1, 2, "c1a2_kitchen", s =>
+		{
+			stove = Build.Add<PuzzleKitchenStove>("stove_puzzle", s.transform);
+			Transform t = stove.transform;
+			stove.clue = Build.Add<SpriteRenderer>("clue", t, 0, 3);
+			stove.steam = Build.Obj("steam", t, 2, 1);
+			stove.kettle = Build.Obj("kettle", t, 2, 0);
+			stove.waterObject = Build.Obj("water", t, -3, 0);
+			stove.fire = Build.Obj("fire", t, 2, -1);
+			stove.water = Btn("tap", t, -3, 1);
+			stove.stove = Btn("hob", t, 2, -0.5f);
+			stove.stoveButton = Btn("knob", t, 2, -2.5f);
+			stove.sfxTapWater = Loop("sfx_tap", t);
+			stove.sfxTeapotWhistle = Loop("sfx_whistle", t);
+			shown = Build.Add<PuzzleC1A2Kettle>("kettle_far", s.transform, 4, 3);
+			shown.kettle = Build.Obj("kettle", shown.transform);
+		});
+		Assert.True(stove.kettle.activeSelf && shown.kettle.activeSelf && !stove.fire.activeSelf && !stove.steam.activeSelf);
+		Assert.Equal(60.0f, stove.stoveButton.transform.eulerAngles.z, 1);
+
+		// the full kettle is taken off the stove; the knob lights the fire
+		Click(stove.stove.gameObject);
+		Assert.True(M.IsItemInInventory("item_c1a2_full_kettle") && !stove.kettle.activeSelf);
+		Assert.Equal(0, M.GetSaveInt("event_c1a2_kettle_on", 1));
+		Reload();
+		Assert.False(shown.kettle.activeSelf || stove.kettle.activeSelf);
+		Click(stove.stoveButton.gameObject);
+		Assert.True(stove.fire.activeSelf && !stove.steam.activeSelf);
+		Assert.Equal(1, M.GetSaveInt("event_c1a2_stove_on"));
+		Assert.Equal(0.0f, stove.stoveButton.transform.eulerAngles.z, 1);
+		Assert.False(M.IsEventComplete(Events.EVENT_ID_C1A2_STOVE));
+
+		// an empty kettle at the tap: the first click turns the water on, the next fills it
+		M.UseInventoryItem("item_c1a2_full_kettle");
+		Select("item_c1a2_kettle");
+		Click(stove.water.gameObject);
+		Assert.True(stove.waterObject.activeSelf && stove.sfxTapWater.isPlaying && !M.IsItemUsed("item_c1a2_kettle"));
+		Assert.Equal(1, M.GetSaveInt("event_c1a2_water_on"));
+		Click(stove.water.gameObject);
+		Assert.True(M.IsItemUsed("item_c1a2_kettle") && M.IsItemInInventory("item_c1a2_full_kettle"));
+
+		// the full kettle on the lit stove: steam, whistle, and the clue fades in
+		M.SetInventoryItemSelected("item_c1a2_full_kettle");
+		Click(stove.stove.gameObject);
+		Assert.True(stove.kettle.activeSelf && stove.steam.activeSelf && stove.sfxTeapotWhistle.isPlaying && stove.clue.gameObject.activeSelf);
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A2_STOVE));
+		Assert.True(stove.clue.color.a < 0.1f);
+		Seconds(8);
+		Assert.Equal(1.0f, stove.clue.color.a);
+		Reload();
+		Assert.True(shown.kettle.activeSelf && stove.steam.activeSelf && stove.clue.gameObject.activeSelf && stove.waterObject.activeSelf);
+	}
+
+	[Fact]
+	public void J32_VaseFilledFromTheKettleGivesTheKey()
+	{
+		PuzzleVaseAct2 vase = null;
+		PlayScene(1, 2, "c1a2_zoom_vase", s => vase = Obj<PuzzleVaseAct2>("vase", s.transform, 0, 0, 2).gameObject.AddComponent<Animator>().gameObject.GetComponent<PuzzleVaseAct2>());
+		Animator animator = vase.GetComponent<Animator>();
+		Select("item_c1a2_kettle");
+		Click(vase.gameObject);
+		Assert.False(M.IsItemUsed("item_c1a2_kettle") || animator.GetBool("full"));
+		Select("item_c1a2_full_kettle");
+		Click(vase.gameObject);
+		Assert.True(M.IsItemUsed("item_c1a2_full_kettle") && animator.GetBool("full"));
+		Assert.Equal(2, M.GetInventory().Count(i => i == "item_c1a2_kettle"));
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A2_VASE_FILLED));
+		Assert.False(M.IsItemInInventory("item_c1a2_key"));
+		Click(vase.gameObject);
+		Assert.True(M.IsItemInInventory("item_c1a2_key") && animator.GetBool("taken"));
+		Click(vase.gameObject);
+		Assert.Single(M.GetInventory(), i => i == "item_c1a2_key");
+		Reload();
+		Assert.True(animator.GetBool("full") && animator.GetBool("taken"));
+	}
+
+	[Fact]
+	public void J33_HammerOnTheHollowFloorboardShowsTheClue()
+	{
+		PuzzleFloorboardsAct2 floor = null;
+		PuzzleFloorboardAct2 solid = null;
+		PlayScene(1, 2, "c1a2_zoom_floorboards", s =>
+		{
+			floor = Build.Add<PuzzleFloorboardsAct2>("floorboards", s.transform);
+			floor.floorboardParent = Build.Obj("boards", floor.transform);
+			solid = Obj<PuzzleFloorboardAct2>("board_0", floor.floorboardParent.transform, -2, 0, 1.5f);
+			floor.hallowFloorboard = Obj<PuzzleFloorboardAct2>("board_1", floor.floorboardParent.transform, 0, 0, 1.5f);
+			floor.hallowFloorboard.isHallow = true;
+			floor.nails = Build.Obj("nails", floor.transform);
+			floor.clue = Build.Obj("clue", floor.transform);
+		});
+		Click(solid.gameObject);
+		Assert.Equal("sfx_knock", LastSfx());
+		Click(floor.hallowFloorboard.gameObject);
+		Assert.Equal("sfx_knock_hallow", LastSfx());
+		Select("item_c1a2_hammer");
+		Click(solid.gameObject);
+		Assert.False(M.IsItemUsed("item_c1a2_hammer") || floor.clue.activeSelf);
+		Click(floor.hallowFloorboard.gameObject);
+		Assert.True(M.IsItemUsed("item_c1a2_hammer"));
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A2_FLOORBOARDS));
+		Assert.True(floor.clue.activeSelf && !floor.nails.activeSelf && !floor.floorboardParent.activeSelf);
+		Reload();
+		Assert.True(floor.clue.activeSelf && !floor.nails.activeSelf && !floor.floorboardParent.activeSelf);
 	}
 }
