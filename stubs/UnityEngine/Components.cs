@@ -147,11 +147,11 @@ namespace UnityEngine
 			clips.Add(new Clip { name = _name, length = _length, method = _method, argument = _argument });
 			return this;
 		}
-		void Begin(string _name)
+		void Begin(string _name, float _normalizedTime = 0)
 		{
 			m_state = _name;
 			m_stateTime = 0;
-			foreach (Clip c in clips) if (c.name == _name && c.method != null) m_pending.Add((c.length, c));
+			foreach (Clip c in clips) if (c.name == _name) { m_stateTime = _normalizedTime * c.length; if (c.method != null) m_pending.Add((c.length - m_stateTime, c)); }
 		}
 		public void SetTrigger(string _name) { m_triggers.Add(_name); Begin(_name); }
 		public void ResetTrigger(string _name) { m_triggers.Remove(_name); }
@@ -166,8 +166,8 @@ namespace UnityEngine
 		public void SetInteger(string _name, int _v) {}
 		public void SetFloat(string _name, float _v) {}
 		public void Play(string _name) { Begin(_name); }
-		public void Play(string _name, int _layer, float _time = 0) { Begin(_name); }
-		public void Play(int _hash, int _layer, float _time) { Clip c = clips.FirstOrDefault(x => x.name.GetHashCode() == _hash); if (c != null) Begin(c.name); }
+		public void Play(string _name, int _layer, float _time = 0) { Begin(_name, _time); }
+		public void Play(int _hash, int _layer, float _time) { Clip c = clips.FirstOrDefault(x => x.name.GetHashCode() == _hash); if (c != null) Begin(c.name, _time); }
 		public void Rebind() { m_pending.Clear(); m_state = ""; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int _layer)
 		{

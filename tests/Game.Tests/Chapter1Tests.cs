@@ -44,6 +44,13 @@ public class Chapter1Tests : GameTest
 
 	static void Clicks(Component _target, int _times) { for (int i = 0; i < _times; i++) Click(_target.gameObject); }
 
+	/// <summary>Plays a scene of chapter 1 act 3, whose rate popup (J12) this player has already answered.</summary>
+	static Level Act3(string _scene, Action<GameScene> _fill)
+	{
+		PlayerPrefs.SetInt("rateme", 1);
+		return PlayScene(1, 3, _scene, _fill);
+	}
+
 	static void Reload()
 	{
 		Level.Instance.TransitionToScene(Level.m_currentScene);
@@ -403,7 +410,7 @@ public class Chapter1Tests : GameTest
 	public void J32_VaseFilledFromTheKettleGivesTheKey()
 	{
 		PuzzleVaseAct2 vase = null;
-		PlayScene(1, 2, "c1a2_zoom_vase", s => vase = Obj<PuzzleVaseAct2>("vase", s.transform, 0, 0, 2).gameObject.AddComponent<Animator>().gameObject.GetComponent<PuzzleVaseAct2>());
+		PlayScene(1, 2, "c1a2_zoom_vase", s => { vase = Obj<PuzzleVaseAct2>("vase", s.transform, 0, 0, 2); vase.gameObject.AddComponent<Animator>(); });
 		Animator animator = vase.GetComponent<Animator>();
 		Select("item_c1a2_kettle");
 		Click(vase.gameObject);
@@ -450,5 +457,315 @@ public class Chapter1Tests : GameTest
 		Assert.True(floor.clue.activeSelf && !floor.nails.activeSelf && !floor.floorboardParent.activeSelf);
 		Reload();
 		Assert.True(floor.clue.activeSelf && !floor.nails.activeSelf && !floor.floorboardParent.activeSelf);
+	}
+
+	// The shed lock: 25 path buttons with their arrows, four puzzle buttons, a reset button
+	static PuzzleShedLock ShedLock(GameScene _scene)
+	{
+		PuzzleShedLock shed = Build.Add<PuzzleShedLock>("shed_lock", _scene.transform);
+		shed.buttons = Grid<PuzzleShedLockButton>(shed.transform).ToArray();
+		foreach (PuzzleShedLockButton button in shed.buttons) Build.Obj("arrow", button.transform);
+		shed.puzzles = Enumerable.Range(0, 4).Select(i => Btn("puzzle_" + i, shed.transform, -1.8f + i * 1.2f, -3.8f, i).gameObject.AddComponent<PuzzleShedLockPuzzleButton>()).ToArray();
+		foreach (PuzzleShedLockPuzzleButton puzzle in shed.puzzles)
+		{
+			puzzle.spriteOn = Build.Blank(1, 1, "on");
+			puzzle.spriteOffUp = Build.Blank(1, 1, "up");
+			puzzle.spriteOffDown = Build.Blank(1, 1, "down");
+		}
+		shed.resetButton = Btn("reset", shed.transform, 3.6f, 2.4f);
+		shed.transitionOutScene = "c1a3_shed";
+		return shed;
+	}
+
+	// each puzzle's start button, then the arrows that walk the path over every free button
+	static readonly int[][] s_paths =
+	{
+		new[] { 0, 1, 9, 23, 15, 6, 13, 17, 11, 12 },
+		new[] { 5, 0, 1, 6, 10, 15, 21, 19, 3, 8, 12, 17 },
+		new[] { 7, 8, 4, 3, 5, 21, 19, 13, 16, 17 },
+		new[] { 8, 9, 14, 18, 23, 22, 16, 10, 5, 1, 7, 13 },
+	};
+
+	static string SpriteOf(Component _c) { return _c.GetComponent<SpriteRenderer>().sprite.name; }
+	static int Count(PuzzleShedLock _shed, PuzzleShedLockButton.ButtonState _state) { return _shed.buttons.Count(b => b.GetState() == _state); }
+
+	[Fact]
+	public void J34_ShedLockFourPathPuzzlesUnlockTheShedAndExit()
+	{
+		Scenes.Level("c1a3_shed", 17.8f, null);
+		PuzzleShedLock shed = null;
+		Act3("c1a3_zoom_shed_lock", s => shed = ShedLock(s));
+		int[] blocked = { 0, 4, 2, 7 };
+		for (int p = 0; p < 4; p++)
+		{
+			Assert.Equal(p, M.GetSaveInt("SHED_LOCK_PUZZLE", -1));
+			Assert.Equal("down", SpriteOf(shed.puzzles[p]));
+			Assert.Equal(blocked[p], Count(shed, PuzzleShedLockButton.ButtonState.BLOCKED));
+			Assert.False(M.IsEventComplete(Events.EVENT_ID_C1A3_SHED_UNLOCKED));
+			Clicks(shed.buttons, s_paths[p]);
+			Assert.Equal(0, Count(shed, PuzzleShedLockButton.ButtonState.OFF));
+			Assert.Equal(1, M.GetSaveInt("SHED_LOCK_" + p + "_COMPLETE"));
+			Assert.Equal("on", SpriteOf(shed.puzzles[p]));
+			if (p == 1)
+			{
+				// the solved puzzles stay solved when the scene loads again
+				Reload();
+				Assert.Equal("on", SpriteOf(shed.puzzles[0]));
+			}
+			else if (p < 3)
+			{
+				Seconds(1.1f);
+			}
+		}
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A3_SHED_UNLOCKED));
+		Seconds(0.8f);
+		Assert.Equal("c1a3_zoom_shed_lock", Level.m_currentScene);
+		Until(() => Level.m_currentScene == "c1a3_shed", 1);
+	}
+
+	[Fact]
+	public void J34_ShedLockRulesResetDeadEndAndChoosingAPuzzle()
+	{
+		PuzzleShedLock shed = null;
+		Act3("c1a3_zoom_shed_lock", s => shed = ShedLock(s));
+		Clicks(shed.buttons, 0, 1);
+		Assert.Equal(4, Count(shed, PuzzleShedLockButton.ButtonState.ON));
+		Assert.Equal(PuzzleShedLockButton.ButtonState.DOWN, shed.buttons[9].GetState());
+		Assert.True(shed.buttons[9].transform.GetChild(0).gameObject.activeSelf);
+		Click(shed.resetButton.gameObject);
+		Assert.Equal(25, Count(shed, PuzzleShedLockButton.ButtonState.OFF));
+
+		// a walk that leaves no way on resets itself after a second
+		Clicks(shed.buttons, 1, 6, 20, 15);
+		Assert.Equal(PuzzleShedLockButton.ButtonState.SELECTED, shed.buttons[0].GetState());
+		Assert.Equal(9, Count(shed, PuzzleShedLockButton.ButtonState.ON));
+		Seconds(1.1f);
+		Assert.Equal(25, Count(shed, PuzzleShedLockButton.ButtonState.OFF));
+
+		// another puzzle can be chosen; a solved one cannot
+		Click(shed.puzzles[2].gameObject);
+		Assert.Equal(2, M.GetSaveInt("SHED_LOCK_PUZZLE"));
+		Assert.Equal(PuzzleShedLockButton.ButtonState.BLOCKED, shed.buttons[6].GetState());
+		Assert.Equal("up", SpriteOf(shed.puzzles[0]));
+		Clicks(shed.buttons, s_paths[2]);
+		Seconds(1.1f);
+		Assert.Equal(3, M.GetSaveInt("SHED_LOCK_PUZZLE"));
+		Click(shed.puzzles[2].gameObject);
+		Assert.Equal(3, M.GetSaveInt("SHED_LOCK_PUZZLE"));
+		Assert.Equal(0, M.GetSaveInt("SHED_LOCK_0_COMPLETE"));
+		Assert.False(M.IsEventComplete(Events.EVENT_ID_C1A3_SHED_UNLOCKED));
+	}
+
+	[Fact]
+	public void J35_ShedDoorLockedGoesToThePuzzleUnlockedOpensOnTheGun()
+	{
+		Scenes.Level("c1a3_zoom_shed_lock", 17.8f, null);
+		PuzzleShedLockDoor door = null;
+		Item gun = null;
+		Act3("c1a3_shed", s =>
+		{
+			door = Btn("gun_cabinet", s.transform, 0, 0).gameObject.AddComponent<PuzzleShedLockDoor>();
+			door.requiredEvent = Events.EVENT_ID_C1A3_SHED_UNLOCKED;
+			door.puzzleScene = "c1a3_zoom_shed_lock";
+			gun = Obj<Item>("gun", door.transform, 1.5f, 0);
+			gun.identifier = "item_c1a3_gun";
+			gun.gameObject.AddComponent<Animator>();
+			door.contents = new[] { gun };
+		});
+		Assert.False(door.GetComponent<SpriteRenderer>().enabled || gun.gameObject.activeSelf);
+		Click(door.gameObject);
+		Frames(1);
+		Assert.Equal("c1a3_zoom_shed_lock", Level.m_currentScene);
+
+		M.EventComplete(Events.EVENT_ID_C1A3_SHED_UNLOCKED);
+		Level.Instance.TransitionToScene("c1a3_shed");
+		Frames(2);
+		Click(door.gameObject);
+		Assert.True(door.GetComponent<SpriteRenderer>().enabled && gun.gameObject.activeSelf);
+		Assert.Equal("sfx_gun_door_open", LastSfx());
+		Click(gun.gameObject);
+		Assert.True(M.IsItemInInventory("item_c1a3_gun"));
+		Click(door.gameObject);
+		Assert.False(door.GetComponent<SpriteRenderer>().enabled || gun.gameObject.activeSelf);
+		Click(door.gameObject);
+		Assert.True(door.GetComponent<SpriteRenderer>().enabled && !gun.gameObject.activeSelf);
+		Assert.Equal("c1a3_shed", Level.m_currentScene);
+	}
+
+	static SliderTicker Ticker(Transform _parent, bool _vertical, int _range, float _tick)
+	{
+		SliderTicker ticker = Build.Add<SliderTicker>("ticker", _parent, _vertical ? 4 : 0, _vertical ? 0 : -4);
+		ticker.marker = Build.Add<SpriteRenderer>("marker", ticker.transform).transform;
+		ticker.vertical = _vertical;
+		ticker.minPosition = -_range;
+		ticker.maxPosition = _range;
+		ticker.tickDuration = _tick;
+		return ticker;
+	}
+
+	/// <summary>Holds the mouse on the gun and lets go once the aim holds.</summary>
+	static void Shoot(Component _gun, Func<bool> _aimed)
+	{
+		Host.mousePosition = ScreenOf(_gun.transform.position);
+		Host.mouseHeld = true;
+		Host.Frame();
+		Until(_aimed, 30);
+		Host.mouseHeld = false;
+		Host.Frame();
+	}
+
+	[Fact]
+	public void J36_ShootingPracticeHitsTheCanWhereTheTickersMeet()
+	{
+		PuzzleShooting range = null;
+		Act3("c1a3_zoom_shooting", s =>
+		{
+			range = Build.Add<PuzzleShooting>("shooting", s.transform);
+			range.horizontalTicker = Ticker(range.transform, false, 6, 0.1f);
+			range.verticalTicker = Ticker(range.transform, true, 4, 0.15f);
+			range.gunClick = Btn("gun_area", range.transform, 0, -1.5f);
+			range.gun = Build.Add<PuzzleShootingGunBop>("gun", range.transform, 0, -3);
+			range.gun.distance = 0.1f;
+			range.gunFlash = Build.Add<Animator>("flash", range.gun.transform);
+			range.sfxCanHit = Loop("sfx_can", range.transform);
+			range.can = Build.Add<Animator>("can", range.transform, 0, 2);
+			range.failedSceneId = "c1a3_backyard";
+		});
+		SliderTicker h = range.horizontalTicker, v = range.verticalTicker;
+		HashSet<int> ticks = new HashSet<int>();
+		for (int i = 0; i < 90; i++)
+		{
+			Frames(1);
+			ticks.Add(h.GetPosition());
+			Assert.Equal(h.GetPosition() * 0.2f, h.marker.localPosition.x, 3);
+		}
+		Assert.Equal(Enumerable.Range(-6, 13), ticks.OrderBy(t => t));
+
+		// a shot off the mark misses; one where the tickers meet the answer hits the can
+		Shoot(range.gunClick, () => h.GetPosition() != 5);
+		Assert.True(range.gunFlash.GetTrigger("shoot"));
+		Assert.False(range.gun.IsReadyToShoot());
+		Assert.False(M.IsEventComplete(Events.EVENT_ID_C1A3_PRACTICE_COMPLETE));
+		Seconds(1.4f);
+		Shoot(range.gunClick, () => h.GetPosition() == 5 && v.GetPosition() == -2);
+		Assert.True(M.IsEventComplete(Events.EVENT_ID_C1A3_PRACTICE_COMPLETE));
+		Seconds(0.3f);
+		Assert.True(range.can.GetTrigger("hit") && range.sfxCanHit.isPlaying);
+		Until(() => Level.m_currentScene == "c1a3_backyard", 2);
+		Level.Instance.TransitionToScene("c1a3_zoom_shooting");
+		Frames(2);
+		Assert.False(range.can.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J38_ShedSlidingTilePressReachesThePuzzle()
+	{
+		PuzzleShedSliding sliding = null;
+		Act3("c1a3_zoom_shed_sliding", s =>
+		{
+			sliding = Build.Add<PuzzleShedSliding>("sliding", s.transform);
+			sliding.key = Btn("key", sliding.transform, 3.6f, 0);
+			sliding.tiles = Enumerable.Range(0, 9).Select(i => Obj<PuzzleShedSlidingTile>("tile_" + i, sliding.transform, -1.2f + i % 3 * 1.2f, 1.2f - i / 3 * 1.2f)).ToArray();
+			for (int i = 0; i < 9; i++) { sliding.tiles[i].slidingTileIndex = i; sliding.tiles[i].slidingTileType = i % 8; }
+			sliding.emptyTile = sliding.tiles[8];
+			sliding.emptyTile.isEmpty = true;
+		});
+		List<string> log = new List<string>();
+		Action<string> sink = Debug.sink;
+		Debug.sink = m => { log.Add(m); sink(m); };
+		try
+		{
+			Click(sliding.tiles[4].gameObject);
+			Click(sliding.tiles[8].gameObject);
+		}
+		finally { Debug.sink = sink; }
+		Assert.Contains("OnTileDown: 4", log);
+		Assert.DoesNotContain("OnTileDown: 8", log);
+	}
+
+	[Fact]
+	public void J21_ScreenShakeAndAmbientMoversChangeOverTime()
+	{
+		DustParticle dust = null;
+		LightAnimation lamp = null;
+		SpriteRenderer glow = null, blink = null;
+		Animator[] birds = null;
+		Level level = PlayScene(1, 2, "c1a2_basement", s =>
+		{
+			dust = Build.Add<SpriteRenderer>("dust", s.transform).gameObject.AddComponent<DustParticle>();
+			dust.m_speed = 0.5f;
+			lamp = Build.Add<Light>("lamp", s.transform).gameObject.AddComponent<LightAnimation>();
+			lamp.minIntensity = 0.5f;
+			lamp.maxIntensity = 1.5f;
+			glow = Build.Add<SpriteRenderer>("fire_light", s.transform);
+			glow.gameObject.AddComponent<PuzzleFireplaceLight>();
+			blink = Build.Add<SpriteRenderer>("indicator", s.transform);
+			blink.gameObject.AddComponent<PuzzleC3A2LightIndication>();
+			birds = new[] { 0, 1 }.Select(i => Build.Animator(Build.Obj("bird_" + i, s.transform), ("idle", 2, null, null))).ToArray();
+			foreach (Animator bird in birds) { bird.Play("idle"); bird.gameObject.AddComponent<RandomAnimationLoopStart>(); }
+		});
+		Transform scene = dust.transform.parent;
+		Vector3 home = scene.position, start = dust.transform.position;
+		Assert.NotEqual(birds[0].GetCurrentAnimatorStateInfo(0).normalizedTime, birds[1].GetCurrentAnimatorStateInfo(0).normalizedTime);
+
+		level.ScreenShake(2, 0.1f, 0.3f);
+		Seconds(0.5f);
+		Assert.NotEqual(home, scene.position);
+		Assert.InRange(scene.position.y, -0.3f, 0.3f);
+		level.StopScreenShake();
+		Vector3 still = scene.position;
+
+		List<float> lights = new List<float>(), glows = new List<float>(), blinks = new List<float>(), dusts = new List<float>();
+		for (int i = 0; i < 400; i++)
+		{
+			Frames(1);
+			lights.Add(lamp.GetComponent<Light>().intensity);
+			glows.Add(glow.color.a);
+			blinks.Add(blink.color.a);
+			dusts.Add(dust.GetComponent<SpriteRenderer>().color.a);
+		}
+		Assert.Equal(still, scene.position);
+		Assert.NotEqual(start, dust.transform.position);
+		Assert.True(dusts.Min() < 0.05f && dusts.Max() == 1.0f);
+		Assert.True(lights.Distinct().Count() > 100 && lights.Min() >= 0.5f && lights.Max() <= 1.5f);
+		Assert.True(glows.Distinct().Count() > 100 && glows.Min() >= 0.5f);
+		Assert.True(blinks.Min() < 0.05f && blinks.Max() > 0.75f);
+	}
+
+	[Fact]
+	public void J21_MovableObjectAndCurtainDragWithinTheirLimitsAndKeepThem()
+	{
+		MovableObject box = null;
+		PuzzleCurtain curtain = null;
+		PlayScene(1, 1, "c1a1_zoom_window", s =>
+		{
+			box = Obj<MovableObject>("box", s.transform, -5, -2);
+			box.m_boundsLeft = -6;
+			box.m_boundsRight = -3;
+			box.m_boundsDown = -3;
+			box.m_boundsUp = 0;
+			box.savesPosition = true;
+			box.saveIdentifier = "c1a1_box";
+			curtain = Build.Clickable<PuzzleCurtain>("curtain", s.transform, 2, 0, 4, 6);
+		});
+		Drag(box.transform.position, box.transform.position + new Vector3(6, 5, 0));
+		Assert.Equal(new Vector2(-3, 0), (Vector2)box.transform.localPosition);
+		Assert.Equal(-3.0f, M.GetSaveFloat("c1a1_box_x", 0));
+		Assert.Equal(0.0f, M.GetSaveFloat("c1a1_box_y", 1));
+
+		// the curtain folds towards its right edge, no smaller than a fifth
+		Drag(curtain.transform.position, curtain.transform.position + new Vector3(12, 0, 0));
+		Assert.Equal("sfx_curtain", LastSfx());
+		Assert.Equal(0.2f, curtain.transform.localScale.x, 3);
+		Assert.Equal(3.6f, curtain.transform.localPosition.x, 3);
+		Assert.Equal(0.2f, M.GetSaveFloat("c1a1_curtain_scale", 1), 3);
+		Reload();
+		Assert.Equal(new Vector2(-3, 0), (Vector2)box.transform.localPosition);
+		Assert.Equal(0.2f, curtain.transform.localScale.x, 3);
+		Drag(curtain.transform.position, curtain.transform.position + new Vector3(-4, 0, 0));
+		Assert.Equal(0.5f, curtain.transform.localScale.x, 2);
+		Drag(curtain.transform.position, curtain.transform.position + new Vector3(-12, 0, 0));
+		Assert.Equal(1.0f, M.GetSaveFloat("c1a1_curtain_scale", 0), 3);
+		Assert.Equal(2.0f, curtain.transform.localPosition.x, 3);
 	}
 }
