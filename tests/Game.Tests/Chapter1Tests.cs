@@ -43,6 +43,7 @@ public class Chapter1Tests : GameTest
 	}
 
 	static void Clicks(Component _target, int _times) { for (int i = 0; i < _times; i++) Click(_target.gameObject); }
+	static void Clicks<T>(IList<T> _targets, params int[] _indices) where T : Component { foreach (int i in _indices) Click(_targets[i].gameObject); }
 
 	/// <summary>Plays a scene of chapter 1 act 3, whose rate popup (J12) this player has already answered.</summary>
 	static Level Act3(string _scene, Action<GameScene> _fill)
@@ -67,7 +68,6 @@ public class Chapter1Tests : GameTest
 		source.loop = true;
 		return source;
 	}
-	static void Clicks<T>(IList<T> _targets, params int[] _indices) where T : Component { foreach (int i in _indices) Click(_targets[i].gameObject); }
 
 	[Fact]
 	public void J23_LukesSuitcaseOpensOn394()
