@@ -83,7 +83,7 @@ public static class Menu
 		menu.m_btnAchievements = achievements.gameObject;
 		menu.achievements = achievements.GetComponent<Image>();
 		menu.achievementsIOS = Build.Blank(1, 1, "achievements_ios");
-		Build.Button("cross_promo_slider", main, -200, -300, menu.OnCrossPromoSliderPressed);
+		ShopPrefabs.CrossPromoSlider(Build.Button("cross_promo_slider", main, -200, -300, menu.OnCrossPromoSliderPressed).gameObject);
 
 		menu.m_chapterAnimator = Panel("chapter_select", limited);
 		Transform chapters = menu.m_chapterAnimator.transform;

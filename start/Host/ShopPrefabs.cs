@@ -1,6 +1,5 @@
 // The host's part: the prefabs of the shop, the hint menu and the more-games list (what the editor's prefab assets hold), built in code.
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class ShopPrefabs
@@ -10,15 +9,6 @@ public static class ShopPrefabs
 		Host.RegisterPrefab("prefabs/shop_menu", BuildShopMenu);
 		Host.RegisterPrefab("prefabs/hint_menu", BuildHintMenu);
 		Host.RegisterPrefab("prefabs/more_games", BuildMoreGames);
-		// the main menu scene's slider button (Menu.cs) holds the slider's parts as well
-		SceneManager.sceneLoaded += (_scene, _mode) =>
-		{
-			Mainmenu menu = _scene.name == "mainmenu" ? Object.FindAnyObjectByType<Mainmenu>() : null;
-			if (menu != null)
-			{
-				CrossPromoSlider(menu.m_mainmenuAnimator.transform.Find("cross_promo_slider").gameObject);
-			}
-		};
 	}
 
 	/// <summary>The cross-promotion slider on a button: two game images (the second slides in), a loading sign, the swap clip.</summary>
