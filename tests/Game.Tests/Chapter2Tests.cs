@@ -1,0 +1,209 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// Chapter 2's puzzles, each played in a running act: its scene holds the objects that its builder makes
+public class Chapter2Tests : GameTest
+{
+	// ---- builders: the objects a puzzle's scene holds, direct children of the scene ----
+
+	static GameObject Off(string _name, Transform _parent, float _x = 0, float _y = 0)
+	{
+		GameObject go = Build.Obj(_name, _parent, _x, _y);
+		go.AddComponent<SpriteRenderer>().sprite = Build.Blank();
+		go.SetActive(false);
+		return go;
+	}
+
+	static ColliderClick Button(string _name, Transform _parent, float _x, float _y, float _w = 1, float _h = 1)
+	{
+		return Build.Clickable<ColliderClick>(_name, _parent, _x, _y, _w, _h);
+	}
+
+	static Sprite[] Sprites(int _count) { return Enumerable.Range(0, _count).Select(i => Build.Blank(1, 1, "s" + i)).ToArray(); }
+
+	static AudioSource Sound(string _name, Transform _parent)
+	{
+		AudioSource source = Build.Add<AudioSource>(_name, _parent);
+		source.playOnAwake = false;
+		source.clip = AudioClip.Create(_name, 1, 1, 1, false);
+		return source;
+	}
+
+	// ---- playing ----
+
+	/// <summary>Starts act 2._act, sets up what earlier play left (_before), then zooms into _scene, built by _build.</summary>
+	static Level Enter(int _act, string _scene, Action<Transform> _build, Action _before = null)
+	{
+		Scenes.Level(_scene, 17.8f, scene => _build(scene.transform));
+		Level level = StartAct(2, _act);
+		_before?.Invoke();
+		return Visit(_scene);
+	}
+
+	static Level Visit(string _scene)
+	{
+		Level.Instance.TransitionToScene(_scene, Transition.TransitionType.TRANSITION_ZOOM);
+		Until(() => Level.m_currentScene == _scene);
+		Frames(2);
+		return Level.Instance;
+	}
+
+	static Transform Scene() { return Object.FindAnyObjectByType<GameScene>().transform; }
+	static GameObject Get(string _name) { return Scene().Find(_name).gameObject; }
+
+	/// <summary>Clicks the named objects of the scene in turn, letting each settle.</summary>
+	static void Tap(params string[] _names)
+	{
+		foreach (string name in _names)
+		{
+			Click(Get(name));
+			Frames(15);
+		}
+	}
+
+	static void Give(params string[] _items) { foreach (string item in _items) Model.Instance.AddInventoryItem(item); }
+
+	/// <summary>Selects an item by clicking its inventory button.</summary>
+	static void Select(string _item)
+	{
+		ClickUi(Level.Instance.m_inventory.m_inventoryButtons.First(b => b.GetItemIdentifier() == _item));
+		Assert.Equal(_item, Model.Instance.GetInventoryItemSelected());
+	}
+
+	static bool Used(string _item) { return Model.Instance.IsItemUsed(_item); }
+	static bool Has(string _item) { return Model.Instance.IsItemInInventory(_item); }
+	static bool Done(string _event) { return Model.Instance.IsEventComplete(_event); }
+	static int Shots(string _clip) { return SoundManager.Instance.GetComponent<AudioSource>().oneShots.Count(c => c.name == _clip); }
+
+	// ---- J40 cooking ----
+
+	static void Cooking(Transform _s)
+	{
+		PuzzleC2A1Cooking cooking = Build.Add<PuzzleC2A1Cooking>("cooking", _s);
+		cooking.recipeColliderClick = Button("recipe_spot", _s, 3, 3, 2, 1.5f);
+		cooking.recipe = Off("recipe", _s, 3, 3);
+		cooking.sink = Button("sink", _s, -4, 2, 2, 1);
+		cooking.bowl = Button("bowl", _s, 3.5f, -2);
+		cooking.spriteBowlFull = Build.Blank(1, 1, "bowl_full");
+		cooking.flour = Button("flour", _s, -4, -2).gameObject;
+		cooking.movableFlour = cooking.flour.AddComponent<PuzzleC2A1Movable>();
+		cooking.cupSmall = Button("small", _s, -1.5f, -2).gameObject.AddComponent<PuzzleC2A1Cup>();
+		cooking.cupSmall.levels = Sprites(4);
+		cooking.movableCupSmall = cooking.cupSmall.gameObject.AddComponent<PuzzleC2A1Movable>();
+		cooking.cupMedium = Button("medium", _s, 1, -2).gameObject.AddComponent<PuzzleC2A1Cup>();
+		cooking.cupMedium.levels = Sprites(6);
+		cooking.movableCupMedium = cooking.cupMedium.gameObject.AddComponent<PuzzleC2A1Movable>();
+		cooking.hintSink = Off("hint_sink", _s);
+		cooking.hintBowl = Off("hint_bowl", _s);
+		cooking.hintFlour = Off("hint_flour", _s);
+		cooking.hintSmall = Off("hint_small", _s);
+		cooking.hintMedium = Off("hint_medium", _s);
+	}
+
+	[Fact]
+	public void J40_CookingMeasuresFourPartsOfFlourIntoTheBowl()
+	{
+		Level level = Enter(1, "c2a1_kitchen_table", Cooking);
+		Give("item_c2a1_recipe", "item_c2a1_measuringcup_s", "item_c2a1_measuringcup_m");
+		Select("item_c2a1_recipe");
+		Tap("recipe_spot");
+		Select("item_c2a1_measuringcup_s");
+		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Select("item_c2a1_measuringcup_m");
+		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Assert.True(Get("recipe").activeSelf && Get("small").activeSelf && Get("medium").activeSelf);
+		Assert.True(Used("item_c2a1_recipe") && Used("item_c2a1_measuringcup_s") && Used("item_c2a1_measuringcup_m"));
+
+		// 5 into the medium cup, 3 of it into the small one, small emptied, 2 across, 5 more, topping up the small leaves 4
+		Tap("flour", "medium", "medium", "small", "small", "sink", "medium", "small");
+		Tap("flour", "medium", "medium", "small");
+		Assert.Equal(4, Get("medium").GetComponent<PuzzleC2A1Cup>().GetAmount());
+		Tap("medium", "bowl");
+		Assert.True(Done("event_puzzle_cooking_flour"));
+		Assert.Equal("bowl_full", Get("bowl").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.True(level.IsPlayingThought("dialogue_got_it"));
+		Tap("bowl");
+		Assert.True(Has("item_c2a1_pancakemix"));
+		Assert.False(Get("bowl").activeSelf);
+	}
+
+	// ---- J41 drain, J42 pancake pan ----
+
+	static Animator Animated(string _name, Transform _parent, float _x, float _y, params (string, float, string, string)[] _clips)
+	{
+		GameObject go = Build.Obj(_name, _parent, _x, _y);
+		go.AddComponent<SpriteRenderer>().sprite = Build.Blank();
+		go.AddComponent<AnimatedObject>();
+		return Build.Animator(go, _clips);
+	}
+
+	static void Drain(Transform _s)
+	{
+		PuzzleC2A1Drain drain = Build.Add<PuzzleC2A1Drain>("drain_puzzle", _s);
+		drain.leftArrowClick = Button("left", _s, -2, 0);
+		drain.rightArrowClick = Button("right", _s, 2, 0);
+		drain.upArrowClick = Button("up", _s, 0, 2);
+		drain.downArrowClick = Button("down", _s, 0, -2);
+		drain.drain = Button("drain", _s, -4, -3, 2, 1);
+		drain.strainer = Animated("strainer", _s, -4, -3);
+		drain.hanger = Animated("hanger", _s, -4, 0, ("remove", 0.3f, "OnAnimationComplete", "squish"), ("remove", 0.6f, "OnAnimationComplete", "clear"), ("remove", 1, "OnAnimationComplete", "complete"));
+		drain.hanger.gameObject.SetActive(false);
+		drain.sfxHangerWiggle = Sound("sfx_wiggle", _s);
+		drain.sfxDrainClear = Sound("sfx_clear", _s);
+	}
+
+	[Fact]
+	public void J41_DrainHangerWiggledUpDownDownLeftClearsTheShower()
+	{
+		Scenes.Level("c2a1_bathroom", 17.8f, null);
+		Enter(1, "c2a1_bathtub", Drain);
+		Tap("drain");
+		Assert.Equal(1, Model.Instance.GetSaveInt("bathroom_tub_siv_moved"));
+		Assert.True(Get("strainer").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("open"));
+		Give("item_c2a1_hanger");
+		Select("item_c2a1_hanger");
+		Tap("drain");
+		Assert.True(Used("item_c2a1_hanger") && Get("hanger").activeSelf && Get("up").activeSelf);
+		Tap("up", "down", "down", "left");
+		Assert.True(Done("event_puzzle_shower_unblocked"));
+		Assert.False(Get("left").activeSelf);
+		Until(() => Level.m_currentScene == "c2a1_bathroom", 4);
+		Assert.Equal(1, Shots("sfx_squish_drain"));
+	}
+
+	static void Pan(Transform _s)
+	{
+		PuzzleC2A1Pan pan = Build.Add<PuzzleC2A1Pan>("pan_puzzle", _s);
+		Build.Animator(pan.gameObject, ("cook", 2, "OnAnimationComplete", null));
+		pan.panClick = Button("pan", _s, -2, 0);
+		pan.plateClick = Button("plate", _s, 2, 0);
+		pan.stoveKnob = Button("knob", _s, -2, -3);
+		pan.pancakes = Off("pancakes", _s, 2, 0);
+		pan.element = Off("element", _s, -2, -1);
+		pan.panSprites = Sprites(2);
+	}
+
+	[Fact]
+	public void J42_PancakePanCooksTheMixOnTheStove()
+	{
+		Enter(1, "c2a1_stove", Pan);
+		Give("item_c2a1_pancakemix");
+		Select("item_c2a1_pancakemix");
+		Tap("pan");
+		Assert.True(Used("item_c2a1_pancakemix"));
+		Assert.Equal("s1", Get("pan").GetComponent<SpriteRenderer>().sprite.name);
+		Tap("knob");
+		Assert.Equal(330, Get("knob").transform.eulerAngles.z, 2);
+		Assert.True(Get("element").activeSelf && Done("event_puzzle_c2a1_mixcooked"));
+		Tap("plate");
+		Assert.False(Has("item_c2a1_pancakes"));
+		Until(() => Get("pancakes").activeSelf, 2);
+		Assert.Equal("s0", Get("pan").GetComponent<SpriteRenderer>().sprite.name);
+		Tap("plate");
+		Assert.True(Has("item_c2a1_pancakes"));
+		Assert.False(Get("plate").activeSelf);
+	}
+}
