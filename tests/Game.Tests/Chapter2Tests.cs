@@ -206,4 +206,207 @@ public class Chapter2Tests : GameTest
 		Assert.True(Has("item_c2a1_pancakes"));
 		Assert.False(Get("plate").activeSelf);
 	}
+
+	// ---- J43 lounge window, hooded-man focus, kitchen items ----
+
+	static void Window(Transform _s)
+	{
+		PuzzleC2A1LoungeWindow window = Build.Add<PuzzleC2A1LoungeWindow>("window", _s);
+		window.hoodedMen = new[] { Off("man0", _s), Off("man1", _s), Off("man2", _s) };
+		window.events = new[] { "event_puzzle_hooded0", "event_puzzle_hooded1", "event_puzzle_hooded2" };
+	}
+
+	static void Kitchen(GameScene _s)
+	{
+		PuzzleC2A1KitchenItems items = Build.Add<PuzzleC2A1KitchenItems>("kitchen_items", _s.transform);
+		string[] names = { "bowl", "cup_m", "cup_s", "recipe", "plate", "pancakes" };
+		GameObject[] objects = names.Select(n => Off(n, _s.transform)).ToArray();
+		(items.bowl, items.measuringCupM, items.measuringCupS, items.recipe, items.plate, items.pancakes) = (objects[0], objects[1], objects[2], objects[3], objects[4], objects[5]);
+	}
+
+	[Fact]
+	public void J43_LoungeWindowHoodedMenFocusAndKitchenItemsByState()
+	{
+		Scenes.Level("c2a1_hallway", 30, s => Build.Add<PuzzleHoodedManFocus>("focus", s.transform).hoodedMan = Build.Obj("hooded_man", s.transform, 9));
+		Scenes.Level("cinematic_hoodedman", 17.8f, null);
+		Scenes.Level("c2a1_kitchen", 17.8f, Kitchen);
+
+		// each visit to the window shows the next hooded man, who fades away
+		Enter(1, "c2a1_lounge_window", Window);
+		Assert.True(Done("event_puzzle_hooded0") && Get("man0").activeSelf);
+		Seconds(3);
+		Assert.Equal(1, Shots("sfx_hooded_man_fade"));
+		Seconds(1.1f);
+		Assert.Equal(0, Get("man0").GetComponent<SpriteRenderer>().color.a);
+		Visit("c2a1_lounge_window");
+		Assert.True(Done("event_puzzle_hooded1") && Get("man1").activeSelf && !Get("man0").activeSelf);
+		Assert.False(Done("event_puzzle_hooded2"));
+
+		// scrolling the hallway brings the hooded man in view: the camera is taken to him, then his cinematic plays
+		Level level = Visit("c2a1_hallway");
+		Frames(10);
+		Assert.True(level.GetCameraTransform().position.x < 1);
+		Host.mouseHeld = true;
+		for (int i = 0; i < 30; i++)
+		{
+			Host.mousePosition = new Vector3(900 - i * 20, 360, 0);
+			Host.Frame();
+		}
+		Host.mouseHeld = false;
+		Until(() => level.GetCameraTransform().position.x > 8.9f);
+		Until(() => Level.m_currentScene == "cinematic_hoodedman");
+
+		// the kitchen shows what the player placed, and the pancakes once the mix is cooked
+		Give("item_c2a1_measuringcup_m", "item_c2a1_recipe", "item_c2a1_pancakemix");
+		Model.Instance.UseInventoryItem("item_c2a1_measuringcup_m");
+		Model.Instance.UseInventoryItem("item_c2a1_recipe");
+		Model.Instance.EventComplete("event_puzzle_c2a1_mixcooked");
+		Visit("c2a1_kitchen");
+		Assert.Equal(new[] { false, true, false, true, false, true }, new[] { "bowl", "cup_m", "cup_s", "recipe", "plate", "pancakes" }.Select(n => Get(n).activeSelf));
+	}
+
+	// ---- J44 safe dials ----
+
+	static void Safe(Transform _s)
+	{
+		PuzzleC2A2Safe safe = Build.Add<PuzzleC2A2Safe>("safe", _s);
+		safe.dials = new[] { -3, 0, 3 }.Select((x, i) => Button("dial" + i, _s, x, 0, 2, 2).gameObject.AddComponent<PuzzleC2A2SafeDial>()).ToArray();
+		foreach (PuzzleC2A2SafeDial dial in safe.dials)
+		{
+			(dial.dials, dial.oppositeDials) = (new PuzzleC2A2SafeDial[0], new PuzzleC2A2SafeDial[0]);
+		}
+		safe.dials[0].dials = new[] { safe.dials[1] };
+		safe.dials[1].oppositeDials = new[] { safe.dials[2] };
+		(safe.dials[0].requiredRotation, safe.dials[1].requiredRotation, safe.dials[2].requiredRotation) = (45, 90, 330);
+		safe.dials[2].gameObject.SetActive(false);
+		safe.openSafe = Off("safe_open", _s);
+	}
+
+	/// <summary>Drags the mouse counter-clockwise around a dial by _degrees, from its top, and releases.</summary>
+	static void Turn(string _dial, float _degrees)
+	{
+		Vector3 centre = Get(_dial).transform.position;
+		Host.mouseHeld = true;
+		for (int i = 0; i <= 10; i++)
+		{
+			float angle = (90 + _degrees * i / 10) * Mathf.Deg2Rad;
+			Host.mousePosition = ScreenOf(centre + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle)) * 0.8f);
+			Host.Frame();
+		}
+		Host.mouseHeld = false;
+		Host.Frame();
+	}
+
+	static float[] Angles() { return new[] { "dial0", "dial1", "dial2" }.Select(d => Get(d).transform.eulerAngles.z).ToArray(); }
+
+	[Fact]
+	public void J44_SafeDialsTurnLinkedAndOppositeDialsThenTheSafeOpens()
+	{
+		Enter(2, "c2a2_safe", Safe);
+		Give("item_c2a2_dial");
+		Select("item_c2a2_dial");
+		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Assert.True(Used("item_c2a2_dial") && Get("dial2").activeSelf);
+		Turn("dial0", 50);
+		Assert.Equal(new[] { 45f, 45f, 0f }, Angles());
+		Turn("dial1", 40);
+		Assert.Equal(new[] { 45f, 90f, 315f }, Angles());
+		Assert.False(Done("event_puzzle_c2a2_safe"));
+		Turn("dial2", 20);
+		Assert.True(Done("event_puzzle_c2a2_safe"));
+		Assert.False(Get("safe_open").activeSelf);
+		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Assert.True(Done("event_puzzle_c2a2_safe_open") && Get("safe_open").activeSelf && !Get("dial0").activeSelf);
+	}
+
+	// ---- J45 sundial, J46 window maze, J47 backyard bulbs ----
+
+	static void Sundial(Transform _s)
+	{
+		PuzzleC2A2Sundial sundial = Build.Add<PuzzleC2A2Sundial>("sundial", _s);
+		sundial.shadows = new[] { Off("shadow0", _s), Off("shadow1", _s), Off("shadow2", _s) };
+		sundial.gnomon = Off("gnomon", _s);
+	}
+
+	[Fact]
+	public void J45_SundialGnomonCastsTheShadowsOfTheLitBulbs()
+	{
+		Enter(2, "c2a2_sundial", Sundial, () => Model.Instance.SetSaveInt("backyard_light_on_2", 1));
+		Give("item_c2a2_gnomon");
+		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Assert.False(Get("gnomon").activeSelf);
+		Select("item_c2a2_gnomon");
+		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Assert.True(Used("item_c2a2_gnomon") && Get("gnomon").activeSelf);
+		Assert.Equal(new[] { true, false, true }, new[] { "shadow0", "shadow1", "shadow2" }.Select(n => Get(n).activeSelf));
+	}
+
+	static void Maze(Transform _s)
+	{
+		PuzzleC2A2WindowMaze maze = Build.Add<PuzzleC2A2WindowMaze>("maze", _s);
+		maze.key = Build.Add<Rigidbody2D>("key", _s, -4, 0);
+		maze.key.gameObject.AddComponent<CircleCollider2D>().radius = 0.3f;
+		maze.key.gameObject.AddComponent<PuzzleC2A2Key>();
+		maze.exit = Build.Add<CircleCollider2D>("exit", _s, 3, 0);
+		maze.exit.isTrigger = true;
+		Build.Add<BoxCollider2D>("sill", _s, 0, -0.5f).size = new Vector2(2, 0.5f);
+		Build.Add<BoxCollider2D>("post", _s, -4, 1).size = new Vector2(1, 0.5f);
+	}
+
+	/// <summary>Holds the mouse _lead ahead of the key (the magnet pulls it) until it reaches x, then releases.</summary>
+	static void Pull(Vector3 _lead, float _x)
+	{
+		Transform key = Get("key").transform;
+		Host.mouseHeld = true;
+		for (int i = 0; i < 200 && Mathf.Abs(key.position.x - _x) > 0.1f; i++)
+		{
+			Host.mousePosition = ScreenOf(key.position + _lead);
+			Host.Frame();
+		}
+		Host.mouseHeld = false;
+		Host.Frame();
+	}
+
+	[Fact]
+	public void J46_WindowMazeMagnetPullsTheKeyOutAndItClinks()
+	{
+		Level level = Enter(2, "c2a2_window", Maze);
+		Give("item_c2a2_magnet");
+		Click(Get("key"));
+		Assert.True(level.IsPlayingThought("dialogue_duncan_window_key"));
+		Select("item_c2a2_magnet");
+		Pull(new Vector3(1.2f, 0), 2.7f);
+		Assert.Equal(1, Shots("sfx_key_window"));
+		Assert.True(Has("item_c2a2_magnet"));
+		Click(Get("key"));
+		Assert.True(Done("event_puzzle_grandpa_key") && Has("item_c2a2_grandpa_key") && !Has("item_c2a2_magnet"));
+		Assert.False(Get("key").activeSelf);
+	}
+
+	static void Bulbs(Transform _s)
+	{
+		PuzzleC2A2BackyardLights lights = Build.Add<PuzzleC2A2BackyardLights>("lights", _s);
+		(lights.light0, lights.light1) = (Button("light0", _s, -2, 2), Button("light1", _s, 2, 2));
+		(lights.spriteLight0, lights.spriteLight1) = (Build.Add<SpriteRenderer>("glow0", _s), Build.Add<SpriteRenderer>("glow1", _s));
+	}
+
+	[Fact]
+	public void J47_BackyardBulbMovesBetweenTheLamps()
+	{
+		Enter(2, "c2a2_backyard", Bulbs);
+		Give("item_c2a2_bulb");
+		Tap("light1");
+		Assert.False(Get("glow1").GetComponent<SpriteRenderer>().enabled);
+		Select("item_c2a2_bulb");
+		Tap("light1");
+		Assert.True(Get("glow1").GetComponent<SpriteRenderer>().enabled && Used("item_c2a2_bulb") && !Has("item_c2a2_bulb"));
+		Assert.Equal(1, Model.Instance.GetSaveInt("backyard_light_on_2"));
+		Tap("light1");
+		Assert.True(Has("item_c2a2_bulb") && !Get("glow1").GetComponent<SpriteRenderer>().enabled);
+		Assert.Equal(0, Model.Instance.GetSaveInt("backyard_light_on_2"));
+		Select("item_c2a2_bulb");
+		Tap("light0");
+		Assert.Equal(1, Model.Instance.GetSaveInt("backyard_light_on_1"));
+		Assert.True(Get("glow0").GetComponent<SpriteRenderer>().enabled);
+	}
 }
