@@ -409,4 +409,56 @@ public class Chapter2Tests : GameTest
 		Assert.Equal(1, Model.Instance.GetSaveInt("backyard_light_on_1"));
 		Assert.True(Get("glow0").GetComponent<SpriteRenderer>().enabled);
 	}
+
+	// ---- J48 bookshelves ----
+
+	static void Books(Transform _s, string _name, float _y, string _event, params string[] _books)
+	{
+		PuzzleC2A2Books row = Build.Add<PuzzleC2A2Books>(_name, _s, 0, _y);
+		row.eventCompleteId = _event;
+		row.usesPattern = _name == "bottom";
+		float left = -(_books.Length - 1) * 0.5f;
+		row.minPosition = Build.Obj(_name + "_min", _s, left, _y).transform;
+		row.maxPosition = Build.Obj(_name + "_max", _s, -left, _y).transform;
+		for (int i = 0; i < _books.Length; i++)
+		{
+			PuzzleC2A2Book book = Build.Clickable<PuzzleC2A2Book>(_books[i], row.transform, left + i, 0, 0.8f, 1.5f);
+			book.gameObject.AddComponent<ColliderClick>();
+			book.bookIndex = _books[i][0] == 't' ? _books[i][1] - '0' : -1;
+			book.bookType = _books[i][0] == 'y' ? PuzzleC2A2Book.PuzzleBookType.YELLOW : _books[i][0] == 'r' ? PuzzleC2A2Book.PuzzleBookType.RED : PuzzleC2A2Book.PuzzleBookType.GREEN;
+		}
+	}
+
+	static void Bookshelves(Transform _s)
+	{
+		Books(_s, "top", 2, "event_puzzle_books_top", "t1", "t0", "t2", "t3");
+		Books(_s, "bottom", -2, "event_puzzle_books_bottom", "y0", "g0", "y1", "r0", "r1", "g1", "y2");
+	}
+
+	static Transform Book(string _row, string _book) { return Scene().Find(_row).Find(_book); }
+
+	static void Slide(string _row, string _book, float _dx)
+	{
+		Vector3 from = Book(_row, _book).position;
+		Drag(from, from + new Vector3(_dx, 0), 10);
+	}
+
+	[Fact]
+	public void J48_BookshelvesTopByIndexBottomByColourKeptInTheSave()
+	{
+		Enter(2, "c2a2_bookshelves", Bookshelves);
+		Slide("top", "t0", -1);
+		Assert.True(Done("event_puzzle_books_top"));
+		Assert.Equal(new[] { 0, 1 }, new[] { "t0", "t1" }.Select(b => Model.Instance.GetSaveInt("bookcase_top_" + b)));
+		Slide("bottom", "r0", -1);
+		Assert.False(Done("event_puzzle_books_bottom"));
+		Slide("bottom", "y1", -2);
+		Assert.Equal(new[] { 1, 2, 3 }, new[] { "y1", "g0", "r0" }.Select(b => Model.Instance.GetSaveInt("bookcase_" + b)));
+		Assert.True(Done("event_puzzle_books_bottom"));
+
+		// a later visit lays the books out as saved
+		Visit("c2a2_bookshelves");
+		Assert.Equal(new[] { -1.5f, -0.5f }, new[] { "t0", "t1" }.Select(b => Book("top", b).localPosition.x));
+		Assert.Equal(new[] { -2f, -1f, 0f }, new[] { "y1", "g0", "r0" }.Select(b => Book("bottom", b).localPosition.x));
+	}
 }
