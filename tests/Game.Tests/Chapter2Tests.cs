@@ -461,4 +461,217 @@ public class Chapter2Tests : GameTest
 		Assert.Equal(new[] { -1.5f, -0.5f }, new[] { "t0", "t1" }.Select(b => Book("top", b).localPosition.x));
 		Assert.Equal(new[] { -2f, -1f, 0f }, new[] { "y1", "g0", "r0" }.Select(b => Book("bottom", b).localPosition.x));
 	}
+
+	// ---- J49 cupboard, J50 grandpa's room, J51 bathroom lights ----
+
+	static void Cupboard(Transform _s)
+	{
+		PuzzleC2A2Cupboard cupboard = Build.Add<PuzzleC2A2Cupboard>("cupboard", _s);
+		cupboard.symbols = new[] { 1, 3, 2 }.Select((correct, i) =>
+		{
+			PuzzleC2A2CupboardSymbol symbol = Button("symbol" + i, _s, -2 + i * 2, 1).gameObject.AddComponent<PuzzleC2A2CupboardSymbol>();
+			(symbol.symbols, symbol.correctSymbol, symbol.cupboardSymbolIndex) = (Sprites(4), correct, i);
+			return symbol;
+		}).ToArray();
+		cupboard.door = Button("door", _s, 0, -2.5f, 4, 1.5f);
+		cupboard.safeOpen = Off("safe_open", _s);
+	}
+
+	[Fact]
+	public void J49_CupboardSymbolsUnlockTheDoor()
+	{
+		Enter(2, "c2a2_cupboard", Cupboard);
+		Tap("symbol0", "symbol1", "symbol1", "symbol1", "symbol2", "door");
+		Assert.False(Get("safe_open").activeSelf);
+		Assert.Equal(new[] { 1, 3, 1 }, Enumerable.Range(0, 3).Select(i => Model.Instance.GetSaveInt("puzzle_cupboard_symbol_" + i)));
+		Tap("symbol2");
+		Assert.True(Done("event_puzzle_c2a2_cupboard_complete"));
+		Assert.Equal(1, Shots("sfx_door_unlocked"));
+		Tap("symbol0", "door");
+		Assert.Equal(1, Model.Instance.GetSaveInt("puzzle_cupboard_symbol_0"));
+		Assert.True(Done("event_puzzle_c2a2_cupboard_complete_open") && Get("safe_open").activeSelf && !Get("door").activeSelf);
+	}
+
+	static readonly string[] s_roomParts = { "top_mixed", "top_solved", "bottom_mixed", "bottom_solved", "bookcase_top" };
+
+	static void GrandpasRoom(Transform _s)
+	{
+		PuzzleC2A2GrandpasRoom room = Build.Add<PuzzleC2A2GrandpasRoom>("room", _s);
+		GameObject[] parts = s_roomParts.Select(n => Off(n, _s)).ToArray();
+		(room.booksTopMixed, room.booksTopSolved, room.booksBottomMixed, room.booksBottomSolved, room.bookcaseTop) = (parts[0], parts[1], parts[2], parts[3], parts[4]);
+	}
+
+	[Fact]
+	public void J50_GrandpasRoomShowsBooksAndBookcaseByState()
+	{
+		Enter(2, "c2a2_grandpas_room", GrandpasRoom, () => Model.Instance.EventComplete("event_puzzle_books_top"));
+		Assert.Equal(new[] { false, true, true, false, false }, s_roomParts.Select(n => Get(n).activeSelf));
+		Model.Instance.EventComplete("event_puzzle_books_bottom");
+		Visit("c2a2_grandpas_room");
+		Assert.Equal(new[] { false, true, false, true, false }, s_roomParts.Select(n => Get(n).activeSelf));
+		Model.Instance.EventComplete("event_puzzle_pegboard_complete");
+		Visit("c2a2_grandpas_room");
+		Assert.True(Get("bookcase_top").activeSelf);
+	}
+
+	static void Lights(Transform _s)
+	{
+		PuzzleC2A2Lights lights = Build.Add<PuzzleC2A2Lights>("lights", _s);
+		ColliderClick[] bulbs = Enumerable.Range(0, 3).Select(i => Button("light" + i, _s, -3 + i * 3, 3)).ToArray();
+		foreach (ColliderClick bulb in bulbs)
+		{
+			bulb.GetComponent<SpriteRenderer>().enabled = false;
+		}
+		(lights.light0, lights.light1, lights.light2) = (bulbs[0], bulbs[1], bulbs[2]);
+		lights.clues = new[] { Off("clue0", _s), Off("clue1", _s), Off("clue2", _s) };
+	}
+
+	[Fact]
+	public void J51_BathroomLightShowsTheClueOfItsLamp()
+	{
+		Enter(2, "c2a2_bathroom", Lights);
+		Give("item_c2a2_bulb");
+		Select("item_c2a2_bulb");
+		Tap("light2");
+		Assert.True(Get("light2").GetComponent<SpriteRenderer>().enabled && Get("clue2").activeSelf && Used("item_c2a2_bulb"));
+		Assert.Equal(2, Model.Instance.GetSaveInt("bathroom_light_on"));
+		Tap("light2");
+		Assert.True(Has("item_c2a2_bulb") && !Get("clue2").activeSelf);
+		Assert.Equal(-1, Model.Instance.GetSaveInt("bathroom_light_on"));
+		Select("item_c2a2_bulb");
+		Tap("light0");
+		Assert.True(Get("clue0").activeSelf && !Get("clue1").activeSelf);
+		Visit("c2a2_bathroom");
+		Assert.True(Get("clue0").activeSelf && Get("light0").GetComponent<SpriteRenderer>().enabled);
+	}
+
+	// ---- J52 pegboard ----
+
+	static void Pegboard(Transform _s)
+	{
+		PuzzleC2A2Pegboard board = Build.Add<PuzzleC2A2Pegboard>("pegboard", _s);
+		Build.Animator(board.gameObject, ("open", 1, "OnPegboardOpened", null));
+		board.pegBoard = Enumerable.Range(0, 4).Select(i =>
+		{
+			PuzzleC2A2Peg hole = Button("hole" + i, _s, -3 + i * 2, 0).gameObject.AddComponent<PuzzleC2A2Peg>();
+			hole.pegIndex = i;
+			Off("peg", hole.transform);
+			return hole;
+		}).ToArray();
+		board.requiredPegIndexes = new[] { 0, 2, 3 };
+	}
+
+	[Fact]
+	public void J52_PegboardOpensTheBookcaseToTheUrnCinematic()
+	{
+		Scenes.Level("cinematic_urn", 17.8f, null);
+		Enter(2, "c2a2_pegboard", Pegboard, () => { Model.Instance.EventComplete("event_puzzle_books_top"); Model.Instance.EventComplete("event_puzzle_books_bottom"); });
+		Give("item_c2a2_peg_0", "item_c2a2_peg_1", "item_c2a2_peg_2");
+		Select("item_c2a2_peg_0");
+		Tap("hole1");
+		Assert.Equal("item_c2a2_peg_0", Model.Instance.GetSaveString("c2a2_grandpa_peg_1"));
+		Tap("hole1");
+		Assert.Equal("", Model.Instance.GetSaveString("c2a2_grandpa_peg_1"));
+		Assert.True(Has("item_c2a2_peg_0") && !Get("hole1").transform.GetChild(0).gameObject.activeSelf);
+		foreach ((string peg, string hole) in new[] { ("0", "hole0"), ("1", "hole2"), ("2", "hole3") })
+		{
+			Select("item_c2a2_peg_" + peg);
+			Tap(hole);
+		}
+		Assert.True(Done("event_puzzle_pegboard_complete"));
+		Assert.True(Get("pegboard").GetComponent<Animator>().GetBool("open"));
+		Seconds(1);
+		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Assert.True(Done("event_puzzle_c2a2_bookcase"));
+		Until(() => Level.m_currentScene == "cinematic_urn");
+	}
+
+	// ---- J53 grandpa's lock, J54 lounge door ----
+
+	static GameObject Part(string _name, Transform _parent, float _x, float _y, bool _collider = false)
+	{
+		GameObject go = _collider ? Button(_name, _parent, _x, _y).gameObject : Off(_name, _parent, _x, _y);
+		go.SetActive(true);
+		return go;
+	}
+
+	static void GrandpaLock(Transform _s)
+	{
+		PuzzleGrandpaLock lockPuzzle = Build.Add<PuzzleGrandpaLock>("lock", _s);
+		lockPuzzle.screws = new[] { (-3, 2), (3, 2), (-3, -2), (3, -2) }.Select((p, i) => Button("screw" + i, _s, p.Item1, p.Item2, 0.6f, 0.6f)).ToArray();
+		lockPuzzle.keypadSprite = Part("keypad_sprite", _s, 0, 0);
+		lockPuzzle.keypadCollider = Button("keypad_cover", _s, 0, 0, 3, 3).gameObject;
+		lockPuzzle.keypadOpen = Button("keypad_open", _s, 0, -3.5f, 4, 1).gameObject;
+		lockPuzzle.padLight = Build.Animator(Part("pad_light", _s, 0, 2.5f)).gameObject;
+		lockPuzzle.wireLight = Part("wire_light", _s, 1, 2.5f);
+		lockPuzzle.wires = Enumerable.Range(0, 3).Select(i =>
+		{
+			PuzzleGrandpaLockWire wire = Button("wire" + i, _s, -1.5f + i * 1.5f, 0).gameObject.AddComponent<PuzzleGrandpaLockWire>();
+			(wire.wire, wire.wireHooked, wire.wires) = (Part("loose", wire.transform, 0, 0), Part("hooked", wire.transform, 0, 0), new PuzzleGrandpaLockWire[0]);
+			return wire;
+		}).ToArray();
+		lockPuzzle.wires[0].wires = new[] { lockPuzzle.wires[1] };
+
+		PuzzleGrandpaLockKeypad keypad = Build.Add<PuzzleGrandpaLockKeypad>("keypad", _s);
+		keypad.lockLight = Build.Animator(Part("lock_light", keypad.transform, 0, 2));
+		keypad.buttons = Enumerable.Range(0, 10).Select(k => Button("key" + k, _s, -1 + k % 3, 1.2f - k / 3 * 0.8f, 0.8f, 0.6f).gameObject.AddComponent<PuzzleGrandpaLockButton>()).ToList();
+		keypad.buttons.ForEach(b => b.keyNumber = int.Parse(b.name.Substring(3)));
+		keypad.returnButton = Button("key_return", _s, 1, -1.2f, 0.8f, 0.6f).gameObject.AddComponent<PuzzleGrandpaLockButton>();
+		lockPuzzle.keypad = keypad;
+	}
+
+	[Fact]
+	public void J53_GrandpasLockScrewsWiresScrewsThenCode713()
+	{
+		Scenes.Level("c2a3_grandpas", 17.8f, null);
+		Level level = Enter(3, "c2a3_grandpa_lock", GrandpaLock);
+		Give("item_c2a3_screwdriver", "item_c2a3_wires");
+		Tap("keypad_cover");
+		Assert.True(level.IsPlayingThought("dialogue_duncan_c2a3_no_response"));
+
+		// the screwdriver takes the four screws out, which opens the keypad
+		Select("item_c2a3_screwdriver");
+		Tap("screw0", "screw1", "screw2", "screw3");
+		Assert.Equal(new[] { "item_c2a3_wires", "item_c2a3_screw_0", "item_c2a3_screw_1", "item_c2a3_screw_2", "item_c2a3_screw_3" }, Model.Instance.GetInventory());
+		Assert.True(Used("item_c2a3_screwdriver") && Get("keypad_open").activeSelf && !Get("keypad_cover").activeSelf);
+		Assert.Equal("", Model.Instance.GetSaveString("keypad_screw_2"));
+
+		// the wires go in and are hooked: the first one hooks its neighbour too
+		Select("item_c2a3_wires");
+		Tap("keypad_open", "wire0");
+		Assert.True(Used("item_c2a3_wires") && Get("wire1").transform.Find("hooked").gameObject.activeSelf);
+		Assert.False(Done("event_puzzle_c2a3_wires"));
+		Tap("wire2");
+		Assert.True(Done("event_puzzle_c2a3_wires") && Get("wire_light").activeSelf);
+
+		// closed again, the screws go back in, then the keypad takes its code
+		Tap("keypad_open");
+		for (int i = 0; i < 4; i++)
+		{
+			Select("item_c2a3_screw_" + i);
+			Tap("screw" + i);
+		}
+		Assert.Empty(Model.Instance.GetInventory());
+		Assert.Equal("item_c2a3_screw_3", Model.Instance.GetSaveString("keypad_screw_3"));
+		Assert.True(Get("keypad").activeSelf);
+		Tap("key2", "key_return");
+		Assert.Equal(1, Shots("sfx_keypad_fail"));
+		Tap("key7", "key1", "key3", "key_return");
+		Assert.True(Done("event_puzzle_c2a3_lock_open"));
+		Assert.False(Get("keypad").transform.Find("lock_light").GetComponent<Animator>().GetBool("locked"));
+		Until(() => Level.m_currentScene == "c2a3_grandpas", 2);
+	}
+
+	[Fact]
+	public void J54_LoungeDoorNeedNotBeOpened()
+	{
+		Level level = Enter(3, "c2a3_lounge", s =>
+		{
+			PuzzleC2A3LoungeDoor door = Build.Add<PuzzleC2A3LoungeDoor>("door", s);
+			(door.doorOpen, door.doorClosed) = (Part("door_open", s, 0, 0), Button("door_closed", s, 0, 0, 2, 4).gameObject);
+		});
+		Assert.False(Get("door_open").activeSelf);
+		Tap("door_closed");
+		Assert.True(level.IsPlayingThought("dialogue_no_need"));
+	}
 }
