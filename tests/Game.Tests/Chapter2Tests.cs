@@ -38,7 +38,7 @@ public class Chapter2Tests : GameTest
 	static Level Enter(int _act, string _scene, Action<Transform> _build, Action _before = null)
 	{
 		Scenes.Level(_scene, 17.8f, scene => _build(scene.transform));
-		Level level = StartAct(2, _act);
+		StartAct(2, _act);
 		_before?.Invoke();
 		return Visit(_scene);
 	}
@@ -64,6 +64,9 @@ public class Chapter2Tests : GameTest
 		}
 	}
 
+	/// <summary>Clicks a bare spot of the scene.</summary>
+	static void Empty() { ClickScreen(ScreenOf(new Vector3(0, 3.5f))); }
+
 	static void Give(params string[] _items) { foreach (string item in _items) Model.Instance.AddInventoryItem(item); }
 
 	/// <summary>Selects an item by clicking its inventory button.</summary>
@@ -73,6 +76,8 @@ public class Chapter2Tests : GameTest
 		Assert.Equal(_item, Model.Instance.GetInventoryItemSelected());
 	}
 
+	static int Save(string _key) { return Model.Instance.GetSaveInt(_key); }
+	static bool Lit(string _name) { return Get(_name).GetComponent<SpriteRenderer>().enabled; }
 	static bool Used(string _item) { return Model.Instance.IsItemUsed(_item); }
 	static bool Has(string _item) { return Model.Instance.IsItemInInventory(_item); }
 	static bool Done(string _event) { return Model.Instance.IsEventComplete(_event); }
@@ -111,9 +116,9 @@ public class Chapter2Tests : GameTest
 		Select("item_c2a1_recipe");
 		Tap("recipe_spot");
 		Select("item_c2a1_measuringcup_s");
-		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Empty();
 		Select("item_c2a1_measuringcup_m");
-		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Empty();
 		Assert.True(Get("recipe").activeSelf && Get("small").activeSelf && Get("medium").activeSelf);
 		Assert.True(Used("item_c2a1_recipe") && Used("item_c2a1_measuringcup_s") && Used("item_c2a1_measuringcup_m"));
 
@@ -161,7 +166,7 @@ public class Chapter2Tests : GameTest
 		Scenes.Level("c2a1_bathroom", 17.8f, null);
 		Enter(1, "c2a1_bathtub", Drain);
 		Tap("drain");
-		Assert.Equal(1, Model.Instance.GetSaveInt("bathroom_tub_siv_moved"));
+		Assert.Equal(1, Save("bathroom_tub_siv_moved"));
 		Assert.True(Get("strainer").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("open"));
 		Give("item_c2a1_hanger");
 		Select("item_c2a1_hanger");
@@ -305,7 +310,7 @@ public class Chapter2Tests : GameTest
 		Enter(2, "c2a2_safe", Safe);
 		Give("item_c2a2_dial");
 		Select("item_c2a2_dial");
-		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Empty();
 		Assert.True(Used("item_c2a2_dial") && Get("dial2").activeSelf);
 		Turn("dial0", 50);
 		Assert.Equal(new[] { 45f, 45f, 0f }, Angles());
@@ -315,7 +320,7 @@ public class Chapter2Tests : GameTest
 		Turn("dial2", 20);
 		Assert.True(Done("event_puzzle_c2a2_safe"));
 		Assert.False(Get("safe_open").activeSelf);
-		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Empty();
 		Assert.True(Done("event_puzzle_c2a2_safe_open") && Get("safe_open").activeSelf && !Get("dial0").activeSelf);
 	}
 
@@ -333,10 +338,10 @@ public class Chapter2Tests : GameTest
 	{
 		Enter(2, "c2a2_sundial", Sundial, () => Model.Instance.SetSaveInt("backyard_light_on_2", 1));
 		Give("item_c2a2_gnomon");
-		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Empty();
 		Assert.False(Get("gnomon").activeSelf);
 		Select("item_c2a2_gnomon");
-		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Empty();
 		Assert.True(Used("item_c2a2_gnomon") && Get("gnomon").activeSelf);
 		Assert.Equal(new[] { true, false, true }, new[] { "shadow0", "shadow1", "shadow2" }.Select(n => Get(n).activeSelf));
 	}
@@ -353,12 +358,12 @@ public class Chapter2Tests : GameTest
 		Build.Add<BoxCollider2D>("post", _s, -4, 1).size = new Vector2(1, 0.5f);
 	}
 
-	/// <summary>Holds the mouse _lead ahead of the key (the magnet pulls it) until it reaches x, then releases.</summary>
-	static void Pull(Vector3 _lead, float _x)
+	/// <summary>Holds the mouse _lead ahead of the key (the magnet pulls it) for _frames, then releases.</summary>
+	static void Pull(Vector3 _lead, int _frames)
 	{
 		Transform key = Get("key").transform;
 		Host.mouseHeld = true;
-		for (int i = 0; i < 200 && Mathf.Abs(key.position.x - _x) > 0.1f; i++)
+		for (int i = 0; i < _frames; i++)
 		{
 			Host.mousePosition = ScreenOf(key.position + _lead);
 			Host.Frame();
@@ -375,7 +380,7 @@ public class Chapter2Tests : GameTest
 		Click(Get("key"));
 		Assert.True(level.IsPlayingThought("dialogue_duncan_window_key"));
 		Select("item_c2a2_magnet");
-		Pull(new Vector3(1.2f, 0), 2.7f);
+		Pull(new Vector3(1.2f, 0), 60);
 		Assert.Equal(1, Shots("sfx_key_window"));
 		Assert.True(Has("item_c2a2_magnet"));
 		Click(Get("key"));
@@ -396,18 +401,18 @@ public class Chapter2Tests : GameTest
 		Enter(2, "c2a2_backyard", Bulbs);
 		Give("item_c2a2_bulb");
 		Tap("light1");
-		Assert.False(Get("glow1").GetComponent<SpriteRenderer>().enabled);
+		Assert.False(Lit("glow1"));
 		Select("item_c2a2_bulb");
 		Tap("light1");
-		Assert.True(Get("glow1").GetComponent<SpriteRenderer>().enabled && Used("item_c2a2_bulb") && !Has("item_c2a2_bulb"));
-		Assert.Equal(1, Model.Instance.GetSaveInt("backyard_light_on_2"));
+		Assert.True(Lit("glow1") && Used("item_c2a2_bulb") && !Has("item_c2a2_bulb"));
+		Assert.Equal(1, Save("backyard_light_on_2"));
 		Tap("light1");
-		Assert.True(Has("item_c2a2_bulb") && !Get("glow1").GetComponent<SpriteRenderer>().enabled);
-		Assert.Equal(0, Model.Instance.GetSaveInt("backyard_light_on_2"));
+		Assert.True(Has("item_c2a2_bulb") && !Lit("glow1"));
+		Assert.Equal(0, Save("backyard_light_on_2"));
 		Select("item_c2a2_bulb");
 		Tap("light0");
-		Assert.Equal(1, Model.Instance.GetSaveInt("backyard_light_on_1"));
-		Assert.True(Get("glow0").GetComponent<SpriteRenderer>().enabled);
+		Assert.Equal(1, Save("backyard_light_on_1"));
+		Assert.True(Lit("glow0"));
 	}
 
 	// ---- J48 bookshelves ----
@@ -449,11 +454,11 @@ public class Chapter2Tests : GameTest
 		Enter(2, "c2a2_bookshelves", Bookshelves);
 		Slide("top", "t0", -1);
 		Assert.True(Done("event_puzzle_books_top"));
-		Assert.Equal(new[] { 0, 1 }, new[] { "t0", "t1" }.Select(b => Model.Instance.GetSaveInt("bookcase_top_" + b)));
+		Assert.Equal(new[] { 0, 1 }, new[] { "t0", "t1" }.Select(b => Save("bookcase_top_" + b)));
 		Slide("bottom", "r0", -1);
 		Assert.False(Done("event_puzzle_books_bottom"));
 		Slide("bottom", "y1", -2);
-		Assert.Equal(new[] { 1, 2, 3 }, new[] { "y1", "g0", "r0" }.Select(b => Model.Instance.GetSaveInt("bookcase_" + b)));
+		Assert.Equal(new[] { 1, 2, 3 }, new[] { "y1", "g0", "r0" }.Select(b => Save("bookcase_" + b)));
 		Assert.True(Done("event_puzzle_books_bottom"));
 
 		// a later visit lays the books out as saved
@@ -483,12 +488,12 @@ public class Chapter2Tests : GameTest
 		Enter(2, "c2a2_cupboard", Cupboard);
 		Tap("symbol0", "symbol1", "symbol1", "symbol1", "symbol2", "door");
 		Assert.False(Get("safe_open").activeSelf);
-		Assert.Equal(new[] { 1, 3, 1 }, Enumerable.Range(0, 3).Select(i => Model.Instance.GetSaveInt("puzzle_cupboard_symbol_" + i)));
+		Assert.Equal(new[] { 1, 3, 1 }, Enumerable.Range(0, 3).Select(i => Save("puzzle_cupboard_symbol_" + i)));
 		Tap("symbol2");
 		Assert.True(Done("event_puzzle_c2a2_cupboard_complete"));
 		Assert.Equal(1, Shots("sfx_door_unlocked"));
 		Tap("symbol0", "door");
-		Assert.Equal(1, Model.Instance.GetSaveInt("puzzle_cupboard_symbol_0"));
+		Assert.Equal(1, Save("puzzle_cupboard_symbol_0"));
 		Assert.True(Done("event_puzzle_c2a2_cupboard_complete_open") && Get("safe_open").activeSelf && !Get("door").activeSelf);
 	}
 
@@ -533,16 +538,16 @@ public class Chapter2Tests : GameTest
 		Give("item_c2a2_bulb");
 		Select("item_c2a2_bulb");
 		Tap("light2");
-		Assert.True(Get("light2").GetComponent<SpriteRenderer>().enabled && Get("clue2").activeSelf && Used("item_c2a2_bulb"));
-		Assert.Equal(2, Model.Instance.GetSaveInt("bathroom_light_on"));
+		Assert.True(Lit("light2") && Get("clue2").activeSelf && Used("item_c2a2_bulb"));
+		Assert.Equal(2, Save("bathroom_light_on"));
 		Tap("light2");
 		Assert.True(Has("item_c2a2_bulb") && !Get("clue2").activeSelf);
-		Assert.Equal(-1, Model.Instance.GetSaveInt("bathroom_light_on"));
+		Assert.Equal(-1, Save("bathroom_light_on"));
 		Select("item_c2a2_bulb");
 		Tap("light0");
 		Assert.True(Get("clue0").activeSelf && !Get("clue1").activeSelf);
 		Visit("c2a2_bathroom");
-		Assert.True(Get("clue0").activeSelf && Get("light0").GetComponent<SpriteRenderer>().enabled);
+		Assert.True(Get("clue0").activeSelf && Lit("light0"));
 	}
 
 	// ---- J52 pegboard ----
@@ -581,7 +586,7 @@ public class Chapter2Tests : GameTest
 		Assert.True(Done("event_puzzle_pegboard_complete"));
 		Assert.True(Get("pegboard").GetComponent<Animator>().GetBool("open"));
 		Seconds(1);
-		ClickScreen(ScreenOf(new Vector3(0, 3.5f)));
+		Empty();
 		Assert.True(Done("event_puzzle_c2a2_bookcase"));
 		Until(() => Level.m_currentScene == "cinematic_urn");
 	}
@@ -673,5 +678,38 @@ public class Chapter2Tests : GameTest
 		Assert.False(Get("door_open").activeSelf);
 		Tap("door_closed");
 		Assert.True(level.IsPlayingThought("dialogue_no_need"));
+	}
+
+	[Fact]
+	public void Chapter2_WrongWiggleResetsSlowKeyIsSilentStoveFirstCooksAtOnce()
+	{
+		Scenes.Level("c2a1_stove", 17.8f, s => Pan(s.transform));
+		Scenes.Level("c2a1_window", 17.8f, s => Maze(s.transform));
+		Enter(1, "c2a1_bathtub", Drain);
+		Give("item_c2a1_hanger", "item_c2a2_magnet", "item_c2a1_pancakemix");
+
+		// a wrong wiggle greys the arrows for a second, then the sequence starts again
+		Tap("drain");
+		Select("item_c2a1_hanger");
+		Tap("drain", "up", "up", "down", "left");
+		Assert.False(Get("left").GetComponent<ColliderClick>().enabled || Done("event_puzzle_shower_unblocked"));
+		Seconds(0.6f);
+		Assert.True(Get("left").GetComponent<ColliderClick>().enabled);
+		Tap("up", "down", "down", "left");
+		Assert.True(Done("event_puzzle_shower_unblocked"));
+
+		// the key pulled slowly against the frame makes no sound
+		Visit("c2a1_window");
+		Select("item_c2a2_magnet");
+		Pull(new Vector3(0, 0.3f), 30);
+		Assert.True(Get("key").transform.position.y > 0.5f);
+		Assert.Equal(0, Shots("sfx_key_window"));
+
+		// with the stove already on, the mix cooks as soon as it is in the pan
+		Visit("c2a1_stove");
+		Tap("knob");
+		Select("item_c2a1_pancakemix");
+		Tap("pan");
+		Assert.True(Done("event_puzzle_c2a1_mixcooked"));
 	}
 }
