@@ -20,7 +20,7 @@ public class LevelFlowTests : GameTest
 public class SceneNavigationTests : GameTest
 {
 	[Fact]
-	public void J13_RightButtonFadesToTheNextSceneAndBoundsHoldTheCamera()
+	public void J13_RightButtonLeadsToTheNextSceneCinematicsFadeAndBoundsHoldTheCamera()
 	{
 		Level level = StartAct(1, 2);
 		ClickUi(level.m_rightButton);
