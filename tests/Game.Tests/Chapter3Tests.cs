@@ -1,0 +1,216 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Chapter 3's puzzles (J55 to J60) and the music minigame (J61)
+public class Chapter3Tests : GameTest
+{
+	// ---- helpers: the puzzles' objects as their scenes hold them ----
+
+	static GameObject Part(string _name, Transform _parent, bool _active = false, float _x = 0, float _y = 0)
+	{
+		GameObject go = Build.Obj(_name, _parent, _x, _y);
+		go.AddComponent<SpriteRenderer>().sprite = Build.Blank();
+		go.SetActive(_active);
+		return go;
+	}
+
+	static ColliderClick Clicker(string _name, Transform _parent, float _x, float _y, float _w = 1, float _h = 1, int _index = -1)
+	{
+		ColliderClick click = Build.Clickable<ColliderClick>(_name, _parent, _x, _y, _w, _h);
+		click.index = _index;
+		return click;
+	}
+
+	static void Give(params string[] _items) { foreach (string item in _items) Model.Instance.AddInventoryItem(item); }
+
+	/// <summary>Selects an item by clicking its inventory button.</summary>
+	static void Select(string _item)
+	{
+		ClickUi(Object.FindAnyObjectByType<Inventory>().m_inventoryButtons.First(b => b.GetItemIdentifier() == _item));
+		Assert.Equal(_item, Model.Instance.GetInventoryItemSelected());
+	}
+
+	static void Use(string _item, GameObject _on)
+	{
+		Select(_item);
+		Click(_on);
+	}
+
+	static bool Event(string _id) { return Model.Instance.IsEventComplete(_id); }
+
+	// ---- J55 fusebox ----
+
+	static PuzzleC3A2Fusebox BuildFusebox(Transform _scene)
+	{
+		PuzzleC3A2Fusebox box = Build.Add<PuzzleC3A2Fusebox>("fusebox", _scene);
+		GameObject cell = Build.Obj("tile", box.transform, -3, 3);
+		cell.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
+		cell.AddComponent<ColliderClick>();
+		Build.Add<SpriteRenderer>("back", cell.transform).sprite = Build.Blank(0.8f, 0.8f);
+		PuzzleC3A2FuseboxTile tile = cell.AddComponent<PuzzleC3A2FuseboxTile>();
+		tile.m_node = Part("node", cell.transform).GetComponent<SpriteRenderer>();
+		tile.m_lineEnterObject = Part("enter", cell.transform);
+		tile.m_lineExitObject = Part("exit", cell.transform);
+		tile.m_lineEnter = tile.m_lineEnterObject.GetComponent<SpriteRenderer>();
+		tile.m_lineExit = tile.m_lineExitObject.GetComponent<SpriteRenderer>();
+		box.tileTopLeft = tile;
+		box.fuses = new ColliderClick[4];
+		box.fuseImages = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			box.fuses[i] = Clicker("fuse_slot_" + i, box.transform, -6, 3 - i * 1.5f, 1, 1, i);
+			box.fuseImages[i] = Part("fuse", box.fuses[i].transform);
+		}
+		box.door = Clicker("door", box.transform, 0, 0, 7, 7);
+		box.door.transform.position += Vector3.back;
+		ColliderClick lockClick = Clicker("lock", box.door.transform, 3, 0);
+		lockClick.transform.position += Vector3.back;
+		box.fuseLock = lockClick.gameObject.AddComponent<PuzzleC3A2FuseLock>();
+		box.fuseLock.ice = Part("ice", lockClick.transform);
+		return box;
+	}
+
+	static Vector3 Cell(PuzzleC3A2Fusebox _box, int _x, int _y)
+	{
+		return _box.GetComponentsInChildren<PuzzleC3A2FuseboxTile>().First(t => t.GetTileX() == _x && t.GetTileY() == _y).transform.position;
+	}
+
+	static PuzzleC3A2FuseboxTile.TileType TypeAt(PuzzleC3A2Fusebox _box, int _x, int _y)
+	{
+		return _box.GetComponentsInChildren<PuzzleC3A2FuseboxTile>().First(t => t.GetTileX() == _x && t.GetTileY() == _y).GetTileType();
+	}
+
+	/// <summary>Presses on a tile (unless held) and drags through the tiles the moves name, a frame each
+	/// (U D L R; O: off the grid; a lower-case move steps without a frame).</summary>
+	static void Trace(PuzzleC3A2Fusebox _box, int _x, int _y, string _moves, bool _release = true)
+	{
+		Host.mousePosition = ScreenOf(Cell(_box, _x, _y));
+		Host.mouseHeld = true;
+		Host.Frame();
+		foreach (char move in _moves)
+		{
+			char step = char.ToUpper(move);
+			_x += step == 'R' ? 1 : step == 'L' ? -1 : 0;
+			_y += step == 'D' ? 1 : step == 'U' ? -1 : 0;
+			Host.mousePosition = move == 'O' ? ScreenOf(new Vector3(-7, -4, 0)) : ScreenOf(Cell(_box, _x, _y));
+			if (move == step)
+			{
+				Host.Frame();
+			}
+		}
+		Host.mouseHeld = !_release;
+		Host.Frame();
+	}
+
+	static readonly (int x, int y, string moves)[] s_fuseboxSolution =
+	{
+		(0, 3, "DDDD"), (1, 1, "DDDDDDRRRRRRU"), (6, 3, "UULLDDDDRRD"), (5, 0, "LLDDDDDDRR"),
+		(0, 2, "UURRDDDDDD"), (5, 2, "DDRRD"), (6, 0, "RDDD"),
+	};
+
+	PuzzleC3A2Fusebox m_box;
+
+	PuzzleC3A2Fusebox PlayFusebox()
+	{
+		Scenes.Level("c3a2_basement", 17.8f, null);
+		PlayScene(3, 2, "c3a2_fusebox", scene => m_box = BuildFusebox(scene.transform));
+		return m_box;
+	}
+
+	[Fact]
+	public void J55_FuseboxFusesLockDoorAndSevenPaths()
+	{
+		PuzzleC3A2Fusebox box = PlayFusebox();
+		Give("item_c3a2_fuse_0", "item_c3a2_fuse_1", "item_c3a2_fuse_2", "item_c3a2_fuse_3", "item_c3a2_air_can");
+		for (int i = 0; i < 4; i++)
+		{
+			Use("item_c3a2_fuse_" + i, box.fuses[i].gameObject);
+			Assert.True(box.fuseImages[i].activeSelf);
+			Assert.True(Model.Instance.IsItemUsed("item_c3a2_fuse_" + i));
+		}
+
+		// the lock is frozen, then broken; only then does the door open
+		Click(box.door.gameObject);
+		Assert.True(box.door.gameObject.activeSelf);
+		Use("item_c3a2_air_can", box.fuseLock.gameObject);
+		Assert.True(box.fuseLock.ice.activeSelf);
+		Give("item_c3a2_hammer");
+		Use("item_c3a2_hammer", box.fuseLock.gameObject);
+		Assert.True(Event(Events.EVENT_ID_C3A2_FUSEBOX_UNLOCKED));
+		Assert.True(box.fuseLock.IsRemoved());
+		Assert.Empty(Model.Instance.GetInventory());
+		Click(box.door.gameObject);
+		Assert.True(Event(Events.EVENT_ID_C3A2_FUSEBOX_OPEN));
+		Assert.False(box.door.gameObject.activeSelf);
+
+		foreach ((int x, int y, string moves) in s_fuseboxSolution)
+		{
+			Assert.False(Event(Events.EVENT_ID_C3A2_FUSEBOX_COMPLETE));
+			Trace(box, x, y, moves);
+		}
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_1, TypeAt(box, 7, 7));
+		Assert.True(Event(Events.EVENT_ID_C3A2_FUSEBOX_COMPLETE));
+		Until(() => Level.m_currentScene == "c3a2_basement");
+	}
+
+	[Fact]
+	public void J55_Rules_WrongItemsDoNothingAndTheFrozenLockAsksForTheHammer()
+	{
+		PuzzleC3A2Fusebox box = PlayFusebox();
+		Give("item_c3a2_fuse_1", "item_c3a2_hammer", "item_c3a2_air_can");
+		Use("item_c3a2_fuse_1", box.fuses[0].gameObject);
+		Assert.False(box.fuseImages[0].activeSelf);
+		Use("item_c3a2_hammer", box.fuseLock.gameObject);
+		Assert.False(box.fuseLock.ice.activeSelf);
+		Assert.Equal(3, Model.Instance.GetInventory().Count);
+		Use("item_c3a2_air_can", box.fuseLock.gameObject);
+		Click(box.fuseLock.gameObject);
+		Assert.True(Level.Instance.IsPlayingThought("dialogue_sam_c3a2_fusebox_break"));
+		Assert.False(box.fuseLock.IsRemoved());
+	}
+
+	[Fact]
+	public void J55_Rules_PathsBacktrackClearAndRefuseOtherColoursAndMissingFuses()
+	{
+		PlayFusebox();
+		Give("item_c3a2_fuse_1", "item_c3a2_fuse_2", "item_c3a2_fuse_3");
+		Model.Instance.GetInventory().ToList().ForEach(item => Model.Instance.UseInventoryItem(item));
+		Model.Instance.EventComplete(Events.EVENT_ID_C3A2_FUSEBOX_OPEN);
+		Level.Instance.TransitionToScene("c3a2_fusebox");
+		Frames(2);
+		PuzzleC3A2Fusebox box = m_box;
+		Assert.False(box.door.gameObject.activeSelf);
+		Assert.False(box.fuseImages[0].activeSelf);
+		Assert.True(box.fuseImages[3].activeSelf);
+
+		// no fuse 0: its colour does not draw
+		Trace(box, 0, 3, "D");
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 0, 4));
+
+		// stepping back removes the last tile; the path goes on to its twin
+		Trace(box, 6, 0, "RDU", false);
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 7, 1));
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_6, TypeAt(box, 7, 0));
+		Trace(box, 7, 0, "DDD");
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_6, TypeAt(box, 7, 2));
+
+		// another colour's tile is refused; released off the grid, the unfinished path clears
+		Trace(box, 5, 2, "RR", false);
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_5, TypeAt(box, 6, 2));
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_6, TypeAt(box, 7, 2));
+		Trace(box, 6, 2, "O");
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 6, 2));
+
+		// leaving the grid and coming back beside the last tile goes on; coming back further away clears the path
+		Trace(box, 1, 1, "DOR", false);
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_1, TypeAt(box, 2, 2));
+		Trace(box, 2, 2, "OrRD");
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 1, 2));
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 4, 3));
+
+		// pressing a finished path's node clears it to be drawn again
+		Trace(box, 6, 0, "");
+		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 7, 1));
+	}
+}
