@@ -213,4 +213,125 @@ public class Chapter3Tests : GameTest
 		Trace(box, 6, 0, "");
 		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 7, 1));
 	}
+
+	// ---- J56 fuse slider ----
+
+	static PuzzleC3A2Fuse SliderBlock(Transform _parent, string _name, float _x, float _y, int _blocks, bool _horizontal)
+	{
+		PuzzleC3A2Fuse block = Clicker(_name, _parent, _x, _y, _horizontal ? _blocks : 1, _horizontal ? 1 : _blocks).gameObject.AddComponent<PuzzleC3A2Fuse>();
+		block.transform.position += Vector3.back;
+		block.blocks = _blocks;
+		block.horizontal = _horizontal;
+		block.vertical = !_horizontal;
+		Part("image", block.transform, true);
+		return block;
+	}
+
+	[Fact]
+	public void J56_FuseSliderFreeTheFuseAndTakeIt()
+	{
+		Scenes.Level("c3a2_basement", 17.8f, null);
+		PuzzleC3A2FuseSlider slider = null;
+		PlayScene(3, 2, "c3a2_fuse_slider_0", scene =>
+		{
+			// an 8 x 6 board of 1-unit tiles from (-4, 2.5); the fuse leaves by the right of row 2
+			slider = Build.Add<PuzzleC3A2FuseSlider>("fuse_slider", scene.transform);
+			slider.tileTopLeft = Part("tile", slider.transform, true, -4, 2.5f).GetComponent<SpriteRenderer>();
+			slider.eventIdentifier = Events.EVENT_ID_C3A2_FUSE_RECEIVED_0;
+			slider.exitScene = "c3a2_basement";
+			PuzzleC3A2Fuse fuse = SliderBlock(slider.transform, "fuse", -3.55f, 0.5f, 2, true);
+			fuse.fuse = true;
+			fuse.itemIdentifier = "item_c3a2_fuse_0";
+			slider.fuseSliders = new[] { fuse, SliderBlock(slider.transform, "bar", -1, 0.5f, 3, false), SliderBlock(slider.transform, "block", -0.55f, -2.5f, 2, true) };
+		});
+		PuzzleC3A2Fuse[] blocks = slider.fuseSliders;
+		Vector3 corner = slider.tileTopLeft.transform.position;
+		void Slide(int _block, float _dx, float _dy) { Drag(blocks[_block].transform.position, blocks[_block].transform.position + new Vector3(_dx, _dy, 0)); }
+
+		// each block stops at the first taken tile: the fuse at the bar, the bar at the block under it
+		Slide(0, 6, 0);
+		Assert.Equal(corner.x + 1.5f, blocks[0].transform.position.x, 3);
+		Slide(1, 0, -3);
+		Assert.Equal(corner.y - 3, blocks[1].transform.position.y, 3);
+		Click(blocks[0].gameObject);
+		Assert.Empty(Model.Instance.GetInventory());
+
+		Slide(2, 5, 0);
+		Assert.Equal(corner.x + 4.5f, blocks[2].transform.position.x, 3);
+		Slide(1, 0, -3);
+		Assert.Equal(corner.y - 4, blocks[1].transform.position.y, 3);
+		Slide(0, 8, 0);
+		Assert.Equal(corner.x + 6.5f, blocks[0].transform.position.x, 3);
+
+		Click(blocks[0].gameObject);
+		Assert.Equal(new[] { "item_c3a2_fuse_0" }, Model.Instance.GetInventory());
+		Assert.True(Event(Events.EVENT_ID_C3A2_FUSE_RECEIVED_0));
+		Assert.False(blocks[0].transform.GetChild(0).gameObject.activeSelf);
+		Until(() => Level.m_currentScene == "c3a2_basement");
+	}
+
+	// ---- J57 C3A2 safe ----
+
+	/// <summary>Presses on a dial's top edge and drags round its centre by _degrees (anticlockwise), 5 degrees a frame.</summary>
+	static void Turn(Component _dial, float _degrees)
+	{
+		Vector3 centre = _dial.transform.position;
+		int steps = (int)Mathf.Abs(_degrees / 5);
+		Host.mouseHeld = true;
+		for (int i = 0; i <= steps; i++)
+		{
+			float angle = Mathf.Deg2Rad * _degrees * i / steps;
+			Host.mousePosition = ScreenOf(centre + new Vector3(-Mathf.Sin(angle), Mathf.Cos(angle), 0) * 0.8f);
+			Host.Frame();
+		}
+		Host.mouseHeld = false;
+		Host.Frame();
+	}
+
+	[Fact]
+	public void J57_SafeDialPlacedThenTurnedToTheCode()
+	{
+		PuzzleC3A2Safe safe = null;
+		PlayScene(3, 2, "c3a2_safe", scene =>
+		{
+			safe = Build.Add<PuzzleC3A2Safe>("safe", scene.transform);
+			Part("door", safe.transform, true, 0, 3);
+			safe.openSafe = Part("open_safe", safe.transform);
+			// turning the first dial turns the second with it; turning the second turns the first back
+			safe.dials = new[] { -3.0f, 0.0f, 3.0f }.Select(x => Build.Clickable<PuzzleC2A2SafeDial>("dial", safe.transform, x, 0, 2, 2)).ToArray();
+			foreach (PuzzleC2A2SafeDial dial in safe.dials)
+			{
+				dial.gameObject.AddComponent<ColliderClick>();
+				dial.dials = new PuzzleC2A2SafeDial[0];
+				dial.oppositeDials = new PuzzleC2A2SafeDial[0];
+			}
+			safe.dials[0].dials = new[] { safe.dials[1] };
+			safe.dials[1].oppositeDials = new[] { safe.dials[0] };
+			safe.dials[0].requiredRotation = 30;
+			safe.dials[1].requiredRotation = 60;
+			safe.dials[2].requiredRotation = 90;
+			safe.dials[2].gameObject.SetActive(false);
+		});
+		PuzzleC2A2SafeDial[] dials = safe.dials;
+		GameObject door = safe.transform.GetChild(0).gameObject;
+
+		Turn(dials[0], 45);
+		Assert.Equal(0, dials[0].transform.eulerAngles.z);
+		Give("item_c3a2_dial");
+		Use("item_c3a2_dial", door);
+		Assert.True(Model.Instance.IsItemUsed("item_c3a2_dial"));
+		Assert.True(dials[2].gameObject.activeSelf);
+
+		Turn(dials[0], 47);
+		Assert.Equal(45, dials[1].transform.eulerAngles.z);
+		Turn(dials[1], 14);
+		Assert.Equal(30, dials[0].transform.eulerAngles.z);
+		Assert.False(Event(Events.EVENT_ID_C3A2_SAFE));
+		Turn(dials[2], 90);
+		Assert.True(Event(Events.EVENT_ID_C3A2_SAFE));
+		Click(door);
+		Assert.True(Event(Events.EVENT_ID_C3A2_SAFE_OPEN));
+		Assert.True(safe.openSafe.activeSelf);
+		Assert.False(dials[0].gameObject.activeSelf);
+	}
 }
