@@ -334,4 +334,103 @@ public class Chapter3Tests : GameTest
 		Assert.True(safe.openSafe.activeSelf);
 		Assert.False(dials[0].gameObject.activeSelf);
 	}
+
+	// ---- J58 log cutting ----
+
+	[Fact]
+	public void J58_LogCutFourTimesGivesTheTwigs()
+	{
+		PuzzleC3A3LogCutting cutting = null;
+		PlayScene(3, 3, "c3a3_log", scene =>
+		{
+			cutting = Build.Add<PuzzleC3A3LogCutting>("log_cutting", scene.transform);
+			PuzzleC3A3Log log = Build.Clickable<ColliderClick>("log", cutting.transform, 0, 0, 10, 2).gameObject.AddComponent<PuzzleC3A3Log>();
+			log.cutLocations = new[] { -4, -2, 0, 2, 4 }.Select(x => Build.Obj("cut", log.transform, x, 0)).ToArray();
+			log.mask = Build.Obj("mask", log.transform);
+			log.linePrefab = Host.BuildPrefab(() => Part("line", null, true));
+			cutting.log = log;
+			cutting.itemTwigs = Clicker("twigs", cutting.transform, 0, -3).gameObject;
+		});
+		PuzzleC3A3Log log = cutting.log;
+		Transform lines = log.mask.transform;
+		void Cut(float _x) { Drag(log.transform.position + new Vector3(_x, 0.9f, 0), log.transform.position + new Vector3(_x, -0.9f, 0)); }
+
+		Cut(-3);
+		Assert.Equal(0, lines.childCount);
+		Give("item_c3a3_axe");
+		Select("item_c3a3_axe");
+
+		// four cuts that leave pieces holding two cut locations fail, and their lines go
+		for (int i = 0; i < 3; i++)
+		{
+			Cut(-3);
+		}
+		Assert.Equal(3, lines.childCount);
+		Cut(-3);
+		Assert.Equal(0, lines.childCount);
+		Assert.False(Event(Events.EVENT_ID_C3A3_TWIGS_MADE));
+
+		foreach (float x in new[] { -3.0f, -1.0f, 1.0f, 3.0f })
+		{
+			Cut(x);
+		}
+		Assert.True(Event(Events.EVENT_ID_C3A3_TWIGS_MADE));
+		Assert.True(Model.Instance.IsItemUsed("item_c3a3_axe"));
+		Assert.False(log.gameObject.activeSelf);
+		Click(cutting.itemTwigs);
+		Assert.Equal(new[] { "item_c3a3_twigs" }, Model.Instance.GetInventory());
+		Assert.False(cutting.itemTwigs.activeSelf);
+	}
+
+	// ---- J59 blackness ----
+
+	/// <summary>Drags the view sideways: the mouse moves _pixels a frame for _frames frames, then lets go.</summary>
+	static void Scroll(float _pixels, int _frames)
+	{
+		Host.mousePosition = new Vector3(640, 360, 0);
+		Host.mouseHeld = true;
+		for (int i = 0; i < _frames && !Level.Instance.m_blockInputLayer.activeSelf; i++)
+		{
+			Host.Frame();
+			Host.mousePosition += new Vector3(_pixels, 0, 0);
+		}
+		Host.mouseHeld = false;
+		Host.Frame();
+	}
+
+	[Fact]
+	public void J59_BlacknessWalkingLeftDarkensThenGoesToTheMaskCinematic()
+	{
+		Scenes.Level("cinematic_sam_mask", 17.8f, null);
+		PuzzleC3A3Blackness blackness = null;
+		Level level = PlayScene(3, 3, "c3a3_dark_woods", scene =>
+		{
+			blackness = Build.Add<PuzzleC3A3Blackness>("blackness", scene.transform);
+			blackness.right = scene.rightBounds;
+			blackness.left = scene.leftBounds;
+			blackness.threshold = Build.Obj("threshold", scene.transform, -5).transform;
+			blackness.blackScreenPrefab = Host.BuildPrefab(() => Part("black_screen", null, true));
+		}, 40);
+		Transform camera = level.GetCamera().transform;
+		var vignette = camera.GetComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
+		SpriteRenderer black = camera.GetComponentsInChildren<SpriteRenderer>().Single();
+
+		// walking right first, then left: the further left, the darker
+		Scroll(-40, 20);
+		Seconds(2);
+		Assert.True(camera.position.x > 0);
+		float darkness = vignette.intensity;
+		Assert.Equal(darkness, black.color.a, 3);
+		Scroll(30, 10);
+		Seconds(1);
+		Assert.True(vignette.intensity > darkness);
+		Assert.False(level.m_blockInputLayer.activeSelf);
+
+		// past the threshold the camera is taken to the far left, the input held meanwhile
+		Scroll(30, 60);
+		Assert.True(level.m_blockInputLayer.activeSelf);
+		Until(() => !level.m_blockInputLayer.activeSelf);
+		Assert.Equal(blackness.left.position.x + level.GetCamera().GetCameraHalfWidth(), camera.position.x, 2);
+		Until(() => Level.m_currentScene == "cinematic_sam_mask");
+	}
 }
