@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Chapter 3's puzzles (J55 to J60) and the music minigame (J61)
@@ -38,6 +39,27 @@ public class Chapter3Tests : GameTest
 	}
 
 	static bool Event(string _id) { return Model.Instance.IsEventComplete(_id); }
+
+	/// <summary>Builds a minigame scene as its scene file holds it (a camera, the MinigameConnect4 wrapper with its end panel's
+	/// "show" clip, the game _fill adds) and loads it as the main menu's minigame buttons do, the save loaded.</summary>
+	static MinigameConnect4 PlayMinigame(string _scene, System.Action<MinigameConnect4> _fill)
+	{
+		MinigameConnect4 wrapper = null;
+		Model.Instance.Load();
+		Host.RegisterScene(_scene, () =>
+		{
+			Build.Camera("camera");
+			wrapper = Build.Add<MinigameConnect4>("minigame");
+			wrapper.minigameScene = _scene;
+			Build.Animator(wrapper.gameObject, ("show", 0.5f, "OnShowAnimationComplete", null));
+			_fill(wrapper);
+		});
+		SceneManager.LoadScene("scenes/Minigames/" + _scene);
+		Frames(2);
+		return wrapper;
+	}
+
+	static bool EndShown(MinigameConnect4 _wrapper) { return _wrapper.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("show"); }
 
 	// ---- J55 fusebox ----
 
@@ -432,5 +454,109 @@ public class Chapter3Tests : GameTest
 		Until(() => !level.m_blockInputLayer.activeSelf);
 		Assert.Equal(blackness.left.position.x + level.GetCamera().GetCameraHalfWidth(), camera.position.x, 2);
 		Until(() => Level.m_currentScene == "cinematic_sam_mask");
+	}
+
+	// ---- J60 Luke's dots-and-boxes game ----
+
+	/// <summary>Three by three dots two units apart; lines 0-5 run right from node (i % 2, i / 2), lines 6-11 down from node ((i - 6) % 3, (i - 6) / 3).</summary>
+	static PuzzleC3A3LukeGame BuildLukeGame(Transform _parent, bool _minigame)
+	{
+		PuzzleC3A3LukeGame game = Build.Add<PuzzleC3A3LukeGame>("luke_game", _parent);
+		game.m_minigame = _minigame;
+		game.lineParent = Build.Obj("lines", game.transform).transform;
+		game.nodeParent = Build.Obj("nodes", game.transform).transform;
+		game.squareNameParents = Build.Obj("names", game.transform).transform;
+		game.lukeSprite = Build.Blank(1, 1, "luke");
+		game.samSprite = Build.Blank(1, 1, "sam");
+		GameObject[] lines = new GameObject[12];
+		for (int i = 0; i < 12; i++)
+		{
+			lines[i] = i < 6 ? Part("line", game.lineParent, false, -1 + 2 * (i % 2), 2 - 2 * (i / 2)) : Part("line", game.lineParent, false, -2 + 2 * ((i - 6) % 3), 1 - 2 * ((i - 6) / 3));
+		}
+		for (int r = 0; r < 3; r++)
+		{
+			for (int c = 0; c < 3; c++)
+			{
+				PuzzleC3A3LukeGameNode node = Clicker("node", game.nodeParent, -2 + 2 * c, 2 - 2 * r).gameObject.AddComponent<PuzzleC3A3LukeGameNode>();
+				node.lines = new[] { r > 0 ? lines[6 + (r - 1) * 3 + c] : null, r < 2 ? lines[6 + r * 3 + c] : null, c > 0 ? lines[r * 2 + c - 1] : null, c < 2 ? lines[r * 2 + c] : null };
+			}
+		}
+		game.lineIndices = new int[16];
+		for (int s = 0; s < 4; s++)
+		{
+			int r = s / 2, c = s % 2;
+			new[] { r * 2 + c, (r + 1) * 2 + c, 6 + r * 3 + c, 6 + r * 3 + c + 1 }.CopyTo(game.lineIndices, s * 4);
+			Part("name", game.squareNameParents, true, -1 + 2 * c, 1 - 2 * r);
+		}
+		return game;
+	}
+
+	/// <summary>Plays Sam's turns until every line is drawn: close a three-sided square, else draw a line that gives none away.</summary>
+	static void PlayLukeGame(PuzzleC3A3LukeGame _game)
+	{
+		GameObject[] lines = Enumerable.Range(0, 12).Select(i => _game.lineParent.GetChild(i).gameObject).ToArray();
+		int[] squares = _game.lineIndices;
+		int Sides(int _square) { return squares.Skip(_square * 4).Take(4).Count(i => lines[i].activeSelf); }
+		int Risk(int _line) { return Enumerable.Range(0, 4).Where(s => squares.Skip(s * 4).Take(4).Contains(_line)).Max(s => Sides(s)); }
+		while (lines.Any(l => !l.activeSelf))
+		{
+			Until(() => _game.nodeParent.gameObject.activeSelf || lines.All(l => l.activeSelf));
+			if (lines.All(l => l.activeSelf))
+			{
+				break;
+			}
+			int line = Enumerable.Range(0, 12).Where(i => !lines[i].activeSelf).OrderBy(i => Risk(i) == 3 ? 0 : Risk(i) == 2 ? 2 : 1).First();
+			bool closes = Risk(line) == 3;
+			Vector3 from = _game.nodeParent.position + (line < 6 ? new Vector3(-2 + 2 * (line % 2), 2 - 2 * (line / 2), 0) : new Vector3(-2 + 2 * ((line - 6) % 3), 2 - 2 * ((line - 6) / 3), 0));
+			Drag(from, from + (line < 6 ? Vector3.right : Vector3.down) * 1.8f, 5);
+			Assert.True(lines[line].activeSelf);
+			// a closed square is Sam's and Sam plays again; otherwise Luke answers
+			Assert.Equal(closes, _game.nodeParent.gameObject.activeSelf || lines.All(l => l.activeSelf));
+			if (closes)
+			{
+				Assert.Contains(_game.squareNameParents.GetComponentsInChildren<SpriteRenderer>(), name => name.sprite == _game.samSprite);
+			}
+		}
+	}
+
+	[Fact]
+	public void J60_LukeGameWonCompletesTheEventAndGoesToTheTrapCinematic()
+	{
+		Random.InitState(1);
+		Scenes.Level("cinematic_sam_trap", 17.8f, null);
+		PuzzleC3A3LukeGame game = null;
+		PlayScene(3, 3, "c3a3_luke_game", scene => game = BuildLukeGame(scene.transform, false));
+		Assert.Equal(1, game.lineParent.GetComponentsInChildren<SpriteRenderer>().Length);
+		PlayLukeGame(game);
+		SpriteRenderer[] names = game.squareNameParents.GetComponentsInChildren<SpriteRenderer>();
+		// Luke (seeded) took one square, Sam three
+		Assert.Equal(3, names.Count(n => n.sprite == game.samSprite));
+		Assert.Equal(1, names.Count(n => n.sprite == game.lukeSprite));
+		Assert.True(Event(Events.EVENT_ID_C3A3_LUKE_GAME_COMPLETE));
+		Until(() => Level.m_currentScene == "cinematic_sam_trap");
+	}
+
+	[Fact]
+	public void J60_Rules_LukeWinningGoesBackToTheBackyard()
+	{
+		Random.InitState(13);
+		PuzzleC3A3LukeGame game = null;
+		PlayScene(3, 3, "c3a3_luke_game", scene => game = BuildLukeGame(scene.transform, false));
+		PlayLukeGame(game);
+		Until(() => Level.m_currentScene == "c3a3_backyard");
+		Assert.False(Event(Events.EVENT_ID_C3A3_LUKE_GAME_COMPLETE));
+	}
+
+	[Fact]
+	public void J60_Rules_AsAMinigameAWinShowsTheMinigameEnd()
+	{
+		Random.InitState(1);
+		MinigameConnect4 wrapper = PlayMinigame("minigame_sticks", w => w.sticks = BuildLukeGame(w.transform, true));
+		Assert.True(Model.Instance.IsMinigameUnlocked("minigame_sticks"));
+		// no act runs: no event is recorded (there is no act save to hold it), and no level is asked to change scene
+		PlayLukeGame(wrapper.sticks);
+		Assert.False(EndShown(wrapper));
+		Until(() => EndShown(wrapper));
+		Assert.Equal("minigame_sticks", SceneManager.GetActiveScene().name);
 	}
 }
