@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // Chapter 3's puzzles (J55 to J60) and the music minigame (J61)
@@ -558,5 +559,90 @@ public class Chapter3Tests : GameTest
 		Assert.False(EndShown(wrapper));
 		Until(() => EndShown(wrapper));
 		Assert.Equal("minigame_sticks", SceneManager.GetActiveScene().name);
+	}
+
+	// ---- J61 music minigame ----
+
+	static MinigameMusic BuildMusicGame(MinigameConnect4 _wrapper)
+	{
+		MinigameMusic game = Build.Add<MinigameMusic>("music_game", _wrapper.transform);
+		game.m_music = game.gameObject.AddComponent<AudioSource>();
+		game.m_music.clip = Resources.Load<AudioClip>("music/music_minigame");
+		Canvas canvas = Build.Canvas("ui", game.transform, true);
+		game.m_txtScore = Build.Text("score", canvas.transform, 0, 300);
+		Build.Button("back", canvas.transform, -560, 300, _wrapper.OnBackPressed);
+		ColliderClick[] columns = new ColliderClick[3];
+		for (int i = 0; i < 3; i++)
+		{
+			columns[i] = Clicker("column_" + i, game.transform, -2 + 2 * i, 0, 1.5f, 10, i);
+			MusicColumn column = columns[i].gameObject.AddComponent<MusicColumn>();
+			column.spriteDown = Build.Blank(1, 1, "down");
+			column.spriteUp = Build.Blank(1, 1, "up");
+		}
+		game.column0 = columns[0];
+		game.column1 = columns[1];
+		game.column2 = columns[2];
+		game.lineCollider = Build.Add<BoxCollider2D>("line", game.transform, 0, -3);
+		game.lineCollider.size = new Vector2(6, 0.5f);
+		game.lineCollider.transform.position += Vector3.forward;
+		game.musicNotePrefab = Host.BuildPrefab(() =>
+		{
+			GameObject note = Part("note", null, true, 0, 0);
+			note.transform.position = Vector3.forward;
+			note.AddComponent<BoxCollider2D>().size = new Vector2(1, 0.5f);
+			note.AddComponent<MusicNote>();
+			Build.Animator(note, ("success", 0.3f, null, null));
+			return note;
+		});
+		return game;
+	}
+
+	[Fact]
+	public void J61_MusicNotesFallHitsAndMissesScoreUntilTheSongEnds()
+	{
+		MinigameConnect4 wrapper = PlayMinigame("minigame_music", w => w.musicGame = BuildMusicGame(w));
+		MinigameMusic game = wrapper.musicGame;
+		Text score = game.m_txtScore;
+		Transform first = game.column0.transform.GetChild(0), second = game.column1.transform.GetChild(0);
+		float line = game.lineCollider.transform.position.y;
+		Assert.True(game.m_music.isPlaying);
+		Assert.Equal("SCORE: 0", score.text);
+
+		// a column clicked with no note on the line loses 10; a note on the line hit gains 20 and stops
+		float y = first.position.y;
+		Click(game.column2.gameObject);
+		Assert.True(first.position.y < y);
+		Assert.Equal("SCORE: -10", score.text);
+		Until(() => first.position.y < line + 0.1f);
+		Click(game.column0.gameObject);
+		Assert.Equal("SCORE: 10", score.text);
+		Assert.True(first.GetComponent<MusicNote>().hit);
+		y = first.position.y;
+		Until(() => second.position.y < line + 0.1f);
+		Assert.Equal(y, first.position.y);
+		Click(game.column1.gameObject);
+		Assert.Equal("SCORE: 30", score.text);
+
+		// the six-second song ends: the minigame's end panel shows
+		Assert.False(EndShown(wrapper));
+		Until(() => EndShown(wrapper));
+		Assert.False(game.m_music.isPlaying);
+		Assert.InRange(Time.time, 6, 6.2f);
+	}
+
+	[Fact]
+	public void J61_Rules_BackPausesTheSongAndTheNotes()
+	{
+		MinigameConnect4 wrapper = PlayMinigame("minigame_music", w => w.musicGame = BuildMusicGame(w));
+		MinigameMusic game = wrapper.musicGame;
+		Transform first = game.column0.transform.GetChild(0);
+		ClickUi(wrapper.GetComponentsInChildren<Button>().Single());
+		Assert.True(EndShown(wrapper));
+		float y = first.position.y;
+		Seconds(7);
+		Click(game.column0.gameObject);
+		Assert.Equal(y, first.position.y);
+		Assert.Equal("SCORE: 0", game.m_txtScore.text);
+		Assert.False(game.m_music.isPlaying);
 	}
 }
