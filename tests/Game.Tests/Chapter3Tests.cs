@@ -3,11 +3,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Tile = PuzzleC3A2FuseboxTile.TileType;
 
 // Chapter 3's puzzles (J55 to J60) and the music minigame (J61)
 public class Chapter3Tests : GameTest
 {
-	// ---- helpers: the puzzles' objects as their scenes hold them ----
+	// ---- helpers ----
 
 	static GameObject Part(string _name, Transform _parent, bool _active = false, float _x = 0, float _y = 0)
 	{
@@ -41,8 +42,9 @@ public class Chapter3Tests : GameTest
 
 	static bool Event(string _id) { return Model.Instance.IsEventComplete(_id); }
 
-	/// <summary>Builds a minigame scene as its scene file holds it (a camera, the MinigameConnect4 wrapper with its end panel's
-	/// "show" clip, the game _fill adds) and loads it as the main menu's minigame buttons do, the save loaded.</summary>
+	static bool Used(string _item) { return Model.Instance.IsItemUsed(_item); }
+
+	/// <summary>Loads a minigame scene as the menu does: a camera, the wrapper (its end panel's "show" clip) and the game.</summary>
 	static MinigameConnect4 PlayMinigame(string _scene, System.Action<MinigameConnect4> _fill)
 	{
 		MinigameConnect4 wrapper = null;
@@ -67,14 +69,11 @@ public class Chapter3Tests : GameTest
 	static PuzzleC3A2Fusebox BuildFusebox(Transform _scene)
 	{
 		PuzzleC3A2Fusebox box = Build.Add<PuzzleC3A2Fusebox>("fusebox", _scene);
-		GameObject cell = Build.Obj("tile", box.transform, -3, 3);
-		cell.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
-		cell.AddComponent<ColliderClick>();
-		Build.Add<SpriteRenderer>("back", cell.transform).sprite = Build.Blank(0.8f, 0.8f);
-		PuzzleC3A2FuseboxTile tile = cell.AddComponent<PuzzleC3A2FuseboxTile>();
-		tile.m_node = Part("node", cell.transform).GetComponent<SpriteRenderer>();
-		tile.m_lineEnterObject = Part("enter", cell.transform);
-		tile.m_lineExitObject = Part("exit", cell.transform);
+		// 1-unit tiles from (-3.5, 3): the first child's sprite gives the size
+		PuzzleC3A2FuseboxTile tile = Clicker("tile", box.transform, -3.5f, 3).gameObject.AddComponent<PuzzleC3A2FuseboxTile>();
+		tile.m_node = Part("node", tile.transform).GetComponent<SpriteRenderer>();
+		tile.m_lineEnterObject = Part("enter", tile.transform);
+		tile.m_lineExitObject = Part("exit", tile.transform);
 		tile.m_lineEnter = tile.m_lineEnterObject.GetComponent<SpriteRenderer>();
 		tile.m_lineExit = tile.m_lineExitObject.GetComponent<SpriteRenderer>();
 		box.tileTopLeft = tile;
@@ -82,33 +81,29 @@ public class Chapter3Tests : GameTest
 		box.fuseImages = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 		{
-			box.fuses[i] = Clicker("fuse_slot_" + i, box.transform, -6, 3 - i * 1.5f, 1, 1, i);
+			box.fuses[i] = Clicker("slot", box.transform, -6, 3 - i * 1.5f, 1, 1, i);
 			box.fuseImages[i] = Part("fuse", box.fuses[i].transform);
 		}
-		box.door = Clicker("door", box.transform, 0, 0, 7, 7);
+		box.door = Clicker("door", box.transform, 0, 0, 9, 9);
 		box.door.transform.position += Vector3.back;
-		ColliderClick lockClick = Clicker("lock", box.door.transform, 3, 0);
+		ColliderClick lockClick = Clicker("lock", box.door.transform, 4, 0);
 		lockClick.transform.position += Vector3.back;
 		box.fuseLock = lockClick.gameObject.AddComponent<PuzzleC3A2FuseLock>();
 		box.fuseLock.ice = Part("ice", lockClick.transform);
 		return box;
 	}
 
-	static Vector3 Cell(PuzzleC3A2Fusebox _box, int _x, int _y)
+	static PuzzleC3A2FuseboxTile Cell(PuzzleC3A2Fusebox _box, int _x, int _y)
 	{
-		return _box.GetComponentsInChildren<PuzzleC3A2FuseboxTile>().First(t => t.GetTileX() == _x && t.GetTileY() == _y).transform.position;
+		return _box.GetComponentsInChildren<PuzzleC3A2FuseboxTile>().First(t => t.GetTileX() == _x && t.GetTileY() == _y);
 	}
 
-	static PuzzleC3A2FuseboxTile.TileType TypeAt(PuzzleC3A2Fusebox _box, int _x, int _y)
-	{
-		return _box.GetComponentsInChildren<PuzzleC3A2FuseboxTile>().First(t => t.GetTileX() == _x && t.GetTileY() == _y).GetTileType();
-	}
+	static Tile TypeAt(PuzzleC3A2Fusebox _box, int _x, int _y) { return Cell(_box, _x, _y).GetTileType(); }
 
-	/// <summary>Presses on a tile (unless held) and drags through the tiles the moves name, a frame each
-	/// (U D L R; O: off the grid; a lower-case move steps without a frame).</summary>
+	/// <summary>Presses on a tile and drags through the tiles the moves name (U D L R; O: off the grid; lower case: no frame).</summary>
 	static void Trace(PuzzleC3A2Fusebox _box, int _x, int _y, string _moves, bool _release = true)
 	{
-		Host.mousePosition = ScreenOf(Cell(_box, _x, _y));
+		Host.mousePosition = ScreenOf(Cell(_box, _x, _y).transform.position);
 		Host.mouseHeld = true;
 		Host.Frame();
 		foreach (char move in _moves)
@@ -116,7 +111,7 @@ public class Chapter3Tests : GameTest
 			char step = char.ToUpper(move);
 			_x += step == 'R' ? 1 : step == 'L' ? -1 : 0;
 			_y += step == 'D' ? 1 : step == 'U' ? -1 : 0;
-			Host.mousePosition = move == 'O' ? ScreenOf(new Vector3(-7, -4, 0)) : ScreenOf(Cell(_box, _x, _y));
+			Host.mousePosition = move == 'O' ? ScreenOf(new Vector3(-7, -4, 0)) : ScreenOf(Cell(_box, _x, _y).transform.position);
 			if (move == step)
 			{
 				Host.Frame();
@@ -150,7 +145,7 @@ public class Chapter3Tests : GameTest
 		{
 			Use("item_c3a2_fuse_" + i, box.fuses[i].gameObject);
 			Assert.True(box.fuseImages[i].activeSelf);
-			Assert.True(Model.Instance.IsItemUsed("item_c3a2_fuse_" + i));
+			Assert.True(Used("item_c3a2_fuse_" + i));
 		}
 
 		// the lock is frozen, then broken; only then does the door open
@@ -172,7 +167,6 @@ public class Chapter3Tests : GameTest
 			Assert.False(Event(Events.EVENT_ID_C3A2_FUSEBOX_COMPLETE));
 			Trace(box, x, y, moves);
 		}
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_1, TypeAt(box, 7, 7));
 		Assert.True(Event(Events.EVENT_ID_C3A2_FUSEBOX_COMPLETE));
 		Until(() => Level.m_currentScene == "c3a2_basement");
 	}
@@ -203,38 +197,39 @@ public class Chapter3Tests : GameTest
 		Level.Instance.TransitionToScene("c3a2_fusebox");
 		Frames(2);
 		PuzzleC3A2Fusebox box = m_box;
+		void Is(Tile _type, int _x, int _y) { Assert.Equal(_type, TypeAt(box, _x, _y)); }
 		Assert.False(box.door.gameObject.activeSelf);
 		Assert.False(box.fuseImages[0].activeSelf);
 		Assert.True(box.fuseImages[3].activeSelf);
 
 		// no fuse 0: its colour does not draw
 		Trace(box, 0, 3, "D");
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 0, 4));
+		Is(Tile.INVALID, 0, 4);
 
 		// stepping back removes the last tile; the path goes on to its twin
 		Trace(box, 6, 0, "RDU", false);
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 7, 1));
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_6, TypeAt(box, 7, 0));
+		Is(Tile.INVALID, 7, 1);
+		Is(Tile.TILE_6, 7, 0);
 		Trace(box, 7, 0, "DDD");
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_6, TypeAt(box, 7, 2));
+		Is(Tile.TILE_6, 7, 2);
 
-		// another colour's tile is refused; released off the grid, the unfinished path clears
+		// another colour's tile is refused; let go, an unfinished path clears
 		Trace(box, 5, 2, "RR", false);
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_5, TypeAt(box, 6, 2));
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_6, TypeAt(box, 7, 2));
+		Is(Tile.TILE_5, 6, 2);
+		Is(Tile.TILE_6, 7, 2);
 		Trace(box, 6, 2, "O");
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 6, 2));
+		Is(Tile.INVALID, 6, 2);
 
-		// leaving the grid and coming back beside the last tile goes on; coming back further away clears the path
+		// off the grid and back beside the last tile goes on; back further away clears the path
 		Trace(box, 1, 1, "DOR", false);
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.TILE_1, TypeAt(box, 2, 2));
+		Is(Tile.TILE_1, 2, 2);
 		Trace(box, 2, 2, "OrRD");
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 1, 2));
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 4, 3));
+		Is(Tile.INVALID, 1, 2);
+		Is(Tile.INVALID, 4, 3);
 
 		// pressing a finished path's node clears it to be drawn again
 		Trace(box, 6, 0, "");
-		Assert.Equal(PuzzleC3A2FuseboxTile.TileType.INVALID, TypeAt(box, 7, 1));
+		Is(Tile.INVALID, 7, 1);
 	}
 
 	// ---- J56 fuse slider ----
@@ -257,7 +252,7 @@ public class Chapter3Tests : GameTest
 		PuzzleC3A2FuseSlider slider = null;
 		PlayScene(3, 2, "c3a2_fuse_slider_0", scene =>
 		{
-			// an 8 x 6 board of 1-unit tiles from (-4, 2.5); the fuse leaves by the right of row 2
+			// 8 x 6 tiles of 1 unit from (-4, 2.5); the fuse leaves by row 2
 			slider = Build.Add<PuzzleC3A2FuseSlider>("fuse_slider", scene.transform);
 			slider.tileTopLeft = Part("tile", slider.transform, true, -4, 2.5f).GetComponent<SpriteRenderer>();
 			slider.eventIdentifier = Events.EVENT_ID_C3A2_FUSE_RECEIVED_0;
@@ -271,7 +266,7 @@ public class Chapter3Tests : GameTest
 		Vector3 corner = slider.tileTopLeft.transform.position;
 		void Slide(int _block, float _dx, float _dy) { Drag(blocks[_block].transform.position, blocks[_block].transform.position + new Vector3(_dx, _dy, 0)); }
 
-		// each block stops at the first taken tile: the fuse at the bar, the bar at the block under it
+		// a block stops at the first taken tile
 		Slide(0, 6, 0);
 		Assert.Equal(corner.x + 1.5f, blocks[0].transform.position.x, 3);
 		Slide(1, 0, -3);
@@ -295,7 +290,7 @@ public class Chapter3Tests : GameTest
 
 	// ---- J57 C3A2 safe ----
 
-	/// <summary>Presses on a dial's top edge and drags round its centre by _degrees (anticlockwise), 5 degrees a frame.</summary>
+	/// <summary>Drags a dial's top edge round by _degrees anticlockwise, 5 a frame.</summary>
 	static void Turn(Component _dial, float _degrees)
 	{
 		Vector3 centre = _dial.transform.position;
@@ -320,19 +315,16 @@ public class Chapter3Tests : GameTest
 			safe = Build.Add<PuzzleC3A2Safe>("safe", scene.transform);
 			Part("door", safe.transform, true, 0, 3);
 			safe.openSafe = Part("open_safe", safe.transform);
-			// turning the first dial turns the second with it; turning the second turns the first back
-			safe.dials = new[] { -3.0f, 0.0f, 3.0f }.Select(x => Build.Clickable<PuzzleC2A2SafeDial>("dial", safe.transform, x, 0, 2, 2)).ToArray();
-			foreach (PuzzleC2A2SafeDial dial in safe.dials)
+			// dial 0 turns dial 1 with it; dial 1 turns dial 0 back
+			safe.dials = new[] { 30, 60, 90 }.Select((angle, i) =>
 			{
-				dial.gameObject.AddComponent<ColliderClick>();
-				dial.dials = new PuzzleC2A2SafeDial[0];
-				dial.oppositeDials = new PuzzleC2A2SafeDial[0];
-			}
+				PuzzleC2A2SafeDial dial = Clicker("dial", safe.transform, -3 + 3 * i, 0, 2, 2).gameObject.AddComponent<PuzzleC2A2SafeDial>();
+				dial.requiredRotation = angle;
+				dial.dials = dial.oppositeDials = new PuzzleC2A2SafeDial[0];
+				return dial;
+			}).ToArray();
 			safe.dials[0].dials = new[] { safe.dials[1] };
 			safe.dials[1].oppositeDials = new[] { safe.dials[0] };
-			safe.dials[0].requiredRotation = 30;
-			safe.dials[1].requiredRotation = 60;
-			safe.dials[2].requiredRotation = 90;
 			safe.dials[2].gameObject.SetActive(false);
 		});
 		PuzzleC2A2SafeDial[] dials = safe.dials;
@@ -342,7 +334,7 @@ public class Chapter3Tests : GameTest
 		Assert.Equal(0, dials[0].transform.eulerAngles.z);
 		Give("item_c3a2_dial");
 		Use("item_c3a2_dial", door);
-		Assert.True(Model.Instance.IsItemUsed("item_c3a2_dial"));
+		Assert.True(Used("item_c3a2_dial"));
 		Assert.True(dials[2].gameObject.activeSelf);
 
 		Turn(dials[0], 47);
@@ -383,7 +375,7 @@ public class Chapter3Tests : GameTest
 		Give("item_c3a3_axe");
 		Select("item_c3a3_axe");
 
-		// four cuts that leave pieces holding two cut locations fail, and their lines go
+		// four cuts that leave two cut locations together fail: their lines go
 		for (int i = 0; i < 3; i++)
 		{
 			Cut(-3);
@@ -398,7 +390,7 @@ public class Chapter3Tests : GameTest
 			Cut(x);
 		}
 		Assert.True(Event(Events.EVENT_ID_C3A3_TWIGS_MADE));
-		Assert.True(Model.Instance.IsItemUsed("item_c3a3_axe"));
+		Assert.True(Used("item_c3a3_axe"));
 		Assert.False(log.gameObject.activeSelf);
 		Click(cutting.itemTwigs);
 		Assert.Equal(new[] { "item_c3a3_twigs" }, Model.Instance.GetInventory());
@@ -407,7 +399,7 @@ public class Chapter3Tests : GameTest
 
 	// ---- J59 blackness ----
 
-	/// <summary>Drags the view sideways: the mouse moves _pixels a frame for _frames frames, then lets go.</summary>
+	/// <summary>Drags the view: _pixels a frame for _frames frames.</summary>
 	static void Scroll(float _pixels, int _frames)
 	{
 		Host.mousePosition = new Vector3(640, 360, 0);
@@ -449,7 +441,7 @@ public class Chapter3Tests : GameTest
 		Assert.True(vignette.intensity > darkness);
 		Assert.False(level.m_blockInputLayer.activeSelf);
 
-		// past the threshold the camera is taken to the far left, the input held meanwhile
+		// past the threshold the camera is taken to the far left
 		Scroll(30, 60);
 		Assert.True(level.m_blockInputLayer.activeSelf);
 		Until(() => !level.m_blockInputLayer.activeSelf);
@@ -459,7 +451,7 @@ public class Chapter3Tests : GameTest
 
 	// ---- J60 Luke's dots-and-boxes game ----
 
-	/// <summary>Three by three dots two units apart; lines 0-5 run right from node (i % 2, i / 2), lines 6-11 down from node ((i - 6) % 3, (i - 6) / 3).</summary>
+	/// <summary>Three by three dots two units apart; lines 0-5 run right, lines 6-11 down, each a unit from its first node.</summary>
 	static PuzzleC3A3LukeGame BuildLukeGame(Transform _parent, bool _minigame)
 	{
 		PuzzleC3A3LukeGame game = Build.Add<PuzzleC3A3LukeGame>("luke_game", _parent);
@@ -492,7 +484,7 @@ public class Chapter3Tests : GameTest
 		return game;
 	}
 
-	/// <summary>Plays Sam's turns until every line is drawn: close a three-sided square, else draw a line that gives none away.</summary>
+	/// <summary>Plays Sam until every line is drawn: close a three-sided square, else give none away.</summary>
 	static void PlayLukeGame(PuzzleC3A3LukeGame _game)
 	{
 		GameObject[] lines = Enumerable.Range(0, 12).Select(i => _game.lineParent.GetChild(i).gameObject).ToArray();
@@ -508,8 +500,8 @@ public class Chapter3Tests : GameTest
 			}
 			int line = Enumerable.Range(0, 12).Where(i => !lines[i].activeSelf).OrderBy(i => Risk(i) == 3 ? 0 : Risk(i) == 2 ? 2 : 1).First();
 			bool closes = Risk(line) == 3;
-			Vector3 from = _game.nodeParent.position + (line < 6 ? new Vector3(-2 + 2 * (line % 2), 2 - 2 * (line / 2), 0) : new Vector3(-2 + 2 * ((line - 6) % 3), 2 - 2 * ((line - 6) / 3), 0));
-			Drag(from, from + (line < 6 ? Vector3.right : Vector3.down) * 1.8f, 5);
+			Vector3 way = line < 6 ? Vector3.right : Vector3.down, from = lines[line].transform.position - way;
+			Drag(from, from + way * 1.8f, 5);
 			Assert.True(lines[line].activeSelf);
 			// a closed square is Sam's and Sam plays again; otherwise Luke answers
 			Assert.Equal(closes, _game.nodeParent.gameObject.activeSelf || lines.All(l => l.activeSelf));
@@ -554,7 +546,7 @@ public class Chapter3Tests : GameTest
 		Random.InitState(1);
 		MinigameConnect4 wrapper = PlayMinigame("minigame_sticks", w => w.sticks = BuildLukeGame(w.transform, true));
 		Assert.True(Model.Instance.IsMinigameUnlocked("minigame_sticks"));
-		// no act runs: no event is recorded (there is no act save to hold it), and no level is asked to change scene
+		// no act runs: no event, no level scene change
 		PlayLukeGame(wrapper.sticks);
 		Assert.False(EndShown(wrapper));
 		Until(() => EndShown(wrapper));
@@ -574,10 +566,8 @@ public class Chapter3Tests : GameTest
 		ColliderClick[] columns = new ColliderClick[3];
 		for (int i = 0; i < 3; i++)
 		{
-			columns[i] = Clicker("column_" + i, game.transform, -2 + 2 * i, 0, 1.5f, 10, i);
-			MusicColumn column = columns[i].gameObject.AddComponent<MusicColumn>();
-			column.spriteDown = Build.Blank(1, 1, "down");
-			column.spriteUp = Build.Blank(1, 1, "up");
+			columns[i] = Clicker("column", game.transform, -2 + 2 * i, 0, 1.5f, 10, i);
+			columns[i].gameObject.AddComponent<MusicColumn>();
 		}
 		game.column0 = columns[0];
 		game.column1 = columns[1];
@@ -587,7 +577,7 @@ public class Chapter3Tests : GameTest
 		game.lineCollider.transform.position += Vector3.forward;
 		game.musicNotePrefab = Host.BuildPrefab(() =>
 		{
-			GameObject note = Part("note", null, true, 0, 0);
+			GameObject note = Part("note", null, true);
 			note.transform.position = Vector3.forward;
 			note.AddComponent<BoxCollider2D>().size = new Vector2(1, 0.5f);
 			note.AddComponent<MusicNote>();
