@@ -13,9 +13,6 @@ namespace UnityEngine
 	{
 		public float orthographicSize = 5;
 		public bool orthographic = true;
-		public Color backgroundColor = Color.black;
-		public RenderTexture targetTexture;
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		internal static void ResetAll() {}
 		public static Camera main
 		{
@@ -42,14 +39,12 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3((_p.x - c.x) / unit + Screen.width * 0.5f, (_p.y - c.y) / unit + Screen.height * 0.5f, _p.z - c.z);
 		}
-		public void Render() {}
 	}
 
 	public static class Screen
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static float dpi = 96;
 	}
 
 	public class Texture {}
@@ -81,7 +76,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -89,7 +83,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 		public override Bounds bounds
 		{
 			get
@@ -101,22 +94,15 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize;
-		public TextAnchor anchor;
 	}
 
-	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour
 	{
 		public float intensity = 1;
-		public float range = 10;
-		public Color color = Color.white;
-		public LightType type = LightType.Point;
 	}
 
 	public struct AnimatorStateInfo
@@ -157,7 +143,6 @@ namespace UnityEngine
 			foreach (Clip c in clips) if (c.name == _name) { m_stateTime = _normalizedTime * c.length; if (c.method != null) m_pending.Add((c.length - m_stateTime, c)); }
 		}
 		public void SetTrigger(string _name) { m_triggers.Add(_name); Begin(_name); }
-		public void ResetTrigger(string _name) { m_triggers.Remove(_name); }
 		public bool GetTrigger(string _name) { return m_triggers.Contains(_name); }
 		public void SetBool(string _name, bool _value)
 		{
@@ -166,12 +151,9 @@ namespace UnityEngine
 			if (_value && !was) Begin(_name);
 		}
 		public bool GetBool(string _name) { return m_bools.TryGetValue(_name, out bool v) && v; }
-		public void SetInteger(string _name, int _v) {}
-		public void SetFloat(string _name, float _v) {}
 		public void Play(string _name) { Begin(_name); }
 		public void Play(string _name, int _layer, float _time = 0) { Begin(_name, _time); }
 		public void Play(int _hash, int _layer, float _time) { Clip c = clips.FirstOrDefault(x => x.name.GetHashCode() == _hash); if (c != null) Begin(c.name, _time); }
-		public void Rebind() { m_pending.Clear(); m_state = ""; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int _layer)
 		{
 			Clip c = clips.FirstOrDefault(x => x.name == m_state);
@@ -198,7 +180,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length;
-		public bool loadInBackground;
 		public static AudioClip Create(string _name, int _samples, int _channels, int _frequency, bool _stream) { return new AudioClip { name = _name, length = (float)_samples / _frequency }; }
 	}
 
@@ -206,7 +187,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public float pitch = 1;
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake = true;
@@ -220,12 +200,11 @@ namespace UnityEngine
 		public void Play() { if (clip == null) return; m_playing = true; m_paused = false; m_time = 0; playCount++; }
 		public void Stop() { m_playing = false; m_paused = false; m_time = 0; }
 		public void Pause() { m_paused = true; }
-		public void UnPause() { m_paused = false; }
 		public void PlayOneShot(AudioClip _clip, float _volume = 1) { if (_clip != null) oneShots.Add(_clip); }
 		internal void Tick(float _dt)
 		{
 			if (!isPlaying) return;
-			m_time += _dt * pitch;
+			m_time += _dt;
 			if (m_time >= clip.length)
 			{
 				if (loop) m_time = clip.length > 0 ? m_time % clip.length : 0;
@@ -275,7 +254,6 @@ namespace UnityEngine
 		public override Bounds bounds { get { float r = WorldRadius; return new Bounds(transform.TransformPoint(offset), new Vector3(r * 2, r * 2, 0)); } }
 		public override bool OverlapPoint(Vector2 _p) { return Vector2.Distance(_p, bounds.center) <= WorldRadius; }
 	}
-	public class PolygonCollider2D : BoxCollider2D {}
 
 	public struct ContactFilter2D
 	{
@@ -293,14 +271,10 @@ namespace UnityEngine
 		public Transform transform { get { return collider.transform; } }
 	}
 
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 	public class Rigidbody2D : Component
 	{
 		public float gravityScale = 1;
 		public Vector2 velocity;
-		public bool isKinematic;
-		public RigidbodyType2D bodyType;
-		public float mass = 1;
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void MovePosition(Vector2 _position)
 		{
@@ -319,7 +293,6 @@ namespace UnityEngine
 				Host.Send(other.gameObject, "OnCollisionEnter2D", new Collision2D { collider = mine.FirstOrDefault(), otherCollider = other, rigidbody = this, relativeVelocity = -relative });
 			}
 		}
-		public void AddForce(Vector2 _force) { velocity += _force / mass; }
 	}
 
 	public static class Physics2D
@@ -334,7 +307,6 @@ namespace UnityEngine
 			}
 			return best;
 		}
-		public static Collider2D[] OverlapPointAll(Vector2 _point) { return Host.s_colliders.Where(c => c.Live && c.OverlapPoint(_point)).ToArray(); }
 		internal static List<Collider2D> Touching(Collider2D[] _mine)
 		{
 			return Host.s_colliders.Where(c => c.Live && !c.isTrigger && !_mine.Contains(c) && _mine.Any(m => m.Live && Collider2D.Overlap(m, c))).ToList();
@@ -348,9 +320,7 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input
@@ -361,12 +331,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int _button) { return _button == 0 && s_down; }
 		public static bool GetMouseButtonUp(int _button) { return _button == 0 && s_up; }
 		public static bool GetKeyDown(KeyCode _key) { return Host.s_keys.Contains(_key); }
-		public static bool GetKey(KeyCode _key) { return Host.s_keys.Contains(_key); }
-		public static bool GetKeyUp(KeyCode _key) { return false; }
 		public static int touchCount { get { return Host.s_touches.Count; } }
 		public static Touch GetTouch(int _index) { return Host.s_touches[_index]; }
-		public static bool anyKeyDown { get { return s_down || Host.s_keys.Count > 0; } }
-		public static bool multiTouchEnabled = true;
 	}
 
 	// ---- Application ----
@@ -377,11 +343,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static string persistentDataPath { get { return AppContext.BaseDirectory; } }
-		public static string version = "1.0";
 		public static string identifier = "com.torretix.game";
-		public static int targetFrameRate = 30;
 		/// <summary>What OpenURL and Quit were asked for, in order (nothing is opened here).</summary>
 		public static readonly List<string> openedURLs = new List<string>();
 		public static int quitCount;

@@ -60,7 +60,6 @@ namespace UnityEngine
 			}
 			foreach (Animator a in s_animators.ToArray()) if (!a.m_destroyed && a.isActiveAndEnabled) a.Tick(_deltaTime);
 			foreach (AudioSource a in s_audio.ToArray()) if (!a.m_destroyed) a.Tick(_deltaTime);
-			RunInvokes();
 			RunCoroutines(false);
 			foreach (MonoBehaviour b in s_behaviours.ToArray())
 			{
@@ -76,7 +75,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in s_roots.ToArray()) Mark(go);
-			s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
+			s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear();
 			s_animators.Clear(); s_audio.Clear(); s_colliders.Clear(); s_pendingScene = null; s_mouseTarget = null; s_hover = null;
 			mouseHeld = false; s_wasHeld = false; s_keys.Clear(); s_keysNext.Clear(); s_touches.Clear();
 			Time.time = 0; Time.frameCount = 0;
@@ -103,8 +102,6 @@ namespace UnityEngine
 		internal static readonly List<Collider2D> s_colliders = new List<Collider2D>();
 		static readonly List<Object> s_destroyQueue = new List<Object>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		class Invocation { public MonoBehaviour owner; public string method; public float time; }
-		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static string s_pendingScene;
 		internal static HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_keysNext = new HashSet<KeyCode>();
@@ -126,7 +123,6 @@ namespace UnityEngine
 			if (!s_roots.Contains(_go)) s_roots.Add(_go);
 		}
 		internal static void UnregisterRoot(GameObject _go) { s_roots.Remove(_go); }
-		internal static int RootIndex(GameObject _go) { return s_roots.IndexOf(_go); }
 		internal static GameObject[] Roots(int _scene) { return s_roots.Where(g => !g.m_destroyed && !g.m_keep && g.m_sceneHandle == _scene).ToArray(); }
 
 		internal static void ComponentAdded(Component _c)
@@ -287,7 +283,7 @@ namespace UnityEngine
 			}
 		}
 
-		// ---- coroutines and Invoke ----
+		// ---- coroutines ----
 		internal static Coroutine StartCoroutine(MonoBehaviour _owner, IEnumerator _routine)
 		{
 			Coroutine co = new Coroutine { m_owner = _owner };
@@ -328,26 +324,9 @@ namespace UnityEngine
 				if (co.m_done) s_coroutines.Remove(co);
 			}
 		}
-		internal static void StopCoroutine(MonoBehaviour _owner, IEnumerator _routine)
-		{
-			foreach (Coroutine co in s_coroutines) if (co.m_owner == (object)_owner && co.m_stack.Contains(_routine)) co.m_done = true;
-		}
 		internal static void StopCoroutines(MonoBehaviour _owner)
 		{
 			foreach (Coroutine co in s_coroutines) if (ReferenceEquals(co.m_owner, _owner)) co.m_done = true;
-		}
-		internal static void Invoke(MonoBehaviour _owner, string _method, float _time) { s_invokes.Add(new Invocation { owner = _owner, method = _method, time = Time.time + _time }); }
-		internal static void CancelInvoke(MonoBehaviour _owner, string _method) { s_invokes.RemoveAll(i => ReferenceEquals(i.owner, _owner) && (_method == null || i.method == _method)); }
-		internal static bool IsInvoking(MonoBehaviour _owner, string _method) { return s_invokes.Any(i => ReferenceEquals(i.owner, _owner) && i.method == _method); }
-		static void RunInvokes()
-		{
-			foreach (Invocation i in s_invokes.ToArray())
-			{
-				if (i.owner.m_destroyed) { s_invokes.Remove(i); continue; }
-				if (Time.time < i.time - 1e-5f) continue;
-				s_invokes.Remove(i);
-				Send(i.owner, i.method, null);
-			}
 		}
 
 		// ---- destruction and scene loads, at the end of the frame ----

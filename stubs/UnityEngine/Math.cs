@@ -19,11 +19,8 @@ namespace UnityEngine
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public float this[int _i] { get { return _i == 0 ? x : y; } set { if (_i == 0) x = value; else y = value; } }
 		public static float Distance(Vector2 _a, Vector2 _b) { return (_a - _b).magnitude; }
-		public static float Dot(Vector2 _a, Vector2 _b) { return _a.x * _b.x + _a.y * _b.y; }
 		public static Vector2 Lerp(Vector2 _a, Vector2 _b, float _t) { _t = Mathf.Clamp01(_t); return _a + (_b - _a) * _t; }
 		public static Vector2 Scale(Vector2 _a, Vector2 _b) { return new Vector2(_a.x * _b.x, _a.y * _b.y); }
-		public static Vector2 MoveTowards(Vector2 _a, Vector2 _b, float _d) { Vector2 v = _b - _a; float m = v.magnitude; return m <= _d || m == 0 ? _b : _a + v / m * _d; }
-		public static float Angle(Vector2 _a, Vector2 _b) { float d = Mathf.Clamp(Dot(_a.normalized, _b.normalized), -1, 1); return (float)Math.Acos(d) * Mathf.Rad2Deg; }
 		public static Vector2 operator +(Vector2 _a, Vector2 _b) { return new Vector2(_a.x + _b.x, _a.y + _b.y); }
 		public static Vector2 operator -(Vector2 _a, Vector2 _b) { return new Vector2(_a.x - _b.x, _a.y - _b.y); }
 		public static Vector2 operator -(Vector2 _a) { return new Vector2(-_a.x, -_a.y); }
@@ -78,10 +75,8 @@ namespace UnityEngine
 		public static float Dot(Vector3 _a, Vector3 _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z; }
 		public static Vector3 Cross(Vector3 _a, Vector3 _b) { return new Vector3(_a.y * _b.z - _a.z * _b.y, _a.z * _b.x - _a.x * _b.z, _a.x * _b.y - _a.y * _b.x); }
 		public static Vector3 Lerp(Vector3 _a, Vector3 _b, float _t) { _t = Mathf.Clamp01(_t); return _a + (_b - _a) * _t; }
-		public static Vector3 LerpUnclamped(Vector3 _a, Vector3 _b, float _t) { return _a + (_b - _a) * _t; }
 		public static Vector3 Scale(Vector3 _a, Vector3 _b) { return new Vector3(_a.x * _b.x, _a.y * _b.y, _a.z * _b.z); }
 		public static Vector3 MoveTowards(Vector3 _a, Vector3 _b, float _d) { Vector3 v = _b - _a; float m = v.magnitude; return m <= _d || m == 0 ? _b : _a + v / m * _d; }
-		public static float Angle(Vector3 _a, Vector3 _b) { float d = Mathf.Clamp(Dot(_a.normalized, _b.normalized), -1, 1); return (float)Math.Acos(d) * Mathf.Rad2Deg; }
 		public static Vector3 operator +(Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
 		public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
 		public static Vector3 operator -(Vector3 _a) { return new Vector3(-_a.x, -_a.y, -_a.z); }
@@ -93,12 +88,6 @@ namespace UnityEngine
 		public override bool Equals(object _o) { return _o is Vector3 v && v == this; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
 		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
-	}
-
-	public struct Vector4
-	{
-		public float x, y, z, w;
-		public Vector4(float _x, float _y, float _z, float _w) { x = _x; y = _y; z = _z; w = _w; }
 	}
 
 	public struct Quaternion
@@ -117,16 +106,6 @@ namespace UnityEngine
 		public static Quaternion Euler(float _x, float _y, float _z) { return AngleAxis(_y, Vector3.up) * AngleAxis(_x, Vector3.right) * AngleAxis(_z, Vector3.forward); }
 		public static Quaternion Euler(Vector3 _e) { return Euler(_e.x, _e.y, _e.z); }
 		public static Quaternion Inverse(Quaternion _q) { return new Quaternion(-_q.x, -_q.y, -_q.z, _q.w); }
-		public static Quaternion Lerp(Quaternion _a, Quaternion _b, float _t) { return Slerp(_a, _b, _t); }
-		public static Quaternion Slerp(Quaternion _a, Quaternion _b, float _t)
-		{
-			_t = Mathf.Clamp01(_t);
-			float dot = _a.x * _b.x + _a.y * _b.y + _a.z * _b.z + _a.w * _b.w;
-			if (dot < 0) { _b = new Quaternion(-_b.x, -_b.y, -_b.z, -_b.w); dot = -dot; }
-			Quaternion r = new Quaternion(_a.x + (_b.x - _a.x) * _t, _a.y + (_b.y - _a.y) * _t, _a.z + (_b.z - _a.z) * _t, _a.w + (_b.w - _a.w) * _t);
-			float m = (float)Math.Sqrt(r.x * r.x + r.y * r.y + r.z * r.z + r.w * r.w);
-			return new Quaternion(r.x / m, r.y / m, r.z / m, r.w / m);
-		}
 		public static Quaternion operator *(Quaternion _a, Quaternion _b)
 		{
 			return new Quaternion(
@@ -186,13 +165,6 @@ namespace UnityEngine
 		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
-	public struct Color32
-	{
-		public byte r, g, b, a;
-		public Color32(byte _r, byte _g, byte _b, byte _a) { r = _r; g = _g; b = _b; a = _a; }
-		public static implicit operator Color(Color32 _c) { return new Color(_c.r / 255f, _c.g / 255f, _c.b / 255f, _c.a / 255f); }
-	}
-
 	public struct Rect
 	{
 		public float x, y, width, height;
@@ -213,7 +185,6 @@ namespace UnityEngine
 		public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-		public bool Contains(Vector3 _p) { return _p.x >= min.x && _p.x <= max.x && _p.y >= min.y && _p.y <= max.y && _p.z >= min.z && _p.z <= max.z; }
 		public bool Intersects(Bounds _b) { return min.x <= _b.max.x && max.x >= _b.min.x && min.y <= _b.max.y && max.y >= _b.min.y && min.z <= _b.max.z && max.z >= _b.min.z; }
 	}
 
@@ -222,17 +193,12 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 		public static float Abs(float _v) { return Math.Abs(_v); }
 		public static int Abs(int _v) { return Math.Abs(_v); }
 		public static float Sin(float _v) { return (float)Math.Sin(_v); }
 		public static float Cos(float _v) { return (float)Math.Cos(_v); }
 		public static float Atan(float _v) { return (float)Math.Atan(_v); }
 		public static float Atan2(float _y, float _x) { return (float)Math.Atan2(_y, _x); }
-		public static float Sqrt(float _v) { return (float)Math.Sqrt(_v); }
-		public static float Pow(float _a, float _b) { return (float)Math.Pow(_a, _b); }
-		public static float Sign(float _v) { return _v >= 0 ? 1 : -1; }
 		public static float Min(float _a, float _b) { return _a < _b ? _a : _b; }
 		public static int Min(int _a, int _b) { return _a < _b ? _a : _b; }
 		public static float Max(float _a, float _b) { return _a > _b ? _a : _b; }
@@ -241,18 +207,8 @@ namespace UnityEngine
 		public static int Clamp(int _v, int _min, int _max) { return _v < _min ? _min : _v > _max ? _max : _v; }
 		public static float Clamp01(float _v) { return Clamp(_v, 0, 1); }
 		public static float Lerp(float _a, float _b, float _t) { return _a + (_b - _a) * Clamp01(_t); }
-		public static float LerpAngle(float _a, float _b, float _t) { float d = Repeat(_b - _a, 360); if (d > 180) d -= 360; return _a + d * Clamp01(_t); }
-		public static float Repeat(float _t, float _l) { return Clamp(_t - (float)Math.Floor(_t / _l) * _l, 0, _l); }
-		public static float PingPong(float _t, float _l) { _t = Repeat(_t, _l * 2); return _l - Math.Abs(_t - _l); }
-		public static float MoveTowards(float _a, float _b, float _d) { return Math.Abs(_b - _a) <= _d ? _b : _a + Sign(_b - _a) * _d; }
 		public static int RoundToInt(float _v) { return (int)Math.Round(_v, MidpointRounding.ToEven); }
 		public static float Round(float _v) { return (float)Math.Round(_v, MidpointRounding.ToEven); }
-		public static int FloorToInt(float _v) { return (int)Math.Floor(_v); }
-		public static int CeilToInt(float _v) { return (int)Math.Ceiling(_v); }
-		public static float Floor(float _v) { return (float)Math.Floor(_v); }
-		public static float Ceil(float _v) { return (float)Math.Ceiling(_v); }
-		public static bool Approximately(float _a, float _b) { return Math.Abs(_a - _b) < Math.Max(1e-6f * Math.Max(Math.Abs(_a), Math.Abs(_b)), 1e-6f); }
-		public static float DeltaAngle(float _a, float _b) { float d = Repeat(_b - _a, 360); return d > 180 ? d - 360 : d; }
 	}
 
 	public static class Random
@@ -269,10 +225,6 @@ namespace UnityEngine
 		public static float deltaTime;
 		public static float time;
 		public static int frameCount;
-		public static float timeScale = 1;
-		public static float unscaledDeltaTime { get { return deltaTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float realtimeSinceStartup { get { return time; } }
 	}
 
 	public static class Debug
@@ -280,10 +232,7 @@ namespace UnityEngine
 		/// <summary>Where the log goes; the host may point it elsewhere.</summary>
 		public static Action<string> sink = Console.WriteLine;
 		public static void Log(object _message) { sink(_message?.ToString() ?? "Null"); }
-		public static void Log(object _message, Object _context) { Log(_message); }
 		public static void LogWarning(object _message) { sink("Warning: " + _message); }
 		public static void LogError(object _message) { sink("Error: " + _message); }
-		public static void LogException(Exception _e) { sink("Exception: " + _e); }
-		public static void DrawLine(Vector3 _a, Vector3 _b, Color _c) {}
 	}
 }

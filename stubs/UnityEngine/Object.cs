@@ -9,10 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute {}
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute {}
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string _h) {} }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string _t) {} }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float _a, float _b) {} }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
@@ -92,16 +88,11 @@ namespace UnityEngine
 			AddInternal(typeof(Transform));
 			Host.RegisterRoot(this);
 		}
-		public GameObject(string _name, params Type[] _components) : this(_name)
-		{
-			foreach (Type t in _components) AddComponent(t);
-		}
 
 		public Transform transform { get { return (Transform)m_components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_active; } }
 		public bool activeInHierarchy { get { return !m_destroyed && m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool _value)
 		{
@@ -163,16 +154,6 @@ namespace UnityEngine
 			_list.AddRange(_go.GetComponents<T>());
 			foreach (Transform child in _go.transform.m_children.ToArray()) Collect(child.gameObject, _list, _inactive);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-		public bool CompareTag(string _tag) { return tag == _tag; }
 	}
 
 	public class Component : Object
@@ -187,9 +168,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool _includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(_includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool _includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(_includeInactive); }
-		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string _tag) { return m_gameObject.tag == _tag; }
-		public void SendMessage(string _method, object _arg = null) { Host.Send(m_gameObject, _method, _arg); }
 	}
 
 	public class Behaviour : Component
@@ -210,7 +188,6 @@ namespace UnityEngine
 
 	public class YieldInstruction {}
 	public sealed class WaitForEndOfFrame : YieldInstruction {}
-	public sealed class WaitForFixedUpdate : YieldInstruction {}
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal float m_seconds;
@@ -232,18 +209,7 @@ namespace UnityEngine
 		internal bool m_enabledSent;
 
 		public Coroutine StartCoroutine(IEnumerator _routine) { return Host.StartCoroutine(this, _routine); }
-		public Coroutine StartCoroutine(string _method) { return StartCoroutine((IEnumerator)GetType().GetMethod(_method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null)); }
-		public void StopCoroutine(Coroutine _routine) { if (_routine != null) _routine.m_done = true; }
-		public void StopCoroutine(IEnumerator _routine) { Host.StopCoroutine(this, _routine); }
-		public void StopAllCoroutines() { Host.StopCoroutines(this); }
-		public void Invoke(string _method, float _time) { Host.Invoke(this, _method, _time); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
-		public void CancelInvoke(string _method) { Host.CancelInvoke(this, _method); }
-		public bool IsInvoking(string _method) { return Host.IsInvoking(this, _method); }
-		public static void print(object _message) { Debug.Log(_message); }
 	}
-
-	public enum Space { World, Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -270,16 +236,11 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int _index) { return m_children[_index]; }
 		public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
-		public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : Host.RootIndex(gameObject); }
-		public void SetSiblingIndex(int _index) { if (m_parent != null) { m_parent.m_children.Remove(this); m_parent.m_children.Insert(Math.Min(_index, m_parent.m_children.Count), this); } }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public Transform Find(string _name)
 		{
 			foreach (Transform c in m_children) if (c.name == _name) return c;
 			return null;
 		}
-		public bool IsChildOf(Transform _parent) { for (Transform t = this; t != null; t = t.m_parent) if (t == _parent) return true; return false; }
 
 		public void SetParent(Transform _parent) { SetParent(_parent, true); }
 		public void SetParent(Transform _parent, bool _worldPositionStays)
@@ -319,9 +280,7 @@ namespace UnityEngine
 			set { localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 _p)
@@ -335,13 +294,7 @@ namespace UnityEngine
 			p = Quaternion.Inverse(m_localRotation) * (p - localPosition);
 			return new Vector3(Div(p.x, m_localScale.x), Div(p.y, m_localScale.y), Div(p.z, m_localScale.z));
 		}
-		public void Translate(Vector3 _d) { position += rotation * _d; }
-		public void Translate(Vector3 _d, Space _space) { if (_space == Space.World) position += _d; else Translate(_d); }
-		public void Translate(float _x, float _y, float _z) { Translate(new Vector3(_x, _y, _z)); }
 		public void Rotate(Vector3 _euler) { m_localRotation = m_localRotation * Quaternion.Euler(_euler); }
-		public void Rotate(float _x, float _y, float _z) { Rotate(new Vector3(_x, _y, _z)); }
-		public void Rotate(Vector3 _axis, float _angle) { m_localRotation = m_localRotation * Quaternion.AngleAxis(_angle, _axis); }
-		public void LookAt(Vector3 _target) {}
 	}
 
 	public class RectTransform : Transform
@@ -385,12 +338,6 @@ namespace UnityEngine
 				return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
 			}
 		}
-		public void SetSizeWithCurrentAnchors(Axis _axis, float _size)
-		{
-			Rect r = rect;
-			if (_axis == Axis.Horizontal) sizeDelta.x += _size - r.width; else sizeDelta.y += _size - r.height;
-		}
-		public enum Axis { Horizontal, Vertical }
 		// the screen rectangle that this element covers (canvas in screen space, one unit a pixel)
 		internal bool Contains(Vector2 _screen)
 		{

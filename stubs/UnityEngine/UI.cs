@@ -69,40 +69,22 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public class BaseEventData
-	{
-		public bool used;
-		public void Use() { used = true; }
-	}
-
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public int index;
 	}
 
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
-		public enum InputButton { Left, Right, Middle }
 		public Vector2 position;
-		public Vector2 pressPosition;
-		public Vector2 delta;
-		public InputButton button;
-		public GameObject pointerPress;
-		public GameObject pointerEnter;
-		public GameObject rawPointerPress;
-		public RaycastResult pointerCurrentRaycast;
-		public int clickCount = 1;
 		public PointerEventData(EventSystem _eventSystem) {}
 	}
 
 	public interface IEventSystemHandler {}
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData _eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData _eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData _eventData); }
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData _eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData _eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData _eventData); }
 
 	public class UIBehaviour : MonoBehaviour {}
 
@@ -110,7 +92,6 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current;
 		GameObject m_press, m_enter;
-		PointerEventData m_data;
 
 		void OnEnable() { current = this; }
 		void OnDisable() { if (ReferenceEquals(current, this)) current = null; }
@@ -127,16 +108,10 @@ namespace UnityEngine.EventSystems
 			}
 			// drawn last is on top: the last in hierarchy order is hit first
 			hits.Reverse();
-			for (int i = 0; i < hits.Count; i++) _results.Add(new RaycastResult { gameObject = hits[i].gameObject, index = i });
+			foreach (UI.Graphic g in hits) _results.Add(new RaycastResult { gameObject = g.gameObject });
 		}
 
-		public bool IsPointerOverGameObject()
-		{
-			List<RaycastResult> results = new List<RaycastResult>();
-			RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, results);
-			return results.Count > 0;
-		}
-
+		// the handler of that kind on the object or the nearest parent, as Unity's event execution bubbles up
 		static T Handler<T>(GameObject _go, out GameObject _owner) where T : class
 		{
 			for (Transform t = _go != null ? _go.transform : null; t != null; t = t.parent)
@@ -154,65 +129,43 @@ namespace UnityEngine.EventSystems
 		internal void Process()
 		{
 			List<RaycastResult> results = new List<RaycastResult>();
-			Vector2 pos = Input.mousePosition;
-			PointerEventData data = m_data ?? new PointerEventData(this);
-			data.delta = pos - data.position;
-			data.position = pos;
+			PointerEventData data = new PointerEventData(this) { position = Input.mousePosition };
 			RaycastAll(data, results);
 			GameObject hit = results.Count > 0 ? results[0].gameObject : null;
-			data.pointerCurrentRaycast = results.Count > 0 ? results[0] : default(RaycastResult);
-			m_data = data;
 
 			if (hit != m_enter)
 			{
 				if (m_enter) Handler<IPointerExitHandler>(m_enter, out _)?.OnPointerExit(data);
 				m_enter = hit;
-				data.pointerEnter = hit;
 				if (hit) Handler<IPointerEnterHandler>(hit, out _)?.OnPointerEnter(data);
 			}
 			if (Input.GetMouseButtonDown(0) && hit)
 			{
-				data.pressPosition = pos;
-				data.rawPointerPress = hit;
-				IPointerDownHandler down = Handler<IPointerDownHandler>(hit, out GameObject owner);
-				down?.OnPointerDown(data);
+				Handler<IPointerDownHandler>(hit, out GameObject owner)?.OnPointerDown(data);
 				Handler<IPointerClickHandler>(hit, out GameObject clickOwner);
 				m_press = clickOwner ?? owner ?? hit;
-				data.pointerPress = m_press;
 			}
-			if (Input.GetMouseButton(0) && m_press) Handler<IDragHandler>(m_press, out _)?.OnDrag(data);
 			if (Input.GetMouseButtonUp(0) && m_press)
 			{
 				GameObject press = m_press;
 				m_press = null;
-				Handler<IPointerUpHandler>(press, out _)?.OnPointerUp(data);
 				IPointerClickHandler click = Handler<IPointerClickHandler>(hit, out GameObject clickOwner);
 				if (click != null && clickOwner == press) click.OnPointerClick(data);
-				data.pointerPress = null;
 			}
 		}
 	}
-
-	public class StandaloneInputModule : UIBehaviour {}
 }
 
 namespace UnityEngine.UI
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode;
-		public Camera worldCamera;
-		public int sortingOrder;
-		public float scaleFactor = 1;
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 	}
 
 	public class CanvasScaler : UIBehaviour
 	{
 		public Vector2 referenceResolution = new Vector2(1280, 720);
-		public float matchWidthOrHeight;
 	}
 
 	public class CanvasGroup : Component
@@ -228,7 +181,6 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public bool raycastTarget = true;
-		public Material material;
 		public RectTransform rectTransform { get { return GetComponent<RectTransform>(); } }
 		// a CanvasGroup above that does not block raycasts lets the pointer through
 		internal static bool Blocks(Graphic _g)
@@ -242,34 +194,20 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Material {}
-
 	public class Image : Graphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
-		public Sprite overrideSprite;
-		public Type type;
-		public float fillAmount = 1;
-		public bool preserveAspect;
-		public void SetNativeSize() {}
 	}
-
-	public class RawImage : Graphic { public Texture texture; }
 
 	public class Text : Graphic
 	{
 		public string text = "";
-		public int fontSize = 14;
-		public TextAnchor alignment;
-		public float preferredWidth { get { return text.Length * fontSize * 0.5f; } }
 	}
 
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
 		public Graphic targetGraphic;
-		public bool IsInteractable() { return interactable; }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -288,32 +226,8 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Toggle : Selectable
-	{
-		public bool isOn;
-		public Events.UnityEvent<bool> onValueChanged = new Events.UnityEvent<bool>();
-	}
-
-	public class Slider : Selectable
-	{
-		public float value, minValue, maxValue = 1;
-		public Events.UnityEvent<float> onValueChanged = new Events.UnityEvent<float>();
-	}
-
-	public class LayoutGroup : UIBehaviour
-	{
-		public RectOffset padding = new RectOffset();
-		public TextAnchor childAlignment;
-	}
-	public class RectOffset { public int left, right, top, bottom; }
-	public class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	public class HorizontalLayoutGroup : UIBehaviour
 	{
 		public float spacing;
-		public bool childForceExpandWidth, childForceExpandHeight;
 	}
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup {}
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup {}
-	public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight; }
-	public class ScrollRect : UIBehaviour { public RectTransform content; public Vector2 normalizedPosition; }
-	public class Mask : UIBehaviour {}
 }
