@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 		GameHost.Register();
 		Level.m_currentScene = "c1a1_housefront";
 		Level.m_sceneLoadedCallback = null;
+		// a fresh process: the game's static store from an earlier test is gone
 		typeof(IAP).GetField("m_StoreController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
