@@ -13,7 +13,6 @@ namespace UnityEngine
 	{
 		public float orthographicSize = 5;
 		public bool orthographic = true;
-		internal static void ResetAll() {}
 		public static Camera main
 		{
 			get

@@ -82,7 +82,6 @@ namespace UnityEngine
 			SceneManager.s_active = new Scene(++s_sceneCounter, "");
 			SceneManager.ClearHandlers();
 			EventSystem.current = null;
-			Camera.ResetAll();
 			Application.Reset();
 			UnityEngine.Purchasing.UnityPurchasing.Reset();
 		}

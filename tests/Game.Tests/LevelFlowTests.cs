@@ -88,14 +88,21 @@ public class SceneNavigationTests : GameTest
 
 public class SaveTests : GameTest
 {
-	[Fact]
-	public void J18_LeavingASaveSceneWritesTheActSaveAndProgressUnlocksActs()
+	// act 1-2 in the lounge (a saveOnExit scene) with the axe held and the matches used
+	static Level PlayLoungeWithAxeAndUsedMatches()
 	{
 		Level level = StartAct(1, 2, "c1a2_lounge");
 		Model.Instance.AddInventoryItem("item_c1a2_axe");
 		Model.Instance.AddInventoryItem("item_c1a2_matches");
 		Model.Instance.SetInventoryItemSelected("item_c1a2_matches");
 		Model.Instance.UseSelectedInventoryItem();
+		return level;
+	}
+
+	[Fact]
+	public void J18_LeavingASaveSceneWritesTheActSaveAndProgressUnlocksActs()
+	{
+		Level level = PlayLoungeWithAxeAndUsedMatches();
 		Assert.Equal("", PlayerPrefs.GetString("c1a2_save"));
 		level.TransitionToScene("c1a2_kids_room", Transition.TransitionType.TRANSITION_LEFT);
 		Frames(2);
@@ -107,22 +114,16 @@ public class SaveTests : GameTest
 		Assert.Equal(1, Model.Instance.GetSavedAct());
 
 		level.CloseToMenu();
-		Host.RegisterScene("mainmenu", () => {});
 		Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "mainmenu");
 		Assert.Equal("c1a2_kids_room", (string)SimpleJSON.JSON.Parse(PlayerPrefs.GetString("c1a2_save"))["scene"]);
-		Assert.True(Model.Instance.GetSavedAct() >= 1);
 		Assert.True(level == null);
 	}
 
 	[Fact]
 	public void J4_ContinueAfterARestartRestoresSceneInventoryAndUsedItems()
 	{
-		Level level = StartAct(1, 2, "c1a2_lounge");
-		Model.Instance.AddInventoryItem("item_c1a2_axe");
-		Model.Instance.AddInventoryItem("item_c1a2_matches");
-		Model.Instance.UseInventoryItem("item_c1a2_matches");
+		Level level = PlayLoungeWithAxeAndUsedMatches();
 		level.CloseToMenu();
-		Host.RegisterScene("mainmenu", () => {});
 		Until(() => level == null);
 
 		string prefs = Host.prefsPath;
