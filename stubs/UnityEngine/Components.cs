@@ -120,7 +120,7 @@ namespace UnityEngine
 		// the host's: the clips of this Animator, each started by a trigger, a bool turned true, or Play, by name
 		public List<Clip> clips = new List<Clip>();
 		public float speed = 1;
-		// the host's: the clip of the default state, entered when the Animator first runs (as a spawned effect plays)
+		// the host's: the clip of the default state, the state the Animator is in from the start (as a spawned effect plays)
 		public string defaultState;
 		[NonSerialized] bool m_entered;
 		[NonSerialized] Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
@@ -137,6 +137,7 @@ namespace UnityEngine
 		}
 		void Begin(string _name, float _normalizedTime = 0)
 		{
+			m_entered = true;
 			m_state = _name;
 			m_stateTime = 0;
 			foreach (Clip c in clips) if (c.name == _name) { m_stateTime = _normalizedTime * c.length; if (c.method != null) m_pending.Add((c.length - m_stateTime, c)); }
@@ -153,15 +154,17 @@ namespace UnityEngine
 		public void Play(string _name) { Begin(_name); }
 		public void Play(string _name, int _layer, float _time = 0) { Begin(_name, _time); }
 		public void Play(int _hash, int _layer, float _time) { Clip c = clips.FirstOrDefault(x => x.name.GetHashCode() == _hash); if (c != null) Begin(c.name, _time); }
+		void Enter() { if (!m_entered && defaultState != null) Begin(defaultState); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int _layer)
 		{
+			Enter();
 			Clip c = clips.FirstOrDefault(x => x.name == m_state);
 			float length = c != null ? c.length : 1;
 			return new AnimatorStateInfo { m_name = m_state, length = length, normalizedTime = length > 0 ? m_stateTime / length : 1 };
 		}
 		internal void Tick(float _dt)
 		{
-			if (!m_entered && defaultState != null) { m_entered = true; Begin(defaultState); }
+			Enter();
 			m_stateTime += _dt * speed;
 			for (int i = 0; i < m_pending.Count; i++)
 			{

@@ -702,7 +702,7 @@ public class Chapter1Tests : GameTest
 			blink = Build.Add<SpriteRenderer>("indicator", s.transform);
 			blink.gameObject.AddComponent<PuzzleC3A2LightIndication>();
 			birds = new[] { 0, 1 }.Select(i => Build.Animator(Build.Obj("bird_" + i, s.transform), ("idle", 2, null, null))).ToArray();
-			foreach (Animator bird in birds) { bird.Play("idle"); bird.gameObject.AddComponent<RandomAnimationLoopStart>(); }
+			foreach (Animator bird in birds) { bird.defaultState = "idle"; bird.gameObject.AddComponent<RandomAnimationLoopStart>(); }
 		});
 		Transform scene = dust.transform.parent;
 		Vector3 home = scene.position, start = dust.transform.position;
