@@ -32,6 +32,23 @@ public static class Build
 		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
+	/// <summary>A sprite object with blank art, inactive unless asked.</summary>
+	public static GameObject Part(string _name, Transform _parent, bool _active = false, float _x = 0, float _y = 0)
+	{
+		GameObject go = Obj(_name, _parent, _x, _y);
+		go.AddComponent<SpriteRenderer>().sprite = Blank();
+		go.SetActive(_active);
+		return go;
+	}
+
+	/// <summary>A clickable ColliderClick that reports _index.</summary>
+	public static ColliderClick Clicker(string _name, Transform _parent, float _x, float _y, float _w = 1, float _h = 1, int _index = -1)
+	{
+		ColliderClick click = Clickable<ColliderClick>(_name, _parent, _x, _y, _w, _h);
+		click.index = _index;
+		return click;
+	}
+
 	public static Sprite Blank(float _w = 1, float _h = 1, string _name = "blank")
 	{
 		Sprite sprite = Sprite.Create(new Texture2D((int)(_w * 100), (int)(_h * 100)), new Rect(0, 0, _w * 100, _h * 100), new Vector2(0.5f, 0.5f), 100);

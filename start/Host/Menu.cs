@@ -16,12 +16,12 @@ public static class Menu
 		Host.RegisterPrefab("prefabs/credits_menu", BuildCredits);
 		Host.RegisterPrefab("prefabs/rate_menu", BuildRate);
 		Host.RegisterPrefab("prefabs/cross_promo_start", BuildCrossPromoStart);
-		Minigame("minigame_connect4", null);
-		Minigame("minigame_sticksstones", null);
-		Minigame("minigame_music", null);
+		Minigame("minigame_connect4", minigame => minigame.connect4 = Minigames.Connect4(null, true));
+		Minigame("minigame_sticksstones", minigame => minigame.sticks = Minigames.LukeGame(null, true));
+		Minigame("minigame_music", minigame => minigame.musicGame = Minigames.MusicGame(minigame.transform.parent));
 	}
 
-	/// <summary>Registers a minigame scene: MinigameConnect4 with its back, replay and exit buttons; _fill adds the game itself.</summary>
+	/// <summary>Registers a minigame scene: MinigameConnect4 with its back, replay and exit buttons; _fill adds the game itself and joins it.</summary>
 	public static void Minigame(string _scene, Action<MinigameConnect4> _fill)
 	{
 		Host.RegisterScene(_scene, () =>
@@ -32,8 +32,9 @@ public static class Menu
 			minigame.minigameScene = _scene;
 			Build.Animator(minigame.gameObject, ("show", 0.5f, "OnShowAnimationComplete", null), ("hide", 0.5f, "OnHideAnimationComplete", null));
 			Build.Button("back", canvas.transform, -560, 300, minigame.OnBackPressed);
-			Build.Button("replay", minigame.transform, -120, 0, minigame.OnReplayPressed, 200, 80);
-			Build.Button("exit", minigame.transform, 120, 0, minigame.OnExitPressed, 200, 80);
+			// the end panel's buttons sit below the game, which takes clicks over the middle of the screen
+			Build.Button("replay", minigame.transform, -120, -300, minigame.OnReplayPressed, 200, 80);
+			Build.Button("exit", minigame.transform, 120, -300, minigame.OnExitPressed, 200, 80);
 			_fill?.Invoke(minigame);
 		});
 	}
@@ -183,7 +184,8 @@ public static class Menu
 		Build.Button("publisher", root, 300, 100, credits.OnWelrevelPressed, 200, 80);
 		Build.Button("unlock_levels", root, -300, -150, credits.OnUnlockLevelsPressed, 200, 80);
 		Build.Button("clear_save", root, 0, -150, credits.OnClearSavePressed, 200, 80);
-		Build.Button("buy_all_levels", root, 300, -150, credits.OnBuyAllLevels, 200, 80);
+		// built inactive: buying every level goes through the shop's purchase, which no player here passes
+		Build.Button("buy_all_levels", root, 300, -150, credits.OnBuyAllLevels, 200, 80).gameObject.SetActive(false);
 		return root.gameObject;
 	}
 

@@ -10,21 +10,6 @@ public class Chapter3Tests : GameTest
 {
 	// ---- helpers ----
 
-	static GameObject Part(string _name, Transform _parent, bool _active = false, float _x = 0, float _y = 0)
-	{
-		GameObject go = Build.Obj(_name, _parent, _x, _y);
-		go.AddComponent<SpriteRenderer>().sprite = Build.Blank();
-		go.SetActive(_active);
-		return go;
-	}
-
-	static ColliderClick Clicker(string _name, Transform _parent, float _x, float _y, float _w = 1, float _h = 1, int _index = -1)
-	{
-		ColliderClick click = Build.Clickable<ColliderClick>(_name, _parent, _x, _y, _w, _h);
-		click.index = _index;
-		return click;
-	}
-
 	static void Give(params string[] _items) { foreach (string item in _items) Model.Instance.AddInventoryItem(item); }
 
 	/// <summary>Selects an item by clicking its inventory button.</summary>
@@ -44,36 +29,16 @@ public class Chapter3Tests : GameTest
 
 	static bool Used(string _item) { return Model.Instance.IsItemUsed(_item); }
 
-	/// <summary>Loads a minigame scene as the menu does: a camera, the wrapper (its end panel's "show" clip) and the game.</summary>
-	static MinigameConnect4 PlayMinigame(string _scene, System.Action<MinigameConnect4> _fill)
-	{
-		MinigameConnect4 wrapper = null;
-		Model.Instance.Load();
-		Host.RegisterScene(_scene, () =>
-		{
-			Build.Camera("camera");
-			wrapper = Build.Add<MinigameConnect4>("minigame");
-			wrapper.minigameScene = _scene;
-			Build.Animator(wrapper.gameObject, ("show", 0.5f, "OnShowAnimationComplete", null));
-			_fill(wrapper);
-		});
-		SceneManager.LoadScene("scenes/Minigames/" + _scene);
-		Frames(2);
-		return wrapper;
-	}
-
-	static bool EndShown(MinigameConnect4 _wrapper) { return _wrapper.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("show"); }
-
 	// ---- J55 fusebox ----
 
 	static PuzzleC3A2Fusebox BuildFusebox(Transform _scene)
 	{
 		PuzzleC3A2Fusebox box = Build.Add<PuzzleC3A2Fusebox>("fusebox", _scene);
 		// 1-unit tiles from (-3.5, 3): the first child's sprite gives the size
-		PuzzleC3A2FuseboxTile tile = Clicker("tile", box.transform, -3.5f, 3).gameObject.AddComponent<PuzzleC3A2FuseboxTile>();
-		tile.m_node = Part("node", tile.transform).GetComponent<SpriteRenderer>();
-		tile.m_lineEnterObject = Part("enter", tile.transform);
-		tile.m_lineExitObject = Part("exit", tile.transform);
+		PuzzleC3A2FuseboxTile tile = Build.Clicker("tile", box.transform, -3.5f, 3).gameObject.AddComponent<PuzzleC3A2FuseboxTile>();
+		tile.m_node = Build.Part("node", tile.transform).GetComponent<SpriteRenderer>();
+		tile.m_lineEnterObject = Build.Part("enter", tile.transform);
+		tile.m_lineExitObject = Build.Part("exit", tile.transform);
 		tile.m_lineEnter = tile.m_lineEnterObject.GetComponent<SpriteRenderer>();
 		tile.m_lineExit = tile.m_lineExitObject.GetComponent<SpriteRenderer>();
 		box.tileTopLeft = tile;
@@ -81,15 +46,15 @@ public class Chapter3Tests : GameTest
 		box.fuseImages = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 		{
-			box.fuses[i] = Clicker("slot", box.transform, -6, 3 - i * 1.5f, 1, 1, i);
-			box.fuseImages[i] = Part("fuse", box.fuses[i].transform);
+			box.fuses[i] = Build.Clicker("slot", box.transform, -6, 3 - i * 1.5f, 1, 1, i);
+			box.fuseImages[i] = Build.Part("fuse", box.fuses[i].transform);
 		}
-		box.door = Clicker("door", box.transform, 0, 0, 9, 9);
+		box.door = Build.Clicker("door", box.transform, 0, 0, 9, 9);
 		box.door.transform.position += Vector3.back;
-		ColliderClick lockClick = Clicker("lock", box.door.transform, 4, 0);
+		ColliderClick lockClick = Build.Clicker("lock", box.door.transform, 4, 0);
 		lockClick.transform.position += Vector3.back;
 		box.fuseLock = lockClick.gameObject.AddComponent<PuzzleC3A2FuseLock>();
-		box.fuseLock.ice = Part("ice", lockClick.transform);
+		box.fuseLock.ice = Build.Part("ice", lockClick.transform);
 		return box;
 	}
 
@@ -236,12 +201,12 @@ public class Chapter3Tests : GameTest
 
 	static PuzzleC3A2Fuse SliderBlock(Transform _parent, string _name, float _x, float _y, int _blocks, bool _horizontal)
 	{
-		PuzzleC3A2Fuse block = Clicker(_name, _parent, _x, _y, _horizontal ? _blocks : 1, _horizontal ? 1 : _blocks).gameObject.AddComponent<PuzzleC3A2Fuse>();
+		PuzzleC3A2Fuse block = Build.Clicker(_name, _parent, _x, _y, _horizontal ? _blocks : 1, _horizontal ? 1 : _blocks).gameObject.AddComponent<PuzzleC3A2Fuse>();
 		block.transform.position += Vector3.back;
 		block.blocks = _blocks;
 		block.horizontal = _horizontal;
 		block.vertical = !_horizontal;
-		Part("image", block.transform, true);
+		Build.Part("image", block.transform, true);
 		return block;
 	}
 
@@ -254,7 +219,7 @@ public class Chapter3Tests : GameTest
 		{
 			// 8 x 6 tiles of 1 unit from (-4, 2.5); the fuse leaves by row 2
 			slider = Build.Add<PuzzleC3A2FuseSlider>("fuse_slider", scene.transform);
-			slider.tileTopLeft = Part("tile", slider.transform, true, -4, 2.5f).GetComponent<SpriteRenderer>();
+			slider.tileTopLeft = Build.Part("tile", slider.transform, true, -4, 2.5f).GetComponent<SpriteRenderer>();
 			slider.eventIdentifier = Events.EVENT_ID_C3A2_FUSE_RECEIVED_0;
 			slider.exitScene = "c3a2_basement";
 			PuzzleC3A2Fuse fuse = SliderBlock(slider.transform, "fuse", -3.55f, 0.5f, 2, true);
@@ -313,12 +278,12 @@ public class Chapter3Tests : GameTest
 		PlayScene(3, 2, "c3a2_safe", scene =>
 		{
 			safe = Build.Add<PuzzleC3A2Safe>("safe", scene.transform);
-			Part("door", safe.transform, true, 0, 3);
-			safe.openSafe = Part("open_safe", safe.transform);
+			Build.Part("door", safe.transform, true, 0, 3);
+			safe.openSafe = Build.Part("open_safe", safe.transform);
 			// dial 0 turns dial 1 with it; dial 1 turns dial 0 back
 			safe.dials = new[] { 30, 60, 90 }.Select((angle, i) =>
 			{
-				PuzzleC2A2SafeDial dial = Clicker("dial", safe.transform, -3 + 3 * i, 0, 2, 2).gameObject.AddComponent<PuzzleC2A2SafeDial>();
+				PuzzleC2A2SafeDial dial = Build.Clicker("dial", safe.transform, -3 + 3 * i, 0, 2, 2).gameObject.AddComponent<PuzzleC2A2SafeDial>();
 				dial.requiredRotation = angle;
 				dial.dials = dial.oppositeDials = new PuzzleC2A2SafeDial[0];
 				return dial;
@@ -362,9 +327,9 @@ public class Chapter3Tests : GameTest
 			PuzzleC3A3Log log = Build.Clickable<ColliderClick>("log", cutting.transform, 0, 0, 10, 2).gameObject.AddComponent<PuzzleC3A3Log>();
 			log.cutLocations = new[] { -4, -2, 0, 2, 4 }.Select(x => Build.Obj("cut", log.transform, x, 0)).ToArray();
 			log.mask = Build.Obj("mask", log.transform);
-			log.linePrefab = Host.BuildPrefab(() => Part("line", null, true));
+			log.linePrefab = Host.BuildPrefab(() => Build.Part("line", null, true));
 			cutting.log = log;
-			cutting.itemTwigs = Clicker("twigs", cutting.transform, 0, -3).gameObject;
+			cutting.itemTwigs = Build.Clicker("twigs", cutting.transform, 0, -3).gameObject;
 		});
 		PuzzleC3A3Log log = cutting.log;
 		Transform lines = log.mask.transform;
@@ -378,10 +343,17 @@ public class Chapter3Tests : GameTest
 		// four cuts that leave two cut locations together fail: their lines go
 		for (int i = 0; i < 3; i++)
 		{
-			Cut(-3);
+			Cut(3);
 		}
 		Assert.Equal(3, lines.childCount);
-		Cut(-3);
+		Cut(3);
+		Assert.Equal(0, lines.childCount);
+		Assert.False(Event(Events.EVENT_ID_C3A3_TWIGS_MADE));
+		// the next four cut the whole log again: the erased cut does not part 2 from 4 for them
+		foreach (float x in new[] { -3.0f, -1.0f, 1.0f, 1.0f })
+		{
+			Cut(x);
+		}
 		Assert.Equal(0, lines.childCount);
 		Assert.False(Event(Events.EVENT_ID_C3A3_TWIGS_MADE));
 
@@ -424,7 +396,7 @@ public class Chapter3Tests : GameTest
 			blackness.right = scene.rightBounds;
 			blackness.left = scene.leftBounds;
 			blackness.threshold = Build.Obj("threshold", scene.transform, -5).transform;
-			blackness.blackScreenPrefab = Host.BuildPrefab(() => Part("black_screen", null, true));
+			blackness.blackScreenPrefab = Host.BuildPrefab(() => Build.Part("black_screen", null, true));
 		}, 40);
 		Transform camera = level.GetCamera().transform;
 		var vignette = camera.GetComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
@@ -451,42 +423,11 @@ public class Chapter3Tests : GameTest
 
 	// ---- J60 Luke's dots-and-boxes game ----
 
-	/// <summary>Three by three dots two units apart; lines 0-5 run right, lines 6-11 down, each a unit from its first node.</summary>
-	static PuzzleC3A3LukeGame BuildLukeGame(Transform _parent, bool _minigame)
+	/// <summary>Plays Sam until every line is drawn: close a three-sided square, else give none away (careless: the first line
+	/// not drawn); returns whether Sam drew the last line.</summary>
+	static bool PlayLukeGame(PuzzleC3A3LukeGame _game, bool _careless = false)
 	{
-		PuzzleC3A3LukeGame game = Build.Add<PuzzleC3A3LukeGame>("luke_game", _parent);
-		game.m_minigame = _minigame;
-		game.lineParent = Build.Obj("lines", game.transform).transform;
-		game.nodeParent = Build.Obj("nodes", game.transform).transform;
-		game.squareNameParents = Build.Obj("names", game.transform).transform;
-		game.lukeSprite = Build.Blank(1, 1, "luke");
-		game.samSprite = Build.Blank(1, 1, "sam");
-		GameObject[] lines = new GameObject[12];
-		for (int i = 0; i < 12; i++)
-		{
-			lines[i] = i < 6 ? Part("line", game.lineParent, false, -1 + 2 * (i % 2), 2 - 2 * (i / 2)) : Part("line", game.lineParent, false, -2 + 2 * ((i - 6) % 3), 1 - 2 * ((i - 6) / 3));
-		}
-		for (int r = 0; r < 3; r++)
-		{
-			for (int c = 0; c < 3; c++)
-			{
-				PuzzleC3A3LukeGameNode node = Clicker("node", game.nodeParent, -2 + 2 * c, 2 - 2 * r).gameObject.AddComponent<PuzzleC3A3LukeGameNode>();
-				node.lines = new[] { r > 0 ? lines[6 + (r - 1) * 3 + c] : null, r < 2 ? lines[6 + r * 3 + c] : null, c > 0 ? lines[r * 2 + c - 1] : null, c < 2 ? lines[r * 2 + c] : null };
-			}
-		}
-		game.lineIndices = new int[16];
-		for (int s = 0; s < 4; s++)
-		{
-			int r = s / 2, c = s % 2;
-			new[] { r * 2 + c, (r + 1) * 2 + c, 6 + r * 3 + c, 6 + r * 3 + c + 1 }.CopyTo(game.lineIndices, s * 4);
-			Part("name", game.squareNameParents, true, -1 + 2 * c, 1 - 2 * r);
-		}
-		return game;
-	}
-
-	/// <summary>Plays Sam until every line is drawn: close a three-sided square, else give none away.</summary>
-	static void PlayLukeGame(PuzzleC3A3LukeGame _game)
-	{
+		bool last = false;
 		GameObject[] lines = Enumerable.Range(0, 12).Select(i => _game.lineParent.GetChild(i).gameObject).ToArray();
 		int[] squares = _game.lineIndices;
 		int Sides(int _square) { return squares.Skip(_square * 4).Take(4).Count(i => lines[i].activeSelf); }
@@ -498,11 +439,12 @@ public class Chapter3Tests : GameTest
 			{
 				break;
 			}
-			int line = Enumerable.Range(0, 12).Where(i => !lines[i].activeSelf).OrderBy(i => Risk(i) == 3 ? 0 : Risk(i) == 2 ? 2 : 1).First();
+			int line = Enumerable.Range(0, 12).Where(i => !lines[i].activeSelf).OrderBy(i => _careless ? 0 : Risk(i) == 3 ? 0 : Risk(i) == 2 ? 2 : 1).First();
 			bool closes = Risk(line) == 3;
 			Vector3 way = line < 6 ? Vector3.right : Vector3.down, from = lines[line].transform.position - way;
 			Drag(from, from + way * 1.8f, 5);
 			Assert.True(lines[line].activeSelf);
+			last = lines.All(l => l.activeSelf);
 			// a closed square is Sam's and Sam plays again; otherwise Luke answers
 			Assert.Equal(closes, _game.nodeParent.gameObject.activeSelf || lines.All(l => l.activeSelf));
 			if (closes)
@@ -510,6 +452,7 @@ public class Chapter3Tests : GameTest
 				Assert.Contains(_game.squareNameParents.GetComponentsInChildren<SpriteRenderer>(), name => name.sprite == _game.samSprite);
 			}
 		}
+		return last;
 	}
 
 	[Fact]
@@ -518,7 +461,7 @@ public class Chapter3Tests : GameTest
 		Random.InitState(1);
 		Scenes.Level("cinematic_sam_trap", 17.8f, null);
 		PuzzleC3A3LukeGame game = null;
-		PlayScene(3, 3, "c3a3_luke_game", scene => game = BuildLukeGame(scene.transform, false));
+		PlayScene(3, 3, "c3a3_luke_game", scene => game = Minigames.LukeGame(scene.transform, false));
 		Assert.Equal(1, game.lineParent.GetComponentsInChildren<SpriteRenderer>().Length);
 		PlayLukeGame(game);
 		SpriteRenderer[] names = game.squareNameParents.GetComponentsInChildren<SpriteRenderer>();
@@ -530,12 +473,21 @@ public class Chapter3Tests : GameTest
 	}
 
 	[Fact]
-	public void J60_Rules_LukeWinningGoesBackToTheBackyard()
+	public void J60_Rules_LukeWinningGoesBackToTheBackyardWhoeverDrawsTheLastLine()
 	{
 		Random.InitState(13);
 		PuzzleC3A3LukeGame game = null;
-		PlayScene(3, 3, "c3a3_luke_game", scene => game = BuildLukeGame(scene.transform, false));
-		PlayLukeGame(game);
+		PlayScene(3, 3, "c3a3_luke_game", scene => game = Minigames.LukeGame(scene.transform, false));
+		Assert.False(PlayLukeGame(game));
+		Until(() => Level.m_currentScene == "c3a3_backyard");
+		Assert.False(Event(Events.EVENT_ID_C3A3_LUKE_GAME_COMPLETE));
+
+		// Sam draws the last line and still loses, one square to three
+		Random.InitState(4);
+		Level.Instance.TransitionToScene("c3a3_luke_game", Transition.TransitionType.TRANSITION_ZOOM);
+		Until(() => Level.m_currentScene == "c3a3_luke_game");
+		Assert.True(PlayLukeGame(game, true));
+		Assert.Single(game.squareNameParents.GetComponentsInChildren<SpriteRenderer>(), name => name.sprite == game.samSprite);
 		Until(() => Level.m_currentScene == "c3a3_backyard");
 		Assert.False(Event(Events.EVENT_ID_C3A3_LUKE_GAME_COMPLETE));
 	}
@@ -544,95 +496,78 @@ public class Chapter3Tests : GameTest
 	public void J60_Rules_AsAMinigameAWinShowsTheMinigameEnd()
 	{
 		Random.InitState(1);
-		MinigameConnect4 wrapper = PlayMinigame("minigame_sticks", w => w.sticks = BuildLukeGame(w.transform, true));
-		Assert.True(Model.Instance.IsMinigameUnlocked("minigame_sticks"));
+		MinigameConnect4 minigame = OpenMinigame(2);
 		// no act runs: no event, no level scene change
-		PlayLukeGame(wrapper.sticks);
-		Assert.False(EndShown(wrapper));
-		Until(() => EndShown(wrapper));
-		Assert.Equal("minigame_sticks", SceneManager.GetActiveScene().name);
+		PlayLukeGame(minigame.sticks);
+		Assert.False(EndShown(minigame));
+		Until(() => EndShown(minigame));
+		Assert.Equal("minigame_sticksstones", SceneManager.GetActiveScene().name);
 	}
 
 	// ---- J61 music minigame ----
 
-	static MinigameMusic BuildMusicGame(MinigameConnect4 _wrapper)
+	/// <summary>Plays the song to its end: each note's column clicked as the note reaches the line, but for the notes _missed (in chart order).</summary>
+	static void PlaySong(MinigameMusic _game, params int[] _missed)
 	{
-		MinigameMusic game = Build.Add<MinigameMusic>("music_game", _wrapper.transform);
-		game.m_music = game.gameObject.AddComponent<AudioSource>();
-		game.m_music.clip = Resources.Load<AudioClip>("music/music_minigame");
-		Canvas canvas = Build.Canvas("ui", game.transform, true);
-		game.m_txtScore = Build.Text("score", canvas.transform, 0, 300);
-		Build.Button("back", canvas.transform, -560, 300, _wrapper.OnBackPressed);
-		ColliderClick[] columns = new ColliderClick[3];
-		for (int i = 0; i < 3; i++)
+		float line = _game.lineCollider.transform.position.y;
+		ColliderClick[] columns = { _game.column0, _game.column1, _game.column2 };
+		MusicNote[] notes = columns.SelectMany(c => c.GetComponentsInChildren<MusicNote>()).OrderBy(n => n.transform.position.y).ToArray();
+		Assert.Equal(61, notes.Length);
+		for (int i = 0; i < notes.Length; i++)
 		{
-			columns[i] = Clicker("column", game.transform, -2 + 2 * i, 0, 1.5f, 10, i);
-			columns[i].gameObject.AddComponent<MusicColumn>();
+			if (!_missed.Contains(i))
+			{
+				Until(() => notes[i].transform.position.y < line + 0.1f, 90);
+				Click(columns[notes[i].column].gameObject);
+				Assert.True(notes[i].hit);
+			}
 		}
-		game.column0 = columns[0];
-		game.column1 = columns[1];
-		game.column2 = columns[2];
-		game.lineCollider = Build.Add<BoxCollider2D>("line", game.transform, 0, -3);
-		game.lineCollider.size = new Vector2(6, 0.5f);
-		game.lineCollider.transform.position += Vector3.forward;
-		game.musicNotePrefab = Host.BuildPrefab(() =>
-		{
-			GameObject note = Part("note", null, true);
-			note.transform.position = Vector3.forward;
-			note.AddComponent<BoxCollider2D>().size = new Vector2(1, 0.5f);
-			note.AddComponent<MusicNote>();
-			Build.Animator(note, ("success", 0.3f, null, null));
-			return note;
-		});
-		return game;
 	}
 
 	[Fact]
-	public void J61_MusicNotesFallHitsAndMissesScoreUntilTheSongEnds()
+	public void J61_MusicEveryNoteHitUntilTheSongEndsIsAPerfectScore()
 	{
-		MinigameConnect4 wrapper = PlayMinigame("minigame_music", w => w.musicGame = BuildMusicGame(w));
-		MinigameMusic game = wrapper.musicGame;
-		Text score = game.m_txtScore;
-		Transform first = game.column0.transform.GetChild(0), second = game.column1.transform.GetChild(0);
-		float line = game.lineCollider.transform.position.y;
+		MinigameConnect4 minigame = OpenMinigame(3);
+		MinigameMusic game = minigame.musicGame;
+		float start = Time.time - game.m_music.time;
 		Assert.True(game.m_music.isPlaying);
-		Assert.Equal("SCORE: 0", score.text);
+		Assert.Equal("SCORE: 0", game.m_txtScore.text);
 
-		// a column clicked with no note on the line loses 10; a note on the line hit gains 20 and stops
-		float y = first.position.y;
-		Click(game.column2.gameObject);
-		Assert.True(first.position.y < y);
-		Assert.Equal("SCORE: -10", score.text);
-		Until(() => first.position.y < line + 0.1f);
-		Click(game.column0.gameObject);
-		Assert.Equal("SCORE: 10", score.text);
-		Assert.True(first.GetComponent<MusicNote>().hit);
-		y = first.position.y;
-		Until(() => second.position.y < line + 0.1f);
-		Assert.Equal(y, first.position.y);
-		Click(game.column1.gameObject);
-		Assert.Equal("SCORE: 30", score.text);
-
-		// the six-second song ends: the minigame's end panel shows
-		Assert.False(EndShown(wrapper));
-		Until(() => EndShown(wrapper));
+		// 61 notes at 20 each: the perfect score; the minigame's end panel shows when the 80-second song ends
+		PlaySong(game);
+		Assert.Equal("SCORE: 1220", game.m_txtScore.text);
+		Assert.False(EndShown(minigame));
+		Until(() => EndShown(minigame));
 		Assert.False(game.m_music.isPlaying);
-		Assert.InRange(Time.time, 6, 6.2f);
+		Assert.InRange(Time.time - start, 80, 80.2f);
 	}
 
 	[Fact]
-	public void J61_Rules_BackPausesTheSongAndTheNotes()
+	public void J61_Rules_BackPausesAStrayClickAndAMissedNoteCostThePerfectScore()
 	{
-		MinigameConnect4 wrapper = PlayMinigame("minigame_music", w => w.musicGame = BuildMusicGame(w));
-		MinigameMusic game = wrapper.musicGame;
+		MinigameConnect4 minigame = OpenMinigame(3);
+		MinigameMusic game = minigame.musicGame;
 		Transform first = game.column0.transform.GetChild(0);
-		ClickUi(wrapper.GetComponentsInChildren<Button>().Single());
-		Assert.True(EndShown(wrapper));
+		// back shows the end panel and pauses the song and the notes; clicks no longer count
+		Press("back");
+		Assert.True(EndShown(minigame));
 		float y = first.position.y;
-		Seconds(7);
+		Seconds(3);
 		Click(game.column0.gameObject);
 		Assert.Equal(y, first.position.y);
 		Assert.Equal("SCORE: 0", game.m_txtScore.text);
 		Assert.False(game.m_music.isPlaying);
+
+		// played again: a click with no note on the line loses 10, a note let through gains nothing
+		Press("replay");
+		Until(() => minigame == null);
+		Until(() => Object.FindObjectOfType<Fade>() == null);
+		minigame = Object.FindObjectOfType<MinigameConnect4>();
+		game = minigame.musicGame;
+		Click(game.column2.gameObject);
+		Assert.Equal("SCORE: -10", game.m_txtScore.text);
+		PlaySong(game, 0);
+		Assert.Equal("SCORE: 1190", game.m_txtScore.text);
+		Until(() => EndShown(minigame));
 	}
 }

@@ -5,42 +5,6 @@ using Xunit;
 
 public class Connect4Tests : GameTest
 {
-	// The board as its scene holds it: 7 columns, 6 rows, a lane button over each column, the two piece prefabs, the win sound
-	static PuzzleC2A1Connect4 Board(Transform _parent, bool _minigame)
-	{
-		PuzzleC2A1Connect4 game = Build.Add<PuzzleC2A1Connect4>("connect4", _parent);
-		game.m_minigame = _minigame;
-		game.columns = Enumerable.Range(0, 7).Select(i => -4.5f + i * 1.5f).ToArray();
-		game.rows = Enumerable.Range(0, 6).Select(i => -3.5f + i * 1.2f).ToArray();
-		game.laneButtons = game.columns.Select((x, i) =>
-		{
-			ColliderClick lane = Build.Clickable<ColliderClick>("lane_" + i, game.transform, x, 4.0f, 1.4f, 1);
-			lane.index = i;
-			return lane;
-		}).ToArray();
-		game.connect4PlayerPrefab = Host.BuildPrefab(() => Build.Obj("piece_player"));
-		game.connect4SamPrefab = Host.BuildPrefab(() => Build.Obj("piece_sam"));
-		game.sfxConnect4Win = Build.Add<AudioSource>("sfx_win", game.transform);
-		game.sfxConnect4Win.playOnAwake = false;
-		game.sfxConnect4Win.clip = Resources.Load<AudioClip>("audio/sfx_connect4_win");
-		return game;
-	}
-
-	// The minigame scene: camera, UI with its event system, MinigameConnect4 (animator "show") joined to the board
-	static MinigameConnect4 Minigame()
-	{
-		GameObject root = new GameObject("minigame_connect4");
-		root.SetActive(false);
-		Build.Camera("camera", root.transform);
-		Build.Canvas("ui", root.transform, true);
-		MinigameConnect4 minigame = Build.Add<MinigameConnect4>("menu", root.transform);
-		Build.Animator(minigame.gameObject, ("show", 0.5f, "OnShowAnimationComplete", null));
-		minigame.minigameScene = "minigame_connect4";
-		minigame.connect4 = Board(root.transform, true);
-		root.SetActive(true);
-		return minigame;
-	}
-
 	// Pieces placed since child _from: each must sit on top of its column (the heights _h grow); returns "prefab@column"
 	static List<string> Landed(PuzzleC2A1Connect4 _game, int[] _h, int _from)
 	{
@@ -89,7 +53,7 @@ public class Connect4Tests : GameTest
 	{
 		// the minigame: Sam opens, blocks the player's three and wins; MinigameConnect4 shows its menu 3 s later
 		Random.InitState(3);
-		MinigameConnect4 minigame = Minigame();
+		MinigameConnect4 minigame = OpenMinigame(1);
 		Assert.Equal("piece_sam@1", Play(minigame.connect4).Last());
 		Assert.Equal(1, PlayerPrefs.GetInt("minigame_connect4"));
 		Assert.Equal(1, minigame.connect4.sfxConnect4Win.playCount);
@@ -102,7 +66,7 @@ public class Connect4Tests : GameTest
 		// the story: the player's win completes the event, blocks input, then zooms out to the lounge where Sam gives his reward
 		Scenes.Level("c2a1_lounge", 30, scene => Build.Add<PuzzleC2A1Connect4Post>("sam", scene.transform));
 		Random.InitState(16);
-		Level level = PlayScene(2, 1, "c2a1_connect4", scene => Board(scene.transform, false));
+		Level level = PlayScene(2, 1, "c2a1_connect4", scene => Minigames.Connect4(scene.transform, false));
 		Assert.Equal("piece_player@0", Play(Object.FindAnyObjectByType<PuzzleC2A1Connect4>()).Last());
 		Assert.True(Model.Instance.IsEventComplete("event_puzzle_connect4"));
 		Assert.True(level.m_blockInputLayer.activeSelf);
@@ -120,21 +84,29 @@ public class Connect4Tests : GameTest
 	}
 
 	[Fact]
-	public void Connect4_SamWinsBeforeBlockingBlocksThreesAndAFullColumnHidesItsLane()
+	public void Connect4_SamWinsBeforeBlockingBlocksThreesAFullColumnHidesItsLaneAFullBoardEnds()
 	{
 		// Sam holds three in column 5 while the player holds three in column 1: he takes his own win
 		Random.InitState(0);
-		MinigameConnect4 minigame = Minigame();
-		Assert.Equal("piece_sam@5", Play(minigame.connect4, 1, 1, 1).Last());
-		Assert.True(Over(minigame.connect4));
-		Object.Destroy(minigame.transform.parent.gameObject);
+		PuzzleC2A1Connect4 game = OpenMinigame(1).connect4;
+		Assert.Equal("piece_sam@5", Play(game, 1, 1, 1).Last());
+		Assert.True(Over(game));
 
 		// the player's three in column 0 are blocked on top, which fills it: its lane hides, the others stay
 		Random.InitState(1);
-		PuzzleC2A1Connect4 game = Minigame().connect4;
+		game = OpenMinigame(1).connect4;
 		List<string> moves = Play(game, 0, 0, 0, 0);
 		Assert.Equal(new[] { "piece_player@0", "piece_sam@0" }, moves.Skip(moves.Count - 2));
 		Assert.Equal(new[] { false, true, true, true, true, true, true }, game.laneButtons.Select(l => l.gameObject.activeSelf));
+
+		// a board filled without a four ends the game as Sam's win does: no win sound, the minigame's end 3 s later
+		Random.InitState(10);
+		MinigameConnect4 minigame = OpenMinigame(1);
+		Assert.Equal(42, Play(minigame.connect4, 0, 2, 0, 3, 2, 4, 4, 3, 3, 2, 2, 1, 4, 5, 3, 0, 5, 0, 6, 6, 6).Count);
+		Assert.True(Over(minigame.connect4));
+		Assert.Equal(0, minigame.connect4.sfxConnect4Win.playCount);
+		Assert.False(EndShown(minigame));
+		Until(() => EndShown(minigame), 3.2f);
 	}
 }
 

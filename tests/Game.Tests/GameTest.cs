@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -21,6 +26,69 @@ public abstract class GameTest : IDisposable
 		// a fresh process: the game's static store from an earlier test is gone
 		typeof(IAP).GetField("m_StoreController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
+
+	protected Mainmenu m_menu;
+	protected readonly List<string> m_clips = new List<string>();
+
+	/// <summary>Opens the main menu as a launch does and closes what shows over it (minigame popup, cross-promotion).</summary>
+	protected Mainmenu Open(bool _closePopup = true)
+	{
+		SceneManager.LoadScene("mainmenu");
+		return Ready(_closePopup);
+	}
+
+	protected Mainmenu Ready(bool _closePopup = true)
+	{
+		Until(() => Object.FindObjectOfType<Mainmenu>() != null);
+		Frames(2);
+		m_menu = Object.FindObjectOfType<Mainmenu>();
+		m_clips.Clear();
+		foreach (Animator panel in new[] { m_menu.m_mainmenuAnimator, m_menu.m_chapterAnimator, m_menu.m_minigamesAnimator })
+		{
+			panel.GetComponent<AnimatedObject>().onAnimationCallback += _clip => m_clips.Add(panel.name + ":" + _clip);
+		}
+		if (_closePopup && Object.FindObjectOfType<GenericPopup>() != null)
+		{
+			Press("confirm");
+			Until(() => Object.FindObjectOfType<GenericPopup>() == null);
+		}
+		CrossPromoScreen promo = Object.FindObjectOfType<CrossPromoScreen>();
+		if (_closePopup && promo != null)
+		{
+			Until(() => promo.btnBack.interactable);
+			Press("back");
+			Until(() => promo == null);
+		}
+		return m_menu;
+	}
+
+	protected static Button B(string _name, Component _in = null)
+	{
+		GameObject[] roots = _in != null ? new[] { _in.gameObject } : SceneManager.GetActiveScene().GetRootGameObjects();
+		return roots.SelectMany(r => r.GetComponentsInChildren<Button>()).FirstOrDefault(b => b.name == _name);
+	}
+
+	/// <summary>After a frame (a popup lays itself out on Start), clicks the named button.</summary>
+	protected static void Press(string _name, Component _in = null)
+	{
+		Frames(1);
+		ClickUi(B(_name, _in));
+	}
+
+	/// <summary>Opens a minigame as a player whose save reached chapter 3 act 3 does: the main menu, its minigames panel,
+	/// the minigame's button; returns the scene's MinigameConnect4 once the fade that opens it has gone.</summary>
+	protected MinigameConnect4 OpenMinigame(int _number)
+	{
+		Model.Instance.UpdateSavedAct(3, 3);
+		Open();
+		Press("minigames");
+		Until(() => m_clips.Contains("minigames:show"));
+		Press("minigame_" + _number);
+		Until(() => Object.FindObjectOfType<MinigameConnect4>() != null && Object.FindObjectOfType<Fade>() == null);
+		return Object.FindObjectOfType<MinigameConnect4>();
+	}
+
+	protected static bool EndShown(MinigameConnect4 _minigame) { return _minigame.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("show"); }
 
 	/// <summary>Runs frames until the condition holds, failing after _seconds.</summary>
 	protected static void Until(System.Func<bool> _condition, float _seconds = 10)

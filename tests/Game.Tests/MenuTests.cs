@@ -8,53 +8,6 @@ using Xunit;
 // The main menu (scene mainmenu) driven through its buttons, keys and its Animators' clip events
 public class MenuTests : GameTest
 {
-	Mainmenu m_menu;
-	readonly List<string> m_clips = new List<string>();
-
-	/// <summary>Opens the main menu as a launch does and closes what shows over it (minigame popup, cross-promotion).</summary>
-	Mainmenu Open(bool _closePopup = true)
-	{
-		SceneManager.LoadScene("mainmenu");
-		return Ready(_closePopup);
-	}
-
-	Mainmenu Ready(bool _closePopup = true)
-	{
-		Until(() => Object.FindObjectOfType<Mainmenu>() != null);
-		Frames(2);
-		m_menu = Object.FindObjectOfType<Mainmenu>();
-		foreach (Animator panel in new[] { m_menu.m_mainmenuAnimator, m_menu.m_chapterAnimator, m_menu.m_minigamesAnimator })
-		{
-			panel.GetComponent<AnimatedObject>().onAnimationCallback += _clip => m_clips.Add(panel.name + ":" + _clip);
-		}
-		if (_closePopup && Object.FindObjectOfType<GenericPopup>() != null)
-		{
-			Press("confirm");
-			Until(() => Object.FindObjectOfType<GenericPopup>() == null);
-		}
-		CrossPromoScreen promo = Object.FindObjectOfType<CrossPromoScreen>();
-		if (_closePopup && promo != null)
-		{
-			Until(() => promo.btnBack.interactable);
-			Press("back");
-			Until(() => promo == null);
-		}
-		return m_menu;
-	}
-
-	static Button B(string _name, Component _in = null)
-	{
-		GameObject[] roots = _in != null ? new[] { _in.gameObject } : SceneManager.GetActiveScene().GetRootGameObjects();
-		return roots.SelectMany(r => r.GetComponentsInChildren<Button>()).FirstOrDefault(b => b.name == _name);
-	}
-
-	/// <summary>After a frame (a popup lays itself out on Start), clicks the named button.</summary>
-	static void Press(string _name, Component _in = null)
-	{
-		Frames(1);
-		ClickUi(B(_name, _in));
-	}
-
 	void ToChapters()
 	{
 		Press("play");
@@ -167,7 +120,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J6_CreditsLinksUnlockBuyAllClearSaveAndClose()
+	public void J6_CreditsLinksUnlockClearSaveAndCloseNoBuyAllLevels()
 	{
 		Open();
 		Press("credits");
@@ -178,15 +131,15 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { "http://studio-one.example/", "http://studio-one.example/team-member", "https://play.google.com/store/apps/dev?id=0000000000000000000" }, Application.openedURLs);
 		Press("unlock_levels", credits);
 		Assert.Equal(8, Model.Instance.GetProgress());
-		Press("buy_all_levels", credits);
-		Assert.True(Model.Instance.IsChapterEnabled(2) && Model.Instance.IsChapterEnabled(3));
-		Assert.False(Model.Instance.IsAdsEnabled());
+		// buying every level is not offered here: unlocking the levels buys no chapter
+		Assert.False(credits.transform.Find("buy_all_levels").gameObject.activeSelf);
+		Assert.Null(B("buy_all_levels", credits));
 		Press("clear_save", credits);
 		Assert.Equal(0, Model.Instance.GetProgress());
-		Assert.False(Model.Instance.IsChapterEnabled(2));
-		Assert.True(Model.Instance.IsAdsEnabled());
 		Press("back", credits);
 		Until(() => credits == null);
+		Assert.False(Model.Instance.IsChapterEnabled(2) || Model.Instance.IsChapterEnabled(3));
+		Assert.True(Model.Instance.IsAdsEnabled());
 		// closed: the menu takes the back key again
 		Host.PressKey(KeyCode.Escape);
 		Frames(1);
@@ -196,17 +149,14 @@ public class MenuTests : GameTest
 	[Fact]
 	public void J9_MinigameButtonsFadeToTheirScenesWithBackReplayAndExit()
 	{
-		Model.Instance.UpdateSavedAct(3, 3);
 		string[] scenes = { "minigame_connect4", "minigame_sticksstones", "minigame_music" };
 		for (int i = 0; i < 3; i++)
 		{
-			Open();
-			Press("minigames");
-			Until(() => m_clips.Contains("minigames:show"));
-			Press("minigame_" + (i + 1));
-			Until(() => SceneManager.GetActiveScene().name == scenes[i]);
-			MinigameConnect4 minigame = Object.FindObjectOfType<MinigameConnect4>();
+			MinigameConnect4 minigame = OpenMinigame(i + 1);
+			Assert.Equal(scenes[i], SceneManager.GetActiveScene().name);
 			Assert.Equal(scenes[i], minigame.minigameScene);
+			// the scene holds its game, joined to the minigame
+			Assert.NotNull(new MonoBehaviour[] { minigame.connect4, minigame.sticks, minigame.musicGame }[i]);
 			if (i == 0)
 			{
 				Press("back");
@@ -223,7 +173,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J11_EscapeClosesPopupsGoesBackFromChaptersThenQuits()
+	public void J11_EscapeClosesPopupsGoesBackFromChaptersAndMinigamesThenQuits()
 	{
 		Open(false);
 		Host.PressKey(KeyCode.Escape);
@@ -239,6 +189,14 @@ public class MenuTests : GameTest
 		Host.PressKey(KeyCode.Escape);
 		Until(() => m_clips.Contains("main:show"));
 		Assert.Equal(0, Application.quitCount);
+
+		// the minigames panel hides as its back button hides it; the chapter panel is left alone
+		Press("minigames");
+		Until(() => m_clips.Contains("minigames:show"));
+		m_clips.Clear();
+		Host.PressKey(KeyCode.Escape);
+		Until(() => m_clips.Contains("main:show"));
+		Assert.Equal(new[] { "minigames:hide", "main:show" }, m_clips);
 		Host.PressKey(KeyCode.Escape);
 		Frames(1);
 		Assert.Equal(1, Application.quitCount);

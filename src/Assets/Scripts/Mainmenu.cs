@@ -228,7 +228,14 @@ public class Mainmenu : MonoBehaviour
         {
             if (m_canBack)
             {
-                OnChapterBackPressed();
+                if (m_currentScreen == SCREEN.SCREEN_MINIGAMES)
+                {
+                    OnMinigamesBackPressed();
+                }
+                else
+                {
+                    OnChapterBackPressed();
+                }
             }
             else
             {

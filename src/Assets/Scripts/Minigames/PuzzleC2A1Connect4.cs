@@ -123,6 +123,10 @@ public class PuzzleC2A1Connect4 : MonoBehaviour
 
             SetState(State.STATE_COMPLETE);
         }
+        else if (IsBoardFull())
+        {
+            SetState(State.STATE_COMPLETE);
+        }
         else
         {
             if (_playerType == Player.AI)

@@ -133,6 +133,8 @@ public class PuzzleC3A3Log : MonoBehaviour
 				{
 					// reset
 					m_lineCount = 0;
+					m_splitLocations = new List<List<GameObject>>();
+					m_splitLocations.Add(new List<GameObject>(cutLocations));
 
 					foreach(GameObject line in m_lines)
 					{

@@ -258,6 +258,12 @@ public class PuzzleC3A3LukeGame : MonoBehaviour
 				m_exitCinematic			= true;
 				SetTurn(PlayerTurn.NONE);
 			}
+			else
+			{
+				m_exitSceneIdentifier	= "c3a3_backyard";
+				m_exitTransitionType	= Transition.TransitionType.TRANSITION_ZOOM_OUT;
+				SetTurn(PlayerTurn.NONE);
+			}
 		}
 		else
 		{
