@@ -243,14 +243,18 @@ public class Chapter1Tests : GameTest
 		Click(projector.gameObject);
 		Assert.True(slide.gameObject.activeSelf);
 		Assert.True(M.IsItemUsed("item_c1a2_slides") && !M.IsItemUsed("item_c1a2_key"));
+		Assert.Equal(new Vector2(-0.5f, -0.25f), (Vector2)slide.transform.localPosition);
+		Drag(slide.transform.position, slide.transform.position + Vector3.left);
+		Vector2 placed = slide.transform.localPosition;
+		Assert.InRange(placed.x, -1.6f, -1.4f);
 
-		// the marker keeps its place when the scene loads again, and the slide is fixed on the map
+		// the marker and the slide keep their places when the scene loads again, and the slide is fixed on the map
 		Level.Instance.TransitionToScene("c1a2_zoom_map");
 		Frames(2);
 		Assert.Equal(new Vector2(right, top), (Vector2)marker.transform.localPosition);
-		Assert.Equal(new Vector2(-0.5f, -0.25f), (Vector2)slide.transform.localPosition);
+		Assert.Equal(placed, (Vector2)slide.transform.localPosition);
 		Drag(slide.transform.position, slide.transform.position + Vector3.left);
-		Assert.Equal(new Vector2(-0.5f, -0.25f), (Vector2)slide.transform.localPosition);
+		Assert.Equal(placed, (Vector2)slide.transform.localPosition);
 	}
 
 	[Fact]
@@ -714,6 +718,10 @@ public class Chapter1Tests : GameTest
 		Assert.InRange(scene.position.y, -0.3f, 0.3f);
 		level.StopScreenShake();
 		Vector3 still = scene.position;
+		// a shake given 0.5 s stops by itself
+		level.ScreenShake(0.5f, 0.1f, 0.3f);
+		Seconds(0.2f);
+		Assert.NotEqual(still, scene.position);
 
 		List<float> lights = new List<float>(), glows = new List<float>(), blinks = new List<float>(), dusts = new List<float>();
 		for (int i = 0; i < 400; i++)

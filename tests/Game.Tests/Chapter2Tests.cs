@@ -633,6 +633,10 @@ public class Chapter2Tests : GameTest
 		Give("item_c2a3_screwdriver", "item_c2a3_wires");
 		Tap("keypad_cover");
 		Assert.True(level.IsPlayingThought("dialogue_duncan_c2a3_no_response"));
+		// the wires wait until the screws are out
+		Select("item_c2a3_wires");
+		Tap("keypad_cover");
+		Assert.False(Used("item_c2a3_wires") || Get("keypad_open").activeSelf);
 
 		// the screwdriver takes the four screws out, which opens the keypad
 		Select("item_c2a3_screwdriver");

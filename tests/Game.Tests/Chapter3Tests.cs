@@ -458,7 +458,7 @@ public class Chapter3Tests : GameTest
 	[Fact]
 	public void J60_LukeGameWonCompletesTheEventAndGoesToTheTrapCinematic()
 	{
-		Random.InitState(1);
+		Random.InitState(13);
 		Scenes.Level("cinematic_sam_trap", 17.8f, null);
 		PuzzleC3A3LukeGame game = null;
 		PlayScene(3, 3, "c3a3_luke_game", scene => game = Minigames.LukeGame(scene.transform, false));
@@ -475,15 +475,21 @@ public class Chapter3Tests : GameTest
 	[Fact]
 	public void J60_Rules_LukeWinningGoesBackToTheBackyardWhoeverDrawsTheLastLine()
 	{
-		Random.InitState(13);
+		Random.InitState(3);
 		PuzzleC3A3LukeGame game = null;
 		PlayScene(3, 3, "c3a3_luke_game", scene => game = Minigames.LukeGame(scene.transform, false));
+		// a drag off the board from a corner draws nothing
+		Until(() => game.nodeParent.gameObject.activeSelf);
+		Vector3 corner = game.nodeParent.GetChild(0).position;
+		Drag(corner, corner + Vector3.up * 1.8f, 5);
+		Assert.True(game.nodeParent.gameObject.activeSelf);
+		Assert.Single(game.lineParent.GetComponentsInChildren<SpriteRenderer>());
 		Assert.False(PlayLukeGame(game));
 		Until(() => Level.m_currentScene == "c3a3_backyard");
 		Assert.False(Event(Events.EVENT_ID_C3A3_LUKE_GAME_COMPLETE));
 
 		// Sam draws the last line and still loses, one square to three
-		Random.InitState(4);
+		Random.InitState(0);
 		Level.Instance.TransitionToScene("c3a3_luke_game", Transition.TransitionType.TRANSITION_ZOOM);
 		Until(() => Level.m_currentScene == "c3a3_luke_game");
 		Assert.True(PlayLukeGame(game, true));
@@ -495,7 +501,7 @@ public class Chapter3Tests : GameTest
 	[Fact]
 	public void J60_Rules_AsAMinigameAWinShowsTheMinigameEnd()
 	{
-		Random.InitState(1);
+		Random.InitState(13);
 		MinigameConnect4 minigame = OpenMinigame(2);
 		// no act runs: no event, no level scene change
 		PlayLukeGame(minigame.sticks);

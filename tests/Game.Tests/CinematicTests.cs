@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -83,6 +84,38 @@ public class CinematicTests : GameTest
 		Assert.NotNull(Object.FindAnyObjectByType<TransitionToLevel>());
 		Seconds(1.1f);
 		Assert.False(music.isPlaying);
+	}
+
+	[Fact]
+	public void J19_AScriptOpeningOnAnAnimationWaitsForItsClipBeforeItsNextLine()
+	{
+		string script = Path.Combine(Host.resourcesPath, "cinematics", "cinematic_test_opening.json");
+		string node = "{{\"dialogue_box_index\": {0}, \"delay\": 0, \"dialogue_id\": \"{1}\", \"animation\": \"{2}\", \"sfx\": \"\", \"close_box\": -1, \"play_next\": false, \"close_all\": false, \"fade_music\": false}}";
+		File.WriteAllText(script, "{\"cinematic\": [" + string.Format(node, 0, "dialogue_cinematic_intro_luke", "pan") + "," + string.Format(node, 1, "dialogue_cinematic_funeral", "") + "]}");
+		try
+		{
+			Cinematic cinematic = null;
+			PlayScene(1, 2, "cinematic_test", scene =>
+			{
+				cinematic = Cinematics.Add(scene.transform, "cinematics/cinematic_test_opening");
+				cinematic.m_intro = false;
+				Build.Animator(cinematic.gameObject, ("pan", 3.0f, "OnAnimationComplete", null));
+			});
+			// clicks during the opening clip move nothing on; its end shows the second line
+			Text second = cinematic.m_dialogueBoxes[1].txtDialogue;
+			for (int i = 0; i < 4; i++)
+			{
+				Seconds(0.3f);
+				Tap();
+			}
+			Seconds(0.6f);
+			Assert.Equal("", second.text);
+			Until(() => second.text.Length > 0);
+		}
+		finally
+		{
+			File.Delete(script);
+		}
 	}
 
 	[Fact]

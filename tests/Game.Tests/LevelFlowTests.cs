@@ -30,15 +30,19 @@ public class SceneNavigationTests : GameTest
 
 		// dragging the camera far to the right stops at the scene's right bound (15), plus the inventory's width
 		Transform camera = level.GetCameraTransform();
-		Host.mousePosition = new Vector3(640, 360, 0);
-		Host.mouseHeld = true;
-		for (int i = 0; i < 60; i++)
+		void DragFar(Vector3 _step)
 		{
-			Host.mousePosition = new Vector3(640 - i * 40, 360, 0);
-			Host.Frame();
+			Host.mousePosition = new Vector3(640, 360, 0);
+			Host.mouseHeld = true;
+			for (int i = 0; i < 60; i++)
+			{
+				Host.mousePosition = new Vector3(640, 360, 0) + _step * i;
+				Host.Frame();
+			}
+			Host.mouseHeld = false;
+			Seconds(2);
 		}
-		Host.mouseHeld = false;
-		Seconds(2);
+		DragFar(new Vector3(-40, 0, 0));
 		float halfWidth = level.GetCamera().GetCameraHalfWidth();
 		Assert.InRange(camera.position.x + halfWidth, 15.0f, 16.0f);
 
@@ -51,6 +55,13 @@ public class SceneNavigationTests : GameTest
 		Assert.Equal("c1a2_lounge", Level.m_currentScene);
 		Until(() => Level.m_currentScene == "cinematic_test");
 		Until(() => !fade.m_fadeImage.gameObject.activeSelf);
+
+		// a scene that scrolls up and down too: the camera stays within its height
+		Scenes.Level("c1a2_stairs", 30.0f, scene => { scene.cameraScrollY = true; });
+		level.TransitionToScene("c1a2_stairs", Transition.TransitionType.TRANSITION_NOTHING);
+		Until(() => Level.m_currentScene == "c1a2_stairs" && !level.m_defaultTransition.m_fadeImage.gameObject.activeSelf);
+		DragFar(new Vector3(0, 10, 0));
+		Assert.Equal(0.0f, camera.position.y, 3);
 	}
 
 	[Fact]

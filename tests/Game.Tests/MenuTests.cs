@@ -200,6 +200,13 @@ public class MenuTests : GameTest
 		Host.PressKey(KeyCode.Escape);
 		Frames(1);
 		Assert.Equal(1, Application.quitCount);
+
+		// back from a level's end to the chapter select: Escape goes to the main menu, not out of the game
+		Mainmenu.TO_LEVEL_SELECT = true;
+		Open();
+		Host.PressKey(KeyCode.Escape);
+		Until(() => m_clips.Contains("main:show"));
+		Assert.Equal(1, Application.quitCount);
 	}
 
 	void StartActThree()

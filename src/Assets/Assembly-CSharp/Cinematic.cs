@@ -109,9 +109,9 @@ public class Cinematic : MonoBehaviour
         if (m_cinematicPath.Length > 0)
         {
             LoadCinematic();
-            NextNode();
-
             SetState(State.PLAYING);
+
+            NextNode();
         }
         else
         {
@@ -260,7 +260,7 @@ public class Cinematic : MonoBehaviour
                 if(m_holdToSkipTimer.Update(Time.deltaTime))
                 {
                     m_attemptToSkip = false;
-                    if(m_cinematicData[m_cinematicData.Count - 1].fadeMusicOut)
+                    if(m_cinematicData != null && m_cinematicData.Count > 0 && m_cinematicData[m_cinematicData.Count - 1].fadeMusicOut)
                     {
                         SoundManager.Instance.FadeOutMusicSource(0, 1f);
                     }

@@ -35,6 +35,7 @@ public class Level : MonoBehaviour
 	// Screenshaking
 	Vector3 m_screenShakeTargetPosition = Vector3.zero;
 	Vector3 m_screenShakeStartPosition = Vector3.zero;
+	Vector3 m_screenShakeOrigin = Vector3.zero;
 	bool m_screenShaking = false;
 	float m_screenShakeDistance = 0.0f;
 	Timer m_screenShakingTimer;
@@ -317,6 +318,10 @@ public class Level : MonoBehaviour
 			OnSettingsButtonPressed();
 		}
 
+		if (m_screenShaking && m_screenShakingTimer.Update(Time.deltaTime))
+		{
+			StopScreenShake();
+		}
 		if (m_screenShaking)
 		{
 			m_screenShakeIntervalTimer.Update(Time.deltaTime);
@@ -328,8 +333,9 @@ public class Level : MonoBehaviour
 			{
 				m_screenShakeIntervalTimer.Reset();
 				m_screenShakeStartPosition = m_screenShakeTargetPosition;
-				m_screenShakeTargetPosition.x = UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
-				m_screenShakeTargetPosition.y = UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
+				m_screenShakeTargetPosition = m_screenShakeOrigin;
+				m_screenShakeTargetPosition.x += UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
+				m_screenShakeTargetPosition.y += UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
 			}
 		}
 	}
@@ -372,13 +378,17 @@ public class Level : MonoBehaviour
 
 	public void ScreenShake(float _duration, float _intervalDuration, float _distance)
 	{
+		m_screenShakingTimer.duration = _duration;
+		m_screenShakingTimer.Reset();
 		m_screenShakeIntervalTimer.duration = _intervalDuration;
 		m_screenShakeDistance = _distance;
 		if (m_gameScene != null)
 		{
 			m_screenShakeStartPosition = m_gameScene.transform.position;
-			m_screenShakeTargetPosition.x = UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
-			m_screenShakeTargetPosition.y = UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
+			m_screenShakeOrigin = m_screenShakeStartPosition;
+			m_screenShakeTargetPosition = m_screenShakeOrigin;
+			m_screenShakeTargetPosition.x += UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
+			m_screenShakeTargetPosition.y += UnityEngine.Random.Range(-m_screenShakeDistance,m_screenShakeDistance);
 		}
 		m_screenShakeIntervalTimer.Reset();
 		m_screenShaking = true;
@@ -386,6 +396,10 @@ public class Level : MonoBehaviour
 
 	public void StopScreenShake()
 	{
+		if (m_screenShaking && m_gameScene != null)
+		{
+			m_gameScene.transform.position = m_screenShakeOrigin;
+		}
 		m_screenShaking = false;
 	}
 
@@ -489,7 +503,7 @@ public class Level : MonoBehaviour
 	void UpdateHintRevealObjects()
 	{
 		m_pointsOfInterestActive = Model.Instance.IsPointsOfIntersetActive();
-		if (m_gameScene.hintObjects != null)
+		if (m_gameScene != null && m_gameScene.hintObjects != null)
 		{
 			foreach (GameObject obj in m_gameScene.hintObjects)
 			{

@@ -145,6 +145,8 @@ public class Mainmenu : MonoBehaviour
         {
             m_mainmenuAnimator.SetTrigger("hidden");
             m_chapterAnimator.SetTrigger("show");
+            m_currentScreen = SCREEN.SCREEN_PLAY;
+            m_canBack = true;
             TO_LEVEL_SELECT = false;
         }
 

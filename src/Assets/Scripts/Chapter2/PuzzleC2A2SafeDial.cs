@@ -115,6 +115,6 @@ public class PuzzleC2A2SafeDial : MonoBehaviour
 	public bool IsComplete()
 	{
 		Utils.Log("IsComplete: " + transform.eulerAngles.z + " - " + requiredRotation);
-		return (int)transform.eulerAngles.z == (int)requiredRotation;
+		return Mathf.RoundToInt(transform.eulerAngles.z) % 360 == Mathf.RoundToInt(requiredRotation) % 360;
 	}
 }

@@ -96,7 +96,7 @@ public class PuzzleGrandpaLock : MonoBehaviour
 
 	private void OnKeypadClick()
 	{
-		if (Model.Instance.GetInventoryItemSelected() == "item_c2a3_wires")
+		if (m_state == State.STATE_MISSING_WIRES && Model.Instance.GetInventoryItemSelected() == "item_c2a3_wires")
 		{
 			Model.Instance.UseSelectedInventoryItem();
 			SoundManager.Instance.PlayOneShot("audio/sfx_item_place");

@@ -20,6 +20,7 @@ public class PuzzleShootingGun : MonoBehaviour
     void Start()
     {
         m_timer = new Timer(m_positionDuration);
+        m_initialPosition = transform.localPosition;
 
         RandomNextPosition();
     }

@@ -156,6 +156,8 @@ public class PuzzleKitchenStove : MonoBehaviour {
 				if(Model.Instance.IsSFXEnabled())
 					sfxTeapotWhistle.Play();
 			}
+			else
+				sfxTeapotWhistle.Stop();
 			clue.gameObject.SetActive(fire.activeSelf);
 			if(clue.gameObject.activeSelf)
 			{

@@ -146,6 +146,7 @@ public class Entity : MonoBehaviour
 				if (HandleBehavior(gameEvent.behaviors[j]))
 				{
 					handledBehavior = true;
+					break;
 				}
 			}
 

@@ -84,7 +84,7 @@ public class PuzzleC2A2Books : MonoBehaviour
 		{
 			Vector3 localPosition = m_selectedBook.transform.localPosition;
 			localPosition.x = m_positions[m_currentIndex];
-			localPosition.z = m_originalZ;
+			localPosition.z = m_originalZ - base.transform.position.z;
 			m_selectedBook.transform.localPosition = localPosition;
 			m_selectedBook = null;
 			if (IsComplete())

@@ -20,6 +20,7 @@ public class PuzzleC2A2Cupboard : MonoBehaviour
 		door.onClickCallback = (OnCallback)Delegate.Combine(door.onClickCallback, new OnCallback(OnDoorPressed));
 		if (m_open)
 		{
+			Complete();
 			Open();
 			return;
 		}
@@ -69,6 +70,7 @@ public class PuzzleC2A2Cupboard : MonoBehaviour
 		{
 			symbol.onSymbolCorrectCallback = null;
 			symbol.GetComponent<ColliderClick>().onClickCallback = null;
+			symbol.GetComponent<ColliderClick>().enabled = false;
 		}
 	}
 

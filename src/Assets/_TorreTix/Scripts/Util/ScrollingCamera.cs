@@ -303,6 +303,12 @@ public class ScrollingCamera : MonoBehaviour
 			targetPosition.x = m_rightBounds.x - m_cameraBoundsHalfWidth;
 			m_scrollTarget = targetPosition;
 		}
+		float boundedY = Clamp(m_camera.orthographicSize, targetPosition).y;
+		if(m_scrollY && targetPosition.y != boundedY)
+		{
+			targetPosition.y = boundedY;
+			m_scrollTarget = targetPosition;
+		}
 
 		transform.position = targetPosition;
 	}

@@ -25,12 +25,12 @@ public class PuzzleBasementMapMarker : MonoBehaviour {
 		m_downBounds = bounds.transform.position.y - (bounds.size.y * 0.5f);
 
 		Vector3 position = transform.localPosition;
-		position.x = Model.Instance.GetSaveFloat(identifier + "_x", position.x);
-		position.y = Model.Instance.GetSaveFloat(identifier + "_y", position.y);
 		if (isMapSlide) {
 			position.x -= 0.5f;
 			position.y -= 0.25f;
 		}
+		position.x = Model.Instance.GetSaveFloat(identifier + "_x", position.x);
+		position.y = Model.Instance.GetSaveFloat(identifier + "_y", position.y);
 		transform.localPosition = position;
 
 		if (requiredItem.Length > 0) {

@@ -147,7 +147,7 @@ public class PuzzleC3A3LukeGame : MonoBehaviour
 
 		if (lineToOccupy == null)
 		{
-			lineToOccupy = availableLines[UnityEngine.Random.Range(0, availableLines.Count - 1)];
+			lineToOccupy = availableLines[UnityEngine.Random.Range(0, availableLines.Count)];
 		}
 
 		lineToOccupy.SetActive(true);

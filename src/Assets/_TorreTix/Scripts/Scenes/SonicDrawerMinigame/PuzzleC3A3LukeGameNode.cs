@@ -188,22 +188,22 @@ public class PuzzleC3A3LukeGameNode : MonoBehaviour
 	{
 		m_invalidDirections.Clear();
 
-		if(lines[0] != null && lines[0].activeSelf)
+		if(lines[0] == null || lines[0].activeSelf)
 		{
 			m_invalidDirections.Add(LineDirection.UP);
 		}
 
-		if(lines[1] != null && lines[1].activeSelf)
+		if(lines[1] == null || lines[1].activeSelf)
 		{
 			m_invalidDirections.Add(LineDirection.DOWN);
 		}
 
-		if(lines[2] != null && lines[2].activeSelf)
+		if(lines[2] == null || lines[2].activeSelf)
 		{
 			m_invalidDirections.Add(LineDirection.LEFT);
 		}
 
-		if(lines[3] != null && lines[3].activeSelf)
+		if(lines[3] == null || lines[3].activeSelf)
 		{
 			m_invalidDirections.Add(LineDirection.RIGHT);
 		}
