@@ -59,7 +59,7 @@ public class SceneNavigationTests : GameTest
 		// a scene that scrolls up and down too: the camera stays within its height
 		Scenes.Level("c1a2_stairs", 30.0f, scene => { scene.cameraScrollY = true; });
 		level.TransitionToScene("c1a2_stairs", Transition.TransitionType.TRANSITION_NOTHING);
-		Until(() => Level.m_currentScene == "c1a2_stairs" && !level.m_defaultTransition.m_fadeImage.gameObject.activeSelf);
+		Until(() => Level.m_currentScene == "c1a2_stairs" && !fade.m_fadeImage.gameObject.activeSelf);
 		DragFar(new Vector3(0, 10, 0));
 		Assert.Equal(0.0f, camera.position.y, 3);
 	}
