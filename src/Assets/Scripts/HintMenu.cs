@@ -23,13 +23,13 @@ public class HintMenu : MonoBehaviour
             btnWalkthrough.SetActive(false);
             txtWalkthrough.SetActive(false);            
             
-            RectTransform rectTransform1 = btnPointsOfInterest.GetComponent<RectTransform>();
-            RectTransform rectTransform2 = txtPointsOfInterestDescription.GetComponent<RectTransform>();
+            RectTransform pointsOfInterestRect = btnPointsOfInterest.GetComponent<RectTransform>();
+            RectTransform descriptionRect = txtPointsOfInterestDescription.GetComponent<RectTransform>();
                                   
-            float yPos = rectTransform2.anchoredPosition.y - rectTransform1.anchoredPosition.y;
+            float yPos = descriptionRect.anchoredPosition.y - pointsOfInterestRect.anchoredPosition.y;
             
-            rectTransform1.anchoredPosition = Vector2.zero;            
-            rectTransform2.anchoredPosition = new Vector2(0.0f, yPos);
+            pointsOfInterestRect.anchoredPosition = Vector2.zero;            
+            descriptionRect.anchoredPosition = new Vector2(0.0f, yPos);
         }
     
         m_animator = GetComponent<Animator>();

@@ -79,13 +79,13 @@ public class Level : MonoBehaviour
 
 		RectTransform uiCanvasRectTransform = m_uiCanvas.GetComponent<RectTransform>();
 		float width = uiCanvasRectTransform.rect.width;
-		float pixelToUnit = width / uiCanvasRectTransform.rect.height;
+		float aspectRatio = width / uiCanvasRectTransform.rect.height;
 
 		float cameraHeight = m_camera.GetComponent<Camera>().orthographicSize * 2.0f;
-		float cameraWidth = cameraHeight * pixelToUnit;
+		float cameraWidth = cameraHeight * aspectRatio;
 
-		float limitedCanvasWidth = m_limitedCanvas.GetComponent<CanvasLimiter>().GetBlackbarWidth();
-		m_camera.SetBlackbarsWidth((limitedCanvasWidth / width) * cameraWidth);
+		float blackbarWidth = m_limitedCanvas.GetComponent<CanvasLimiter>().GetBlackbarWidth();
+		m_camera.SetBlackbarsWidth((blackbarWidth / width) * cameraWidth);
 
 		float inventoryWidth = m_inventory.GetComponent<RectTransform>().rect.width;
 		m_camera.SetInventoryWidth(((inventoryWidth / width) * 0.5f) * cameraWidth);
@@ -359,7 +359,7 @@ public class Level : MonoBehaviour
 		if (!m_conversationSpeech.IsPlayingDialogue(_dialogueId))
 		{
 			GameObject speechObject = null;
-			Actor characterComponentGameObject = null;
+			Actor actor = null;
 			DialogueData data = Model.Instance.GetDialogueData(_dialogueId);
 
 			if (data.objectName.Length > 0)
@@ -370,9 +370,9 @@ public class Level : MonoBehaviour
 				speechObject.transform.SetParent(objTransform);
 				speechObject.transform.localPosition = Vector3.zero;
 				speechObject.transform.GetChild(0).GetComponent<SpriteRenderer>().color = data.speechColor;
-				characterComponentGameObject = objTransform.parent.GetComponent<Actor>();
+				actor = objTransform.parent.GetComponent<Actor>();
 			}
-			m_conversationSpeech.Speak(_dialogueId, characterComponentGameObject, speechObject, _dialogueCallback);
+			m_conversationSpeech.Speak(_dialogueId, actor, speechObject, _dialogueCallback);
 		}
 	}
 

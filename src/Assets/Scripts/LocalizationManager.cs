@@ -32,12 +32,12 @@ public class LocalizationManager
 	{
 		m_localization = new Dictionary<string, string>();
 		string content = Resources.Load<TextAsset>(GetLocalizationDocument()).text;
-		string[] stringSeparators = new string[] { "\r\n" };
-		string[] stringSeparators2 = new string[] { "\t" };
-		string[] lines = content.Split(stringSeparators, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] lineSeparators = new string[] { "\r\n" };
+		string[] columnSeparators = new string[] { "\t" };
+		string[] lines = content.Split(lineSeparators, System.StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 1; i < lines.Length; i++)
 		{
-			string[] columns = lines[i].Split(stringSeparators2, System.StringSplitOptions.None);
+			string[] columns = lines[i].Split(columnSeparators, System.StringSplitOptions.None);
 			if (columns.Length == 2)
 			{
 				m_localization[columns[0]] = columns[1];

@@ -172,8 +172,8 @@ public class MinigameMusic : MonoBehaviour
 
 	private bool IsNoteHit(int _column)
 	{
-		Bounds b1 = lineCollider.bounds;
-		float v1 = b1.size.y * 0.5f;
+		Bounds lineBounds = lineCollider.bounds;
+		float lineHalfHeight = lineBounds.size.y * 0.5f;
 
 		for(int i = 0; i < m_notes.Count; ++i)
 		{
@@ -183,10 +183,10 @@ public class MinigameMusic : MonoBehaviour
 
 				if(col.enabled)
 				{
-					Bounds b2 = m_notes[i].GetComponent<BoxCollider2D>().bounds;
-					float v2 = b2.size.y * 0.5f;
+					Bounds noteBounds = m_notes[i].GetComponent<BoxCollider2D>().bounds;
+					float noteHalfHeight = noteBounds.size.y * 0.5f;
 
-					if(Mathf.Abs(b1.center.y - b2.center.y) <= (v1 + v2))
+					if(Mathf.Abs(lineBounds.center.y - noteBounds.center.y) <= (lineHalfHeight + noteHalfHeight))
 					{
 						if(!m_notes[i].hit)
 						{

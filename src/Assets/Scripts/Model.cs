@@ -117,8 +117,8 @@ public class Model : MonoBehaviour
 
 					for (int l = 0; l < actionData.Count; l ++)
 					{
-						JSONNode condition = actionData[l];
-						behavior.actions.Add(new GameAction((string)condition["id"], (string)condition["data"]));
+						JSONNode actionNode = actionData[l];
+						behavior.actions.Add(new GameAction((string)actionNode["id"], (string)actionNode["data"]));
 					} 
 
 					entityState.startActions.Add(behavior);
@@ -134,7 +134,7 @@ public class Model : MonoBehaviour
 					JSONArray actionData = gameEvent["actions"].AsArray;
 
 					GameBehavior behavior = new GameBehavior();
-					GameEvent action = new GameEvent((string)gameEvent["id"], (string)gameEvent["entity"]);
+					GameEvent entityEvent = new GameEvent((string)gameEvent["id"], (string)gameEvent["entity"]);
 					for (int l = 0; l < conditionData.Count; l ++)
 					{
 						JSONNode condition = conditionData[l];
@@ -143,16 +143,16 @@ public class Model : MonoBehaviour
 
 					for (int l = 0; l < actionData.Count; l ++)
 					{
-						JSONNode condition = actionData[l];
-						behavior.actions.Add(new GameAction((string)condition["id"], (string)condition["data"]));
+						JSONNode actionNode = actionData[l];
+						behavior.actions.Add(new GameAction((string)actionNode["id"], (string)actionNode["data"]));
 					} 
 
 					if (behavior.actions.Count > 0 || behavior.conditions.Count > 0)
 					{
-						action.behaviors.Add(behavior);
+						entityEvent.behaviors.Add(behavior);
 					}
 
-					entityState.events.Add(action);
+					entityState.events.Add(entityEvent);
 				}
 
 				data.states.Add(entityState);
@@ -217,10 +217,10 @@ public class Model : MonoBehaviour
 		JSONNode root = JSON.Parse(Resources.Load<TextAsset>(_path).text);
 
 		// Items
-		JSONArray entities = root["items"].AsArray;
-		for (int i = 0; i < entities.Count; i ++)
+		JSONArray items = root["items"].AsArray;
+		for (int i = 0; i < items.Count; i ++)
 		{
-			JSONNode item = entities[i];
+			JSONNode item = items[i];
 
 			ItemData data = new ItemData((string)item["id"], (string)item["name"], (string)item["iconsheet"], (string)item["icon"]);
 
@@ -309,10 +309,10 @@ public class Model : MonoBehaviour
 		JSONNode root = JSON.Parse(textAsset.text);
 		
 		// Items
-		JSONArray entities = root["dialogue"].AsArray;
-		for (int i = 0; i < entities.Count; i ++)
+		JSONArray dialogues = root["dialogue"].AsArray;
+		for (int i = 0; i < dialogues.Count; i ++)
 		{
-			JSONNode dialogueNode = entities[i];
+			JSONNode dialogueNode = dialogues[i];
 
 			JSONNode strings = dialogueNode["speech"].AsArray;
 

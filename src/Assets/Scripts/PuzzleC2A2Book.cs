@@ -13,7 +13,7 @@ public class PuzzleC2A2Book : MonoBehaviour
 
 	public PuzzleBookType bookType = PuzzleBookType.GREEN;
 
-	public bool IsCorrect(int _index, PuzzleC2A2Book a, PuzzleC2A2Book b)
+	public bool IsCorrect(int _index, PuzzleC2A2Book _previous, PuzzleC2A2Book _next)
 	{
 		switch (bookType)
 		{
@@ -22,11 +22,11 @@ public class PuzzleC2A2Book : MonoBehaviour
 		case PuzzleBookType.RED:
 		{
 			bool result = true;
-			if (a != null && a.bookType == PuzzleBookType.YELLOW)
+			if (_previous != null && _previous.bookType == PuzzleBookType.YELLOW)
 			{
 				result = false;
 			}
-			if (b != null && b.bookType == PuzzleBookType.YELLOW)
+			if (_next != null && _next.bookType == PuzzleBookType.YELLOW)
 			{
 				result = false;
 			}

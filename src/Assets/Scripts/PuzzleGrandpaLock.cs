@@ -151,10 +151,10 @@ public class PuzzleGrandpaLock : MonoBehaviour
 			return;
 		}
 		GameObject screw = screws[_index].gameObject;
-		string screwChip = Model.Instance.GetSaveString("keypad_screw_" + _index, string.Empty);
+		string screwItem = Model.Instance.GetSaveString("keypad_screw_" + _index, string.Empty);
 		if (m_wiresComplete)
 		{
-			if (screwChip.Length == 0 && IsSelectedItemAScrew())
+			if (screwItem.Length == 0 && IsSelectedItemAScrew())
 			{
 				screw.GetComponent<SpriteRenderer>().enabled = true;
 				Model.Instance.SetSaveString("keypad_screw_" + _index, Model.Instance.GetInventoryItemSelected());
@@ -168,7 +168,7 @@ public class PuzzleGrandpaLock : MonoBehaviour
 		}
 		else
 		{
-			if (screwChip.Length > 0 && Model.Instance.GetInventoryItemSelected() == "item_c2a3_screwdriver")
+			if (screwItem.Length > 0 && Model.Instance.GetInventoryItemSelected() == "item_c2a3_screwdriver")
 			{
 				screw.GetComponent<SpriteRenderer>().enabled = false;
 				Model.Instance.SetSaveString("keypad_screw_" + _index, string.Empty);

@@ -17,9 +17,9 @@ public class PuzzleGrandpaLockKeypad : MonoBehaviour
 	{
 		m_inputCombination = new List<int>();
 
-		bool active = Model.Instance.IsEventComplete(Events.EVENT_ID_C2A3_LOCK_OPEN);
-		lockLight.SetBool("locked", !active);
-		if (!active)
+		bool unlocked = Model.Instance.IsEventComplete(Events.EVENT_ID_C2A3_LOCK_OPEN);
+		lockLight.SetBool("locked", !unlocked);
+		if (!unlocked)
 		{
 			foreach (var button in buttons)
 			{

@@ -13,7 +13,7 @@ public class PuzzleShooting : MonoBehaviour
 
     public string failedSceneId = string.Empty;
 
-    int m_answerX = -2, m_answerY = 5;
+    int m_answerX = 5, m_answerY = -2;
 
     enum State
     {
@@ -90,7 +90,7 @@ public class PuzzleShooting : MonoBehaviour
 
                 SoundManager.Instance.PlayOneShot("audio/sfx_gunshot", 1f);
 
-                if (y == m_answerX && x == m_answerY)
+                if (y == m_answerY && x == m_answerX)
                 {
                     SetState(State.HIT_CAN);
                 }

@@ -55,9 +55,9 @@ public class SettingsMenu : MonoBehaviour
 		m_popupVisible = true;
 
 		GameObject prefab = Resources.Load<GameObject>("prefabs/shop_menu");
-		GameObject gameObject = Instantiate(prefab);
-		gameObject.transform.SetParent(this.transform.parent);
-		gameObject.GetComponent<ShopMenu>().RegisterCompleteCallback(() => {
+		GameObject shopMenu = Instantiate(prefab);
+		shopMenu.transform.SetParent(this.transform.parent);
+		shopMenu.GetComponent<ShopMenu>().RegisterCompleteCallback(() => {
 			this.m_popupVisible = false;
 		});
 	}
