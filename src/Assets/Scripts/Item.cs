@@ -45,7 +45,7 @@ public class Item : MonoBehaviour
 		    return;
 	    }
         
-        GetComponent<ColliderClick>().onClickCallback = (OnCallback)null;
+        GetComponent<ColliderClick>().onClickCallback = null;
         
         SoundManager.Instance.PlayOneShot("audio/sfx_itempickup");
         

@@ -165,7 +165,7 @@ public class Mainmenu : MonoBehaviour
                 // If first time show the minigame popup
                 if (PlayerPrefs.GetInt("knows_minigame", 0) == 0)
                 {
-                    ShowGenericPopup(LocalizationManager.Instance.GetLocalString("ID_MINIGAME_DESCRIPTION", (int[])null, false, false));
+                    ShowGenericPopup(LocalizationManager.Instance.GetLocalString("ID_MINIGAME_DESCRIPTION", null, false, false));
 
                     PlayerPrefs.SetInt("knows_minigame", 1);
                     PlayerPrefs.Save();

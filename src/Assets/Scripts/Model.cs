@@ -718,14 +718,14 @@ public class Model : MonoBehaviour
 
 		if (Utils.IsRatemeSupported() && !IsRatemeAsked() && _act == 3 && _chapter == 1)
 		{
-			GameObject fadeObject = (GameObject)Instantiate(Resources.Load<GameObject>("prefabs/fade_black"));
+			GameObject fadeObject = Instantiate(Resources.Load<GameObject>("prefabs/fade_black"));
 			Fade fade = fadeObject.GetComponent<Fade>();
 
 			fade.Initialize(
 				delegate {
 					RatemeAsked();
 					// Rateme
-					GameObject ratemeObject = Instantiate(Resources.Load<GameObject>("prefabs/rate_menu")) as GameObject;
+					GameObject ratemeObject = Instantiate(Resources.Load<GameObject>("prefabs/rate_menu"));
 					RatePopup rateme = ratemeObject.GetComponent<RatePopup>();
 					rateme.transform.SetParent(fade.transform);
 					rateme.Initialize (
@@ -743,7 +743,7 @@ public class Model : MonoBehaviour
 			// Instantiate our Chapter object
 			if (IsAdsEnabled() && (_act != 1 || _ignoreSave == false))
 			{
-				GameObject fadeObject = (GameObject)Instantiate(Resources.Load<GameObject>("prefabs/fade_black"));
+				GameObject fadeObject = Instantiate(Resources.Load<GameObject>("prefabs/fade_black"));
 				Fade fade = fadeObject.GetComponent<Fade>();
 				
 				fade.Initialize(
@@ -767,13 +767,13 @@ public class Model : MonoBehaviour
 	{
 		if (_isIntro && _data.introCinematic.Length > 0)
 		{
-			GameObject introTransition = (GameObject)Instantiate(Resources.Load<GameObject>("prefabs/fade_black_transition"));
+			GameObject introTransition = Instantiate(Resources.Load<GameObject>("prefabs/fade_black_transition"));
 			TransitionStandard t = introTransition.GetComponent<TransitionStandard>();
 			t.Initialize(_data.introCinematic);
 		}
 		else
 		{
-			GameObject actObject = (GameObject)Instantiate(_useDark ? Resources.Load<GameObject>("prefabs/act_overlay_dark") : Resources.Load<GameObject>("prefabs/act_overlay"));
+			GameObject actObject = Instantiate(_useDark ? Resources.Load<GameObject>("prefabs/act_overlay_dark") : Resources.Load<GameObject>("prefabs/act_overlay"));
 			TransitionToLevel act = actObject.GetComponent<TransitionToLevel>();
 			act.Initialize(_data.name, _data.time, _startingScene, m_currentAct - 1);
 		}

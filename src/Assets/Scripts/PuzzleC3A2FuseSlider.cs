@@ -90,7 +90,7 @@ public class PuzzleC3A2FuseSlider : MonoBehaviour
 				}
 				else
 				{
-					SpriteRenderer newTile = (SpriteRenderer)GameObject.Instantiate(tileTopLeft);
+					SpriteRenderer newTile = GameObject.Instantiate(tileTopLeft);
 					newTile.transform.position = new Vector3(iPos, jPos, z);
 
 					newTile.transform.parent = tileTopLeft.transform.parent;
@@ -164,7 +164,7 @@ public class PuzzleC3A2FuseSlider : MonoBehaviour
 				float min = m_tiles[0, j].Left();
 				float max = m_tiles[m_puzzleWidth - 1, j].Right();
 
-				float halfBlockWidth = m_tileWidth * ((float)m_movingFuse.blocks * 0.5f);
+				float halfBlockWidth = m_tileWidth * (m_movingFuse.blocks * 0.5f);
 
 				float newXMin = newPosition.x - halfBlockWidth;
 				float newXMax = newPosition.x + halfBlockWidth;
@@ -202,7 +202,7 @@ public class PuzzleC3A2FuseSlider : MonoBehaviour
 				float min = m_tiles[i, m_puzzleHeight - 1].Down();
 				float max = m_tiles[i, 0].Up();
 
-				float halfBlockHeight = m_tileHeight * ((float)m_movingFuse.blocks * 0.5f);
+				float halfBlockHeight = m_tileHeight * (m_movingFuse.blocks * 0.5f);
 
 				float newYMin = newPosition.y - halfBlockHeight;
 				float newYMax = newPosition.y + halfBlockHeight;

@@ -32,7 +32,7 @@ public class PuzzleC3A3Blackness : MonoBehaviour
 		ScrollingCamera camera = Level.Instance.GetCamera();
 		m_cameraTransform = camera.transform;
 
-		GameObject blackScreen = (GameObject)Instantiate(blackScreenPrefab);
+		GameObject blackScreen = Instantiate(blackScreenPrefab);
 		blackScreen.transform.parent = m_cameraTransform;
 		blackScreen.transform.localPosition = new Vector3(0f, 0f, 1f);
 		m_blackScreenRenderer = blackScreen.GetComponent<SpriteRenderer>();

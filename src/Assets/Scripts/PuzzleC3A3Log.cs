@@ -48,7 +48,7 @@ public class PuzzleC3A3Log : MonoBehaviour
 			m_point0 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			m_point0.z = mask.transform.position.z;
 			
-			m_currentLine = (GameObject)Instantiate(linePrefab);
+			m_currentLine = Instantiate(linePrefab);
 			m_currentLine.transform.position = m_point0;
 			m_currentLine.transform.parent = mask.transform;
 		}
