@@ -178,8 +178,7 @@ public class Entity : MonoBehaviour
 			Utils.Log("Conditions Met!");
 			for (int i = 0; i < _behavior.actions.Count; i++)
 			{
-				GameAction gameAction = _behavior.actions[i];
-				HandleAction(gameAction);
+				HandleAction(_behavior.actions[i]);
 			}
 			return true;
 		}

@@ -4,7 +4,6 @@ public class PuzzleC1A2Kettle : MonoBehaviour {
 	public GameObject kettle;
 
 	void Start () {
-		string event_c1a2_kettle_on = "event_c1a2_kettle_on";
-		kettle.SetActive(Model.Instance.GetSaveInt(event_c1a2_kettle_on, 1) == 1 ? true : false);
+		kettle.SetActive(Model.Instance.GetSaveInt("event_c1a2_kettle_on", 1) == 1 ? true : false);
 	}
 }

@@ -108,7 +108,7 @@ public class PuzzleC2A1Cooking : MonoBehaviour {
 			SelectType(SelectedType.INVALID);
 		} else if (m_selectedType == SelectedType.FLOUR) {
 			int before = cupMedium.GetAmount();
-			int overflow = cupMedium.AddAmount(m_maxAmount);
+			cupMedium.AddAmount(m_maxAmount);
 		    if (before != cupMedium.GetAmount())
 		    {
 		        SoundManager.Instance.PlayOneShot("audio/sfx_fill_measuring_cup", 1);

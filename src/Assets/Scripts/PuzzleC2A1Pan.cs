@@ -36,9 +36,9 @@ public class PuzzleC2A1Pan : MonoBehaviour
 	{
 		m_panRenderer = panClick.GetComponent<SpriteRenderer>();
 		m_animator = GetComponent<Animator>();
-		panClick.onClickCallback = (OnCallback)Delegate.Combine(panClick.onClickCallback, new OnCallback(OnPanClick));
-		stoveKnob.onClickCallback = (OnCallback)Delegate.Combine(stoveKnob.onClickCallback, new OnCallback(OnStoveClick));
-		plateClick.onClickCallback = (OnCallback)Delegate.Combine(plateClick.onClickCallback, new OnCallback(OnPlateClick));
+		panClick.onClickCallback += new OnCallback(OnPanClick);
+		stoveKnob.onClickCallback += new OnCallback(OnStoveClick);
+		plateClick.onClickCallback += new OnCallback(OnPlateClick);
 		bool pancakesObtainable = Model.Instance.IsItemObtainable("item_c2a1_pancakes");
 		bool mixUsed = Model.Instance.IsItemUsed("item_c2a1_pancakemix");
 		bool mixCooked = Model.Instance.IsEventComplete(Events.EVENT_ID_C2A1_MIX_COOKED);

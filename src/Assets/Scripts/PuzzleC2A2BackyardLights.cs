@@ -13,8 +13,8 @@ public class PuzzleC2A2BackyardLights : MonoBehaviour
 
 	private void Start()
 	{
-		light0.onClickCallback = (OnCallback)Delegate.Combine(light0.onClickCallback, new OnCallback(OnLight0Click));
-		light1.onClickCallback = (OnCallback)Delegate.Combine(light1.onClickCallback, new OnCallback(OnLight1Click));
+		light0.onClickCallback += new OnCallback(OnLight0Click);
+		light1.onClickCallback += new OnCallback(OnLight1Click);
 		spriteLight0.enabled = Model.Instance.GetSaveInt("backyard_light_on_1") == 1;
 		spriteLight1.enabled = Model.Instance.GetSaveInt("backyard_light_on_2") == 1;
 	}

@@ -32,15 +32,15 @@ public class PuzzleC2A2Books : MonoBehaviour
 	private void Start()
 	{
 		m_isComplete = Model.Instance.IsEventComplete(eventCompleteId);
-		m_books = new PuzzleC2A2Book[base.transform.childCount];
-		m_positions = new float[base.transform.childCount];
-		for (int i = 0; i < base.transform.childCount; i++)
+		m_books = new PuzzleC2A2Book[transform.childCount];
+		m_positions = new float[transform.childCount];
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			GameObject bookObject = base.transform.GetChild(i).gameObject;
+			GameObject bookObject = transform.GetChild(i).gameObject;
 			m_positions[i] = bookObject.transform.localPosition.x;
 			ColliderClick click = bookObject.GetComponent<ColliderClick>();
 			click.index = i;
-			click.onDownIndexCallback = (OnCallbackIndex)Delegate.Combine(click.onDownIndexCallback, new OnCallbackIndex(OnBookClick));
+			click.onDownIndexCallback += new OnCallbackIndex(OnBookClick);
 			m_books[i] = bookObject.GetComponent<PuzzleC2A2Book>();
 		}
 		m_minPosition = minPosition.localPosition;
@@ -84,7 +84,7 @@ public class PuzzleC2A2Books : MonoBehaviour
 		{
 			Vector3 localPosition = m_selectedBook.transform.localPosition;
 			localPosition.x = m_positions[m_currentIndex];
-			localPosition.z = m_originalZ - base.transform.position.z;
+			localPosition.z = m_originalZ - transform.position.z;
 			m_selectedBook.transform.localPosition = localPosition;
 			m_selectedBook = null;
 			if (IsComplete())
@@ -97,7 +97,7 @@ public class PuzzleC2A2Books : MonoBehaviour
 				return;
 			}
 		}
-		if (!(m_selectedBook != null))
+		if (m_selectedBook == null)
 		{
 			return;
 		}
@@ -201,8 +201,7 @@ public class PuzzleC2A2Books : MonoBehaviour
 
 	private void DisableBooks()
 	{
-		PuzzleC2A2Book[] books = m_books;
-		foreach (PuzzleC2A2Book book in books)
+		foreach (PuzzleC2A2Book book in m_books)
 		{
 			book.GetComponent<ColliderClick>().enabled = false;
 		}

@@ -17,7 +17,7 @@ public class PuzzleC2A2Cupboard : MonoBehaviour
 	{
 		m_open = Model.Instance.IsEventComplete(Events.EVENT_ID_C2A2_CUPBOARD_OPEN);
 		m_complete = Model.Instance.IsEventComplete(Events.EVENT_ID_C2A2_CUPBOARD);
-		door.onClickCallback = (OnCallback)Delegate.Combine(door.onClickCallback, new OnCallback(OnDoorPressed));
+		door.onClickCallback += new OnCallback(OnDoorPressed);
 		if (m_open)
 		{
 			Complete();
@@ -29,17 +29,15 @@ public class PuzzleC2A2Cupboard : MonoBehaviour
 			Complete();
 			return;
 		}
-		PuzzleC2A2CupboardSymbol[] cupboardSymbols = symbols;
-		foreach (PuzzleC2A2CupboardSymbol symbol in cupboardSymbols)
+		foreach (PuzzleC2A2CupboardSymbol symbol in symbols)
 		{
-			symbol.onSymbolCorrectCallback = (OnCallback)Delegate.Combine(symbol.onSymbolCorrectCallback, new OnCallback(OnSymbolCorrectCallback));
+			symbol.onSymbolCorrectCallback += new OnCallback(OnSymbolCorrectCallback);
 		}
 	}
 
 	private void OnSymbolCorrectCallback()
 	{
-		PuzzleC2A2CupboardSymbol[] cupboardSymbols = symbols;
-		foreach (PuzzleC2A2CupboardSymbol symbol in cupboardSymbols)
+		foreach (PuzzleC2A2CupboardSymbol symbol in symbols)
 		{
 			if (!symbol.IsCorrect())
 			{
@@ -65,8 +63,7 @@ public class PuzzleC2A2Cupboard : MonoBehaviour
 
 	private void Complete()
 	{
-		PuzzleC2A2CupboardSymbol[] cupboardSymbols = symbols;
-		foreach (PuzzleC2A2CupboardSymbol symbol in cupboardSymbols)
+		foreach (PuzzleC2A2CupboardSymbol symbol in symbols)
 		{
 			symbol.onSymbolCorrectCallback = null;
 			symbol.GetComponent<ColliderClick>().onClickCallback = null;

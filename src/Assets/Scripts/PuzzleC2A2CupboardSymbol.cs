@@ -17,7 +17,7 @@ public class PuzzleC2A2CupboardSymbol : MonoBehaviour
 
 	private void Start()
 	{
-		GetComponent<ColliderClick>().onClickCallback = (OnCallback)Delegate.Combine(GetComponent<ColliderClick>().onClickCallback, new OnCallback(OnClick));
+		GetComponent<ColliderClick>().onClickCallback += new OnCallback(OnClick);
 		m_renderer = GetComponent<SpriteRenderer>();
 		m_renderer.sprite = symbols[m_currentIndex];
 		m_currentIndex = Model.Instance.GetSaveInt("puzzle_cupboard_symbol_" + cupboardSymbolIndex);

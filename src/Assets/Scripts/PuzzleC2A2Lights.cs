@@ -24,9 +24,9 @@ public class PuzzleC2A2Lights : MonoBehaviour
 		light0.index = 0;
 		light1.index = 1;
 		light2.index = 2;
-		light0.onClickIndexCallback = (OnCallbackIndex)Delegate.Combine(light0.onClickIndexCallback, new OnCallbackIndex(OnLightClick));
-		light1.onClickIndexCallback = (OnCallbackIndex)Delegate.Combine(light1.onClickIndexCallback, new OnCallbackIndex(OnLightClick));
-		light2.onClickIndexCallback = (OnCallbackIndex)Delegate.Combine(light2.onClickIndexCallback, new OnCallbackIndex(OnLightClick));
+		light0.onClickIndexCallback += new OnCallbackIndex(OnLightClick);
+		light1.onClickIndexCallback += new OnCallbackIndex(OnLightClick);
+		light2.onClickIndexCallback += new OnCallbackIndex(OnLightClick);
 		TurnLightOn(Model.Instance.GetSaveInt("bathroom_light_on", m_currentLight));
 	}
 

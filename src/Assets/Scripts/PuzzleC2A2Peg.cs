@@ -14,9 +14,9 @@ public class PuzzleC2A2Peg : MonoBehaviour
 	private void Awake()
 	{
 		m_pegItem = Model.Instance.GetSaveString("c2a2_grandpa_peg_" + pegIndex);
-		m_peg = base.transform.GetChild(0).gameObject;
+		m_peg = transform.GetChild(0).gameObject;
 		m_peg.SetActive(m_pegItem.Length > 0);
-		GetComponent<ColliderClick>().onClickCallback = (OnCallback)Delegate.Combine(GetComponent<ColliderClick>().onClickCallback, new OnCallback(OnClick));
+		GetComponent<ColliderClick>().onClickCallback += new OnCallback(OnClick);
 	}
 
 	public void PuzzleComplete()

@@ -46,8 +46,7 @@ public class PuzzleC2A2Pegboard : MonoBehaviour
 	private void CheckPuzzleComplete()
 	{
 		Utils.Log("CheckPuzzleComplete");
-		PuzzleC2A2Peg[] pegs = pegBoard;
-		foreach (PuzzleC2A2Peg peg in pegs)
+		foreach (PuzzleC2A2Peg peg in pegBoard)
 		{
 			for (int j = 0; j < requiredPegIndexes.Length; j++)
 			{
@@ -69,8 +68,7 @@ public class PuzzleC2A2Pegboard : MonoBehaviour
 
 	private void PuzzleComplete()
 	{
-		PuzzleC2A2Peg[] pegs = pegBoard;
-		foreach (PuzzleC2A2Peg peg in pegs)
+		foreach (PuzzleC2A2Peg peg in pegBoard)
 		{
 			peg.PuzzleComplete();
 		}
@@ -97,10 +95,9 @@ public class PuzzleC2A2Pegboard : MonoBehaviour
 		{
 		case State.STATE_INCOMPLETE:
 		{
-			PuzzleC2A2Peg[] pegs = pegBoard;
-			foreach (PuzzleC2A2Peg peg in pegs)
+			foreach (PuzzleC2A2Peg peg in pegBoard)
 			{
-				peg.onPegPlacedCallback = (OnCallback)Delegate.Combine(peg.onPegPlacedCallback, new OnCallback(CheckPuzzleComplete));
+				peg.onPegPlacedCallback += new OnCallback(CheckPuzzleComplete);
 			}
 			break;
 		}

@@ -10,7 +10,7 @@ public class PuzzleC3A2LightIndication : MonoBehaviour
 
 	private void Start()
 	{
-		m_renderer = base.GetComponent<SpriteRenderer>();
+		m_renderer = GetComponent<SpriteRenderer>();
 
 		this.RandomAlpha();
 	}

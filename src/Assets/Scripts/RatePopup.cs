@@ -80,7 +80,6 @@ public class RatePopup : MonoBehaviour
 
 	private void Close()
 	{
-		Animator animator = GetComponent<Animator>();
-		animator.SetTrigger("hide");
+		GetComponent<Animator>().SetTrigger("hide");
 	}
 }
