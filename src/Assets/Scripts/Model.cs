@@ -649,7 +649,7 @@ public class Model : MonoBehaviour
 
 	public int GetCurrentLevel()
 	{
-		return ((m_currentChapter - 1) * 3) + (m_currentAct - 1);
+		return ((m_currentChapter - 1) * m_acts) + (m_currentAct - 1);
 	}
 	
 	public bool HasStartedLevel(int _level)
@@ -692,7 +692,7 @@ public class Model : MonoBehaviour
 		m_itemsUsed.Clear();
 		m_inventory.Clear();
 
-		ActData data = m_actData[((m_currentChapter - 1) * 3)  + (m_currentAct - 1)];
+		ActData data = m_actData[((m_currentChapter - 1) * m_acts)  + (m_currentAct - 1)];
 
 		string startingScene = data.startingScene;
 
